@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class BelviriaAchievementNotification : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+using PRIBEVAN;
+using UnityEngine.UI;
+
+public class BelviriaDoubleRewardNotif : BelviriaCustomDialog
+{
+    public GameObject singleButton;
+    public GameObject twoButton;
+
+    /// <summary>
+    /// Opens the dialog and shows either the two-button row or the single-button row, never both.
+    /// </summary>
+    public void Activate(bool _twoButton)
+    {
+        this.Activate();
+        if (_twoButton)
+        {
+            twoButton.SetActive(true);
+            singleButton.SetActive(false);
+        }
+        else
+        {
+            twoButton.SetActive(false);
+            singleButton.SetActive(true);
+        }
+    }
+
+    /// <summary>
+    /// The select sound plays only if the resource manager exists.
+    /// </summary>
+    public override void Deactivate()
+    {
+        base.Deactivate();
+        if(BelviriaResource.core != null) BelviriaResource.core.PlaySelectSFX();
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using TMPro;
+using PRIBEVAN;
+
+/// <summary>
+/// Base notice badge. Start runs CheckNotification once, and subclasses override it to show or hide
+/// target.
+/// </summary>
+public class BelviriaNotifSign : MonoBehaviour
+{
+    public Transform target;
+
+    void Start()
+    {
+        CheckNotification();
+    }
+
+    public virtual void CheckNotification()
+    {        
+
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using TMPro;
+using PRIBEVAN;
+using UnityEngine.UI;
+
+/// <summary>
+/// Gacha tab tied to a GachaCategory. Selecting it gives the enable sprite at height 98.1, and
+/// deselecting gives the disable sprite at 89.
+/// </summary>
+public class BelviriaTabListGacha : MonoBehaviour, BelviriaMenuList
+{
+    public Button button;
+    public GachaCategory category;
+
+    public virtual void Selected()
+    {
+        button.image.sprite = BelviriaMenuReferences.core.tab_enableSprite;
+        // sizeDelta returns a copy, so the changed height only takes effect once it is assigned
+        // back.
+        Vector2 size = button.GetComponent<RectTransform>().sizeDelta;
+        size.y = 98.1f;
+        button.GetComponent<RectTransform>().sizeDelta = size;
+    }
+
+    public virtual void Deselected()
+    {
+        button.image.sprite = BelviriaMenuReferences.core.tab_disableSprite;
+        Vector2 size = button.GetComponent<RectTransform>().sizeDelta;
+        size.y = 89f;
+        button.GetComponent<RectTransform>().sizeDelta = size;
+    }
+}
