@@ -1,5 +1,5 @@
 using UnityEngine;
-using PRIBEVAN;
+using HGC;
 using System;
 using PathologicalGames;
 using DG.Tweening;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using PRIBEVAN;
+using HGC;
 using DG.Tweening;
 using System.Collections.Generic;
 using PathologicalGames;

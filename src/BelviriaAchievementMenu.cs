@@ -1,5 +1,5 @@
 using UnityEngine;
-using PRIBEVAN;
+using HGC;
 using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 using DG.Tweening;

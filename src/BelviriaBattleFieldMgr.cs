@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using PathologicalGames;
-using PRIBEVAN;
+using HGC;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
@@ -173,7 +173,7 @@ public class BelviriaBattleFieldMgr : MonoBehaviour {
 			// Only the first active 2048 skill the character owns is equipped; passive skills are
 			// skipped.
 			BelviriaSaveCharacter.Skills2048 skill = charData.GetCharacterSkill2048Data(unit.unitData.skill2048s[s].id);
-			if(skill != null && skill.data.skillCategory == Skills2048Category.Active) {
+			if(skill != null && skill.data.skillCategory == Skill2048Category.Active) {
 				skill2048Mgr.SetActiveSkill(skill.data, skill.level);
 				break;
 			}
@@ -241,7 +241,7 @@ public class BelviriaBattleFieldMgr : MonoBehaviour {
 		if(!_2048Mgr.IsGamePlaying) return;
 		uiCamera.depth = 0f;
 
-		if(gameOverType == GameEndType.Win) {
+		if(gameOverType == GameEndType.SOLVED) {
 			// Win goes through the win effect; loss and draw open the game-over menu directly.
 			winPanelEffect.Activate(_2048Mgr.WinBonusFillAllEmptyArea);
 		} else {

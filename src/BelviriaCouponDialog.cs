@@ -66,7 +66,7 @@ public class BelviriaCouponDialog : BelviriaCustomDialog {
         BelviriaMysqlConnector.core.OnClaimCouponFinish -= GetCouponFromServerComplete;
         BelviriaDialogController.core.RemoveAllDialog();
         if (xmlDoc != null) {
-            BelviriaXMLNodeList ns = xmlDoc.SelectNodes("Data");
+            System.Xml.XmlNodeList ns = xmlDoc.SelectNodes("Data");
             // The wrapper is constructed with new, so the null check below never fails; an empty
             // node list still faults on ns[0].
             BelviriaXMLNode dataNode = new BelviriaXMLNode(ns[0]);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Craft list entry showing an item's icon, name, owned quantity and a grade background.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Required-ingredient row in crafting, with a diamond buy button and a tooltip shown while

@@ -22,7 +22,7 @@ public class BelviriaDailyRewardsItem : MonoBehaviour {
 
     public Transform lockTransform;
 
-    public PRIBEVAN.RewardType rewardType;
+    public HGC.RewardType rewardType;
     public int rewardValue;
     public int indexInArray;
     public bool IsCompleted;

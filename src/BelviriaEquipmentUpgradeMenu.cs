@@ -114,7 +114,7 @@ public class BelviriaEquipmentUpgradeMenu : BelviriaMenu {
 		}
 
 		BelviriaMaterialData[] materials = null;
-		if (selectedItemData.equipmentCategory == EquipmentCategory.Weapons) {
+		if (selectedItemData.equipmentCategory == EquipmentCategory.Weapon) {
 			materials = gradeData.weaponUpgradeMaterials ;
 		} else {
 			materials = gradeData.armorUpgradeMaterials ;
@@ -275,7 +275,7 @@ public class BelviriaEquipmentUpgradeMenu : BelviriaMenu {
 		gradeData = SOGameDatabase.core.GetGradeData (selectedItemData.grade);
 
 		BelviriaMaterialData[] materials = null;
-		if (selectedItemData.equipmentCategory == EquipmentCategory.Weapons) {
+		if (selectedItemData.equipmentCategory == EquipmentCategory.Weapon) {
 			materials = gradeData.weaponUpgradeMaterials;
 		} else {
 			materials = gradeData.armorUpgradeMaterials;
@@ -306,7 +306,7 @@ public class BelviriaEquipmentUpgradeMenu : BelviriaMenu {
 		playerData.SaveAllItems ();
 		playerData.Save ();
 
-		if (selectedSavedItem.item.equipmentCategory == EquipmentCategory.Weapons) {
+		if (selectedSavedItem.item.equipmentCategory == EquipmentCategory.Weapon) {
 			// Each effect is turned off before being turned on, so a repeat upgrade restarts it.
 			upgradeArmorParticle.gameObject.SetActive (false);
 			upgradeWeaponParticle.gameObject.SetActive (false);

@@ -189,7 +189,7 @@ public class BelviriaGameDailyRewards : BelviriaCustomDialog {
 
 		selectedItem.Obtained ();
 
-		playerGameData.AddNewMailbox ("mailbox" + BelviriaMath.GetUniqueRandomPrefix (), selectedItem.rewardData.itemReward.item, selectedItem.rewardData.itemReward.quantity * bonusMultiplier, RewardSource.Daily_Login, BelviriaMath.GetEncodedCurrentTime (), string.Empty);
+		playerGameData.AddNewMailbox ("mailbox" + BelviriaMath.GetUniqueRandomPrefix (), selectedItem.rewardData.itemReward.item, selectedItem.rewardData.itemReward.quantity * bonusMultiplier, HGC.RewardSource.Daily_Login, BelviriaMath.GetEncodedCurrentTime (), string.Empty);
 
 		BelviriaDialogController.core.AddDialog (1, string.Empty, "Your reward is sent to your mailbox!", 1, null, null, "Ok", "Cancel");
 

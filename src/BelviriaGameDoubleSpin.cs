@@ -1,5 +1,5 @@
 using UnityEngine;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Open window double spin ? if player watch the video, restart the spinning machine

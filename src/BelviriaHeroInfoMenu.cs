@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using PathologicalGames;
 using DG.Tweening;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Hero information screen: shows one unit at a time from displayedUnitData, with its equipment

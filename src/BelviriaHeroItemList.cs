@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using PRIBEVAN;
+using HGC;
 
 public class BelviriaHeroItemList : MonoBehaviour {
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PRIBEVAN;
+using HGC;
 using EnhancedUI.EnhancedScroller;
 
 /// <summary>

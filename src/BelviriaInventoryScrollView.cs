@@ -219,7 +219,7 @@ public class BelviriaInventoryScrollView : BelviriaEnhancedScrollView, IEnhanced
     /// An item fits a unit if it is for the unit's base class or for all classes.
     /// </summary>
     bool IsAvailableForClass(SOUnitData unitData, SOItemData itemData) {
-        return (itemData.availableClass == unitData.job.baseClass || itemData.availableClass == HGC.UnitClass.All);
+        return (itemData.availableClass == unitData.job.baseClass || itemData.availableClass == HGC.UnitClass.NONE);
     }
 
     public int GetNumberOfCells(EnhancedScroller scroller) {

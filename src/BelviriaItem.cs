@@ -81,7 +81,7 @@ public class BelviriaItem : MonoBehaviour
 
                 icon.gameObject.SetActive(true);
 
-                HGC.ItemGrade grade = item.grade;
+                HGC.GradeTier grade = item.grade;
 
                 int intGrade = (int)grade;
 
@@ -135,7 +135,7 @@ public class BelviriaItem : MonoBehaviour
                 // inventory menu's current ones; otherwise it is dimmed with disableColor.
                 if (unitData != null)
                 {
-                    if (unitData.job.baseClass == item.availableClass || item.availableClass == HGC.BaseClass.NONE)
+                    if (unitData.job.baseClass == item.availableClass || item.availableClass == HGC.UnitClass.NONE)
                     {
                         if (category == BelviriaInventoryMenu.core.category && subCategory == BelviriaInventoryMenu.core.subCategory)
                         {

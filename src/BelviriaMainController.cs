@@ -15,7 +15,7 @@ using MoreMountains;
 using MoreMountains.MMInterface;
 using CodeStage.AntiCheat.ObscuredTypes;
 using HGC;
-using HGS;
+using HGC;
 
 using Random = UnityEngine.Random;
 
@@ -36,6 +36,13 @@ public class BelviriaMainController : MonoBehaviour
 			this.tileX = tileX;
 			this.tileY = tileY;
 		}
+	}
+
+	private struct TouchData
+	{
+		public Vector3 startTouchPos, curTouchPos;
+
+		public bool IsDraggingCamera, IsCheckDraggingCamera, IsDraggingDraggedBuilding;
 	}
 
 	/// <summary>
@@ -296,7 +303,7 @@ public class BelviriaMainController : MonoBehaviour
 
 		if (!BelviriaMenuEvents.core.IsEventCompleted("Tutorial02"))
 		{
-			BelviriaSavePlayer.SaveLevelData levelData = savePlayerData.GetLevelSaveData(HGC.LevelDifficulty.EASY, "1", "1");
+			BelviriaSavePlayer.LevelSaveData levelData = savePlayerData.GetLevelSaveData(HGC.LevelDifficulty.EASY, "1", "1");
 			if (!levelData.finished)
 			{
 				BelviriaMenuEvents.core.ExecuteEvent("Tutorial01");
@@ -1532,7 +1539,7 @@ public class BelviriaMainController : MonoBehaviour
 										// Decorations do nothing when tapped outside edit mode.
 										if (savedSOBuilding != null && savedSOBuilding.subCategory != ShopSubCategory.Decor)
 										{
-											if (savedSOBuilding.buildingType == BuildingType.farm)
+											if (savedSOBuilding.buildingType == BuildingType.Farm)
 											{
 												BelviriaBuildingFarm farmBd = hitBuilding as BelviriaBuildingFarm;
 												executingResult = true;
@@ -1575,7 +1582,7 @@ public class BelviriaMainController : MonoBehaviour
 														BelviriaUpgradeBuildingMenu menuScript = menuObj.GetComponent<BelviriaUpgradeBuildingMenu>();
 														menuScript.IsLoadFromResource = true;
 														menuScript.resourceMenuName = BelviriaMenuResourcesRef.MenuName.Canvas_MenuUpgradeBuilding;
-														menuScript.Activate(hitBuilding);
+														menuScript.Activate(hitBuilding, null);
 
 														if (BelviriaServiceAnalytics.core != null)
 														{
@@ -2176,7 +2183,7 @@ public class BelviriaMainController : MonoBehaviour
 					savePlayerData.SaveGold();
 
 					// Decorations and farms get neither an upgrade nor a payout timer.
-					if (currentDraggedBuilding.buildingData.subCategory != ShopSubCategory.Decor && currentDraggedBuilding.buildingData.buildingType != BuildingType.farm)
+					if (currentDraggedBuilding.buildingData.subCategory != ShopSubCategory.Decor && currentDraggedBuilding.buildingData.buildingType != BuildingType.Farm)
 					{
 						if (timer > 0)
 						{
@@ -2459,7 +2466,7 @@ public class BelviriaMainController : MonoBehaviour
 		SOBuildingData savedBuildingData = currentDraggedBuilding.buildingData;
 		if (savedBuildingData != null)
 		{
-			if (savedBuildingData.buildingType == BuildingType.farm)
+			if (savedBuildingData.buildingType == BuildingType.Farm)
 			{
 				BelviriaBuildingFarm savedFarm = currentDraggedBuilding as BelviriaBuildingFarm;
 				if (!String.IsNullOrEmpty(savedFarm.seedID))
@@ -3194,12 +3201,12 @@ public class BelviriaMainController : MonoBehaviour
 
 		HideMainMenuUI();
 
-		GameObject menuObj = BelviriaMenuResourcesRef.core.ActivateMenu(BelviriaMenuResourcesRef.MenuName.Canvas_MenuNews);
+		GameObject menuObj = BelviriaMenuResourcesRef.core.ActivateMenu(BelviriaMenuResourcesRef.MenuName.Canvas_MenuRebirth);
 		if (menuObj != null)
 		{
-			BelviriaMenuNews menuScript = menuObj.GetComponent<BelviriaMenuNews>();
+			BelviriaRebirthMenu menuScript = menuObj.GetComponent<BelviriaRebirthMenu>();
 			menuScript.IsLoadFromResource = true;
-			menuScript.resourceMenuName = BelviriaMenuResourcesRef.MenuName.Canvas_MenuNews;
+			menuScript.resourceMenuName = BelviriaMenuResourcesRef.MenuName.Canvas_MenuRebirth;
 			menuScript.Activate(null);
 
 			if (BelviriaServiceAnalytics.core != null)
@@ -3366,7 +3373,7 @@ public class BelviriaMainController : MonoBehaviour
 			BelviriaLevelUpMenu menuScript = menuObj.GetComponent<BelviriaLevelUpMenu>();
 			menuScript.IsLoadFromResource = true;
 			menuScript.resourceMenuName = BelviriaMenuResourcesRef.MenuName.Canvas_LevelUpDialog;
-			menuScript.Activate();
+			menuScript.Activate(level);
 
 			if (BelviriaServiceAnalytics.core != null)
 			{

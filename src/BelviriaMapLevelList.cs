@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using TMPro;
-using PRIBEVAN;
+using HGC;
 
 public class BelviriaMapLevelList : MonoBehaviour
 {

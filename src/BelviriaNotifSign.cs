@@ -1,6 +1,6 @@
 using UnityEngine;
 using TMPro;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Base notice badge. Start runs CheckNotification once, and subclasses override it to show or hide

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Lucky spin menu

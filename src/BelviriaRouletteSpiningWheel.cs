@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Script that handles the spining process on the roulette menu.

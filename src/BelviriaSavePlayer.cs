@@ -4178,7 +4178,7 @@ public class BelviriaSavePlayer
 	/// Returns null when no saved building has this save id. Farm buildings keep their seed id in
 	/// param.
 	/// </summary>
-	public BelviriaSavePlayer.BuildingSaveData UpdateBuilding(BelviriaBuilding building, float restockTimeElapsed, float upgradeTime, bool isUpgrading, bool IsNewBuilding)
+	public BelviriaSavePlayer.BuildingSaveData UpdateBuilding(BelviriaBuilding building, float restockTimeElapsed, float upgradeTime, bool isUpgrading = false, bool IsNewBuilding = false)
 	{
 		int count = this.buildingSaveData.Count;
 		for (int a = 0; a < count; a++)

@@ -148,7 +148,7 @@ public class BelviriaSaveCharacter
                 BelviriaAttributesBonusData data = equip.data.bonusData[w];
                 if ((int)data.attributes == idIdx)
                 {
-                    if (data.addType == HGC.AdditionalType.Common)
+                    if (data.addType == HGC.AdditionalType.Number)
                     {
                         value += Mathf.CeilToInt(data.value);
                         continue;

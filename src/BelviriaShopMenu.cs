@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Market screen that sells buildings for gold and lets the player buy missing materials with

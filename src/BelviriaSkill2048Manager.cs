@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using DG.Tweening;
 using TMPro;
-using PRIBEVAN;
+using HGC;
 using PathologicalGames;
 
 public class BelviriaSkill2048Manager : MonoBehaviour {
@@ -519,7 +519,7 @@ public class BelviriaSkill2048Manager : MonoBehaviour {
         Skill2048Category skillCategory = skillData.skillCategory;
         BelviriaSavePlayer savPlayer = BelviriaUserData.GetSelectedPlayerData();
 
-        if (skillData.skillType == Skill2048Type.Spawn) {
+        if (skillData.skillType == Skill2048Type.SpawnTile) {
             if (skillData.skillTileType == Skill2048TileType.MultipleTheSmallestTile) {
                 if (_2048Mgr.GetTotalAvailableAffectedSkillTiles() <= 0) {
                     return StartCoroutine(IESkillExecutionError(3));

@@ -8,7 +8,7 @@ using TMPro;
 public class BelviriaTabListHeroInfo : MonoBehaviour {
     public Button button;
     public TextMeshProUGUI tabText;
-    public PRIBEVAN.HeroMenuInfo category;
+    public HGC.HeroMenuInfo category;
     public BelviriaSubMenu subMenu;
 
     //called by BelviriaHeroInfoMenu when its tab is selected

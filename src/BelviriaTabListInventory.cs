@@ -1,6 +1,6 @@
 using UnityEngine;
 using TMPro;
-using PRIBEVAN;
+using HGC;
 using UnityEngine.UI;
 
 /// <summary>
@@ -11,7 +11,7 @@ public class BelviriaTabListInventory : MonoBehaviour
 {
     public Button button;
     public Text tabText;
-    public InventoryTab category;
+    public ItemCategory category;
 
     /// <summary>
     /// Both colors default to white, so the selected and deselected looks match until they are set

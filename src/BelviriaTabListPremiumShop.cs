@@ -1,6 +1,6 @@
 using UnityEngine;
 using TMPro;
-using PRIBEVAN;
+using HGC;
 using UnityEngine.UI;
 
 /// <summary>

@@ -6,7 +6,7 @@ using DG.Tweening;
 
 public class BelviriaTitleScreenController : MonoBehaviour
 {
-    public BelviriaResourceLoader resourceLoader;
+    public BelviriaSPTransition resourceLoader;
     public AudioClip titleScreenBGM;
 
     bool IsEnableTouch = false;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Store that trades an item for gold, diamonds or another item and grants it through the rewards

@@ -204,7 +204,7 @@ public class BelviriaVIPShopMenu : BelviriaMenu {
       if (this.selectedInAppList != null) {
          BelviriaSavePlayer playerData = BelviriaUserData.GetSelectedPlayerData();
          if (selectedInAppList.data.vipType == HGC.VIPType.None) {
-            BelviriaSavePref.Save(selectedInAppList.data.id, 1, 0);
+            BelviriaSavePref.Save(selectedInAppList.data.id, 1);
          }
          else if (selectedInAppList.data.vipType == HGC.VIPType.VIP) {
             playerData.SetVIP(HGC.VIPType.VIP);

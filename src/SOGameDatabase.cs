@@ -1,5 +1,5 @@
 using EasyEditor;
-using PRIBEVAN;
+using HGC;
 using UnityEngine;
 using System.Collections.Generic;
 

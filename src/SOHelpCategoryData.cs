@@ -1,6 +1,6 @@
 using UnityEngine;
 using EasyEditor;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Groups help entries; SOHelpData.category points at one of these.

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using EasyEditor;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// A single help topic, found by string id through SOGameDatabase.GetHelpData.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using EasyEditor;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Lists the sub categories that make up this inventory tab.

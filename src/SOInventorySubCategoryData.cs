@@ -1,6 +1,6 @@
 using UnityEngine;
 using EasyEditor;
-using PRIBEVAN;
+using HGC;
 
 /// <summary>
 /// Referenced both by SOItemData.inventorySubCategory and by category subCategories arrays.

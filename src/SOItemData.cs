@@ -1,5 +1,5 @@
 using UnityEngine;
-using PRIBEVAN;
+using HGC;
 using EasyEditor;
 
 [CreateAssetMenu(menuName = "Custom Assets/Item Asset")]

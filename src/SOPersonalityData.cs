@@ -1,5 +1,5 @@
 using UnityEngine;
-using PRIBEVAN;
+using HGC;
 using EasyEditor;
 
 /// <summary>

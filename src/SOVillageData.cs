@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PRIBEVAN;
+using HGC;
 using EasyEditor;
 
 [CreateAssetMenu(menuName = "Custom Assets/Village Data Asset")]

@@ -1,0 +1,22 @@
+// The start: builds the "Title" scene and reads typed commands (DESIGN.md, "The start and its console").
+using System;
+
+namespace BelviriaHost
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Game.Boot();
+            string line;
+            while (!Game.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                string output = Game.Execute(line);
+                if (!string.IsNullOrEmpty(output))
+                    Console.WriteLine(output);
+            }
+            Game.Shutdown();
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds one achievement definition for a row.
+/// </summary>
+public class BelviriaAchievementCellViewData
+{
+	public SOAchievementData data;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds one seed definition for a row.
+/// </summary>
+public class BelviriaFarmSeedCellViewData
+{
+	public SOFarmSeedData data;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds one friend's profile for a row.
+/// </summary>
+public class BelviriaFriendCellViewData
+{
+	public BelviriaFBUserInfo data;
+}

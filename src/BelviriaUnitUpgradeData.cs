@@ -1,0 +1,7 @@
+/// <summary>
+/// One advancement of a unit (SOUnitData.advancements).
+/// </summary>
+[System.Serializable]
+public class BelviriaUnitUpgradeData
+{
+}
