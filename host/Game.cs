@@ -21,10 +21,15 @@ namespace BelviriaHost
             quit = false;
             EngineLoop.Reset();
             ServerHost.Start();
+            Scenes.Clear();
             EngineLoop.SceneBuilder = Scenes.Build;
             EngineLoop.ResourceProvider = Scenes.Prefab;
+            EngineLoop.PlaceholderProvider = Scenes.Given;
+            // The game database asset, as the Title scene's references load it (its OnEnable sets SOGameDatabase.core).
+            Type db = FindType("SOGameDatabase");
+            if (db != null) Resources.Load("Data/GameDatabase", db);
             SceneManager.LoadScene("Title");
-            EngineLoop.Frame();
+            Frames(2);
         }
 
         /// <summary>Quits as the player's device would (the game's OnApplicationQuit runs), then clears the engine.</summary>

@@ -1,15 +1,17 @@
 // The host's scene and prefab table: what the engine's scene and prefab files would hold (DESIGN.md,
 // "Scenes and prefabs"). Components are named by type so that a scene builds with what the game has.
+// Each scene's part of the table is in its own file (Scene*.cs); this file holds the table's machinery.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
 namespace BelviriaHost
 {
-    public static class Scenes
+    public static partial class Scenes
     {
-        /// <summary>A root object of a scene: its name and the project components it carries.</summary>
+        /// <summary>A root object of a scene: its name and the components it carries.</summary>
         class Obj
         {
             public string name;
@@ -18,77 +20,169 @@ namespace BelviriaHost
             public Obj(string name, bool keep, params string[] components) { this.name = name; this.keep = keep; this.components = components; }
         }
 
-        static readonly Dictionary<string, Obj[]> scenes = new Dictionary<string, Obj[]>
-        {
-            ["Title"] = new[]
-            {
-                new Obj("BelviriaRoot", true, "BelviriaRootController", "HinolanguageMgr", "BelviriaResource",
-                    "BelviriaDialogController", "BelviriaMenuResourcesRef", "BelviriaMenuReferences", "BelviriaMenuEvents",
-                    "BelviriaNotificationBroadcastMgr", "BelviriaAchievementBroadcastMgr", "BelviriaMysqlConnector",
-                    "BelviriaServiceAnalytics", "BelviriaServiceCenter", "BelviriaServiceQuestsAndEvents", "BelviriaServiceSavedGames",
-                    "BelviriaServiceVideoAds", "BelviriaServiceBilling", "BelviriaServiceFB", "BelviriaAutoSavePlayerDataToServer",
-                    "BelviriaSpinWheelTimeSync", "BelviriaNativeBackBtnMgr"),
-                new Obj("SceneCover", true, "BelviriaSceneCover"),
-                new Obj("SPTransition", true, "BelviriaSPTransition"),
-                new Obj("RewardsMenu", true, "BelviriaRewardsMenu"),
-                new Obj("XmlAsset", true, "BelviriaXmlAsset"),
-                new Obj("TitleScreen", false, "BelviriaTitleScreenController"),
-            },
-        };
+        static readonly Dictionary<string, Obj[]> scenes = new Dictionary<string, Obj[]>();
+        /// <summary>"Type.field" -> what the scene or prefab file gives that field (a prefab, an asset, an array, a scene object).</summary>
+        static readonly Dictionary<string, Func<Component, object>> given = new Dictionary<string, Func<Component, object>>();
+        /// <summary>Resources path -> the prefab that Resources.Load finds there.</summary>
+        static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
+        /// <summary>Prefab patterns: a path prefix -> the prefab for the rest of the path.</summary>
+        static readonly Dictionary<string, Func<string, GameObject>> prefabPatterns = new Dictionary<string, Func<string, GameObject>>();
+        static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
 
-        /// <summary>Data references that the scene's objects are given (field name -> Resources path).</summary>
-        static readonly Dictionary<string, string> dataRefs = new Dictionary<string, string>
+        static Scenes()
         {
-            ["BelviriaXmlAsset.gameLevelXML"] = "Levels/GameLevel_Easy",
-            ["BelviriaXmlAsset.gameLevelXML_Medium"] = "Levels/GameLevel_Medium",
-            ["BelviriaXmlAsset.gameLevelXML_Hard"] = "Levels/GameLevel_Hard",
-            ["BelviriaXmlAsset.gameRandomTalkXML"] = "Data/RandomTalk",
-        };
+            AddTitle();
+            AddMenus();
+            AddGameplay();
+            AddMap();
+            AddBattle();
+        }
+
+        /// <summary>Called by Game.Boot: prefabs made before a reset were destroyed with it.</summary>
+        public static void Clear()
+        {
+            made.Clear();
+        }
 
         public static bool Build(string name)
         {
             Obj[] objs;
             if (!scenes.TryGetValue(name, out objs))
                 return false;
-            if (name == "Title")
-                Resources.Load("Data/GameDatabase", Game.FindType("SOGameDatabase") ?? typeof(ScriptableObject));
             EngineLoop.BeginSceneBuild();
             var roots = new List<GameObject>();
             foreach (Obj o in objs)
             {
                 var go = new GameObject(o.name);
                 if (o.keep) UnityEngine.Object.DontDestroyOnLoad(go);
-                foreach (string c in o.components)
-                {
-                    Type t = Game.FindType(c);
-                    if (t != null) go.AddComponent(t);
-                }
+                Add(go, o.components);
                 roots.Add(go);
             }
-            foreach (GameObject go in roots)
-                foreach (Component c in go.GetComponents<Component>())
-                    SetDataRefs(c);
             foreach (GameObject go in roots)
                 EngineLoop.FillPlaceholders(go);
             EngineLoop.EndSceneBuild();
             return true;
         }
 
-        static void SetDataRefs(Component c)
+        static void Add(GameObject go, string[] components)
         {
-            foreach (var kv in dataRefs)
+            foreach (string c in components)
             {
-                string[] parts = kv.Key.Split('.');
-                if (c.GetType().Name != parts[0]) continue;
-                FieldInfo f = c.GetType().GetField(parts[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-                if (f != null) f.SetValue(c, Resources.Load(kv.Value, f.FieldType));
+                Type t = Game.FindType(c);
+                if (t != null && go.GetComponent(t) == null) go.AddComponent(t);
             }
         }
 
-        /// <summary>The prefab table: what Resources.Load gives for a prefab path.</summary>
+        /// <summary>EngineLoop.PlaceholderProvider: the table's answer for an unset field, or null for a blank placeholder.</summary>
+        public static object Given(Component c, FieldInfo f)
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                Func<Component, object> make;
+                if (given.TryGetValue(t.Name + "." + f.Name, out make))
+                    return As(make(c), f.FieldType);
+            }
+            return null;
+        }
+
+        /// <summary>EngineLoop.ResourceProvider: the prefab table.</summary>
         public static UnityEngine.Object Prefab(string path, Type type)
         {
-            return null;
+            Func<GameObject> make;
+            GameObject go = null;
+            if (prefabs.TryGetValue(path, out make))
+                go = Made(path, make);
+            else
+                foreach (var kv in prefabPatterns)
+                    if (path.StartsWith(kv.Key))
+                    {
+                        string rest = path.Substring(kv.Key.Length);
+                        go = Made(path, () => kv.Value(rest));
+                        break;
+                    }
+            return go == null ? null : (UnityEngine.Object)As(go, type);
+        }
+
+        static GameObject Made(string key, Func<GameObject> make)
+        {
+            GameObject go;
+            if (!made.TryGetValue(key, out go) || go == null)
+                made[key] = go = make();
+            return go;
+        }
+
+        /// <summary>The object as the asked type: the GameObject, its transform, or its component.</summary>
+        static object As(object o, Type t)
+        {
+            GameObject go = o as GameObject;
+            if (go == null || t.IsAssignableFrom(typeof(GameObject))) return o;
+            if (t == typeof(Transform)) return go.transform;
+            if (typeof(Component).IsAssignableFrom(t)) return go.GetComponent(t);
+            return o;
+        }
+
+        /// <summary>A prefab asset (not in the scene) with those components; its unset fields get placeholders inside it.</summary>
+        static GameObject MakePrefab(string name, params string[] components)
+        {
+            EngineLoop.BeginSceneBuild();
+            GameObject go = EngineLoop.CreatePrefab(name, components.Select(Game.FindType).Where(t => t != null).ToArray());
+            EngineLoop.EndSceneBuild();
+            return go;
+        }
+
+        /// <summary>A child object inside a prefab (or a scene object) with those components.</summary>
+        static GameObject Child(GameObject parent, string name, params string[] components)
+        {
+            EngineLoop.BeginSceneBuild();
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            Add(go, components);
+            EngineLoop.EndSceneBuild();
+            return go;
+        }
+
+        /// <summary>Fills the prefab's unset fields (after its children are in place).</summary>
+        static GameObject Done(GameObject prefab)
+        {
+            EngineLoop.FillPlaceholders(prefab);
+            return prefab;
+        }
+
+        /// <summary>A cached prefab of one component, for the "given" table.</summary>
+        static Func<Component, object> One(string name, params string[] components)
+        {
+            return c => Made("given:" + name, () => Done(MakePrefab(name, components)));
+        }
+
+        /// <summary>An array of n prefabs made by make(i).</summary>
+        static Func<Component, object> Many(int n, Type element, Func<int, GameObject> make)
+        {
+            return c =>
+            {
+                Array a = Array.CreateInstance(element, n);
+                for (int i = 0; i < n; i++) a.SetValue(As(make(i), element), i);
+                return a;
+            };
+        }
+
+        /// <summary>A scene object for the field, set up as the scene's file has it (e.g. hidden at start).</summary>
+        static Func<Component, object> SceneObj<T>(string name, bool active, Action<T> setup = null) where T : Component
+        {
+            return c =>
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(c.transform, false);
+                T t = go.GetComponent<T>() ?? go.AddComponent<T>();
+                if (setup != null) setup(t);
+                go.SetActive(active);
+                return t;
+            };
+        }
+
+        /// <summary>A data file of src/Resources, for a data reference.</summary>
+        static Func<Component, object> Data<T>(string path) where T : UnityEngine.Object
+        {
+            return c => Resources.Load<T>(path);
         }
     }
 }

@@ -29,6 +29,7 @@ public class BelviriaMenuResourcesRef : MonoBehaviour
 		Canvas_MenuOptions,
 		Canvas_MenuPlayerProfile,
 		Canvas_MenuPremiumShop,
+		Canvas_MenuRebirth,
 		Canvas_MenuShop,
 		Canvas_MenuTradeStore,
 		Canvas_MenuUnitSpawningScene,

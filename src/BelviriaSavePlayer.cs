@@ -843,8 +843,8 @@ public class BelviriaSavePlayer
 									  encryptedDate + "," +
 									  Mathf.RoundToInt(this.buildingSaveData[a].upgradeElapsed) + "," +
 									  upgradeEncryptedDate + "," +
-									  ((this.buildingSaveData[a].IsUpgrading) ? 1 : 2) + "," +
-									  ((this.buildingSaveData[a].IsNewBuilding) ? 1 : 2);
+									  ((this.buildingSaveData[a].IsUpgrading) ? 2 : 1) + "," +
+									  ((this.buildingSaveData[a].IsNewBuilding) ? 2 : 1);
 			}
 
 			int arrayCount = stringArray.Length;
@@ -1582,8 +1582,6 @@ public class BelviriaSavePlayer
 						buildingData.encryptedDate = saveDataSplits[8];
 						buildingData.upgradeElapsed = float.Parse(saveDataSplits[9]);
 						buildingData.upgradeEncryptedDate = saveDataSplits[10];
-						// The building writer stores 1 when IsUpgrading or IsNewBuilding is true
-						// and 2 when false, while this reader takes 2 as true.
 						buildingData.IsUpgrading = (int.Parse(saveDataSplits[11]) == 2) ? true : false;
 						buildingData.IsNewBuilding = (int.Parse(saveDataSplits[12]) == 2) ? true : false;
 						this.buildingSaveData.Add(buildingData);
@@ -4359,8 +4357,8 @@ public class BelviriaSavePlayer
 									  encryptedDate + "," +
 									  Mathf.RoundToInt(this.buildingSaveData[a].upgradeElapsed) + "," +
 									  upgradeEncryptedDate + "," +
-									  ((this.buildingSaveData[a].IsUpgrading) ? 1 : 2) + "," +
-									  ((this.buildingSaveData[a].IsNewBuilding) ? 1 : 2);
+									  ((this.buildingSaveData[a].IsUpgrading) ? 2 : 1) + "," +
+									  ((this.buildingSaveData[a].IsNewBuilding) ? 2 : 1);
 			}
 
 
@@ -5576,7 +5574,7 @@ public class BelviriaSavePlayer
 		DateTime time = System.DateTime.Now;
 		float totalSeconds = (float)time.Subtract(loginTime).TotalSeconds;
 		this.totalPlayTime += totalSeconds;
-		BelviriaSavePref.Save("totalPlayTime", this.totalPlayTime, true);
+		BelviriaSavePref.Save("totalPlayTime", (int)this.totalPlayTime);
 
 		this.loginTime = System.DateTime.Now;
 	}

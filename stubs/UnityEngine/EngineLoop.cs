@@ -515,12 +515,22 @@ namespace UnityEngine
         /// <summary>Unity's loading rule without placeholders: no null strings, arrays, lists or [Serializable] objects.</summary>
         internal static void FillEmpty(object target) { FillFields(target, null, 0, false); }
 
+        /// <summary>Set by the host: what an unset serialized field of a component is given instead of a blank
+        /// placeholder (the prefab or the array that the scene's file would hold), or null for a blank.</summary>
+        public static Func<Component, FieldInfo, object> PlaceholderProvider;
+
         static void FillFields(object target, GameObject owner, int depth, bool placeholders)
         {
             if (depth > MaxPlaceholderDepth) return;
             foreach (FieldInfo f in SerializedFields(target.GetType()).ToList())
             {
                 object v = f.GetValue(target);
+                if (placeholders && PlaceholderProvider != null && target is Component tc
+                    && (v == null || (v is Array a && a.Length == 0)))
+                {
+                    object given = PlaceholderProvider(tc, f);
+                    if (given != null) { f.SetValue(target, given); continue; }
+                }
                 object n = Fill(v, f.FieldType, f.Name, owner, depth, placeholders);
                 if (!ReferenceEquals(n, v) || (f.FieldType.IsValueType && IsSerializableClass(f.FieldType))) f.SetValue(target, n);
             }

@@ -41,6 +41,15 @@ namespace UnityEngine
         // ---- Instantiate ----
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
+        /// <summary>A clone placed under the parent, keeping its local position.</summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            T clone = Instantiate(original);
+            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
+            if (t != null) t.SetParent(parent, false);
+            return clone;
+        }
+
         /// <summary>A root clone of the object's hierarchy (or of an asset's fields); Awake/OnEnable of the clones run.</summary>
         public static Object Instantiate(Object original)
         {

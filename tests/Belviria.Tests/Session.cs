@@ -1,6 +1,7 @@
 // Test helper: a fresh start of the game in its own save folder, driven by the host's typed commands.
 using System;
 using System.IO;
+using System.Reflection;
 using BelviriaHost;
 using Xunit;
 
@@ -18,6 +19,7 @@ namespace Belviria.Tests
             Directory.CreateDirectory(DataPath);
             Environment.SetEnvironmentVariable("BELVIRIA_DATA_PATH", DataPath);
             Environment.SetEnvironmentVariable("BELVIRIA_SEED", "1");
+            ResetGameStatics();
             Game.Boot();
         }
 
@@ -31,6 +33,23 @@ namespace Belviria.Tests
                 if (!string.IsNullOrEmpty(o)) output += o + "\n";
             }
             return output;
+        }
+
+        /// <summary>A new process would start with the game's static state fresh: so does each session.</summary>
+        static void ResetGameStatics()
+        {
+            foreach (Type t in typeof(BelviriaSavePlayer).Assembly.GetTypes())
+            {
+                if (t.ContainsGenericParameters) continue;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+            }
+        }
+
+        public T Find<T>() where T : UnityEngine.Component
+        {
+            return (T)Game.Find(typeof(T).Name);
         }
 
         public void Dispose()

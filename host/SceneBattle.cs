@@ -1,0 +1,12 @@
+// The host's table: the Battle part.
+using UnityEngine;
+
+namespace BelviriaHost
+{
+    public static partial class Scenes
+    {
+        static void AddBattle()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// The host's table: the Gameplay part.
+using UnityEngine;
+
+namespace BelviriaHost
+{
+    public static partial class Scenes
+    {
+        static void AddGameplay()
+        {
+        }
+    }
+}
