@@ -1,4 +1,6 @@
-// The host's table: the Gameplay part.
+// The host's table: the Gameplay part (the village, notes/scene-gameplay.md): its scene, the building prefabs
+// (Resources "Buildings/<id>_<level>") and the villagers on the Title root (BelviriaResource.villagers).
+using System.Linq;
 using UnityEngine;
 
 namespace BelviriaHost
@@ -7,6 +9,109 @@ namespace BelviriaHost
     {
         static void AddGameplay()
         {
+            scenes["Gameplay"] = new[]
+            {
+                new Obj("MainController", false, "BelviriaMainController"),
+                new Obj("IsometricMgr", false, "BelviriaIsometricMgr"),
+                new Obj("IsometricSelector", false, "BelviriaIsometricSelector"),
+                new Obj("PathFinder", false, "BelviriaMapGrid", "BelviriaPathfinding", "BelviriaPathRequestMgr"),
+                new Obj("UnitPatrolRequestMgr", false, "BelviriaUnitPatrolRequestMgr"),
+                new Obj("GameResource", false, "BelviriaGameResource"),
+                new Obj("EnergyTimeSync", false, "BelviriaEnergyTimeSync", "BelviriaTimeSync"),
+                new Obj("NotifDailyReward", false, "BelviriaNotifSignDailyReward"),
+                new Obj("NotifMailbox", false, "BelviriaNotifSignMailbox"),
+                new Obj("NotifAchievement", false, "BelviriaNotifSignAchievement"),
+                new Obj("GameCamera", false, "Camera"),
+                new Obj("FixedCamera", false, "Camera"),
+                new Obj("UI", false, "BelviriaSubOptions", "BelviriaEditorInfoSelection"),
+            };
+
+            // The cameras look at the map's middle (20x20 tiles of 0.5: iso centre (0, 5)).
+            given["BelviriaMainController.gameCamera"] = c =>
+            {
+                // the camera's panning bounds (x, y = min; width, height = max of its position)
+                var main = (BelviriaMainController)c;
+                main.minCameraBoundary = main.maxCameraBoundary = new Rect(-5, 0, 5, 10);
+                return SetUpCamera("GameCamera", true);
+            };
+            given["BelviriaMainController.fixedCamera"] = c => SetUpCamera("FixedCamera", false);
+            given["BelviriaMainController.blackMarketToolTip"] = c => Tooltip(c, "blackMarketBtn", "blackmarket");
+            given["BelviriaMainController.craftToolTip"] = c => Tooltip(c, "craftBtn", "equipment");
+            given["BelviriaMainController.tradeToolTip"] = c => Tooltip(c, "tradeBtn", "general_store");
+            given["BelviriaMainController.dailyRewardsBtn"] = c => ((Component)SceneObj<BelviriaButtonUnlockTooltip>("dailyRewardsBtn", true,
+                t => { t.unlockAtLevel = 3; EngineLoop.FillPlaceholders(t.gameObject); })(c)).transform;
+            given["BelviriaMainController.animationUIs"] = Many(2, typeof(BelviriaObjectUIShowAndHide), i => new GameObject("animationUI" + i, typeof(RectTransform), typeof(BelviriaObjectUIShowAndHide)));
+            given["BelviriaMainController.mainTopPanelUI"] = c => new GameObject("mainTopPanelUI", typeof(RectTransform), typeof(BelviriaObjectUIShowAndHide));
+            given["BelviriaMainController.editorBuildingInfoSelection"] = SceneObj<BelviriaEditorInfoSelection>("editorInfoSelection", false, t => EngineLoop.FillPlaceholders(t.gameObject));
+            given["BelviriaIsometricMgr.mapGrids"] = c => ((Transform)SceneObj<Transform>("mapGrids", false)(c)).gameObject;
+            given["BelviriaEnergyTimeSync.timeSync"] = c => c.GetComponent<BelviriaTimeSync>();
+            given["BelviriaGameResource.xpItem"] = Data<SOItemData>("Data/Item/potion_exp");
+            given["BelviriaGameResource.buildingEditorInfo"] = One("BuildingEditorInfo", "BelviriaBuildingEditorInfo");
+            given["BelviriaGameResource.buildingUpgradeInfo"] = One("BuildingUpgradeInfo", "BelviriaBuildingUpgradeInfo");
+            given["BelviriaGameResource.buildingPayoutInfo"] = One("BuildingPayoutInfo", "BelviriaBuildingPayoutInfo");
+            given["BelviriaGameResource.bubbleDialog"] = One("BubbleDialog", "BelviriaBubbleDialog");
+            given["BelviriaResource.placeBuildingEffect"] = One("PlaceBuildingEffect", "ParticleSystem");
+
+            // The shop's tabs, indexed by ShopSubCategory.
+            given["BelviriaShopMenu.allTabs"] = c =>
+            {
+                var tabs = (BelviriaTabListShop[])Kids(3, "BelviriaTabListShop")(c);
+                for (int i = 0; i < tabs.Length; i++) tabs[i].shopSubCategory = (HGC.ShopSubCategory)i;
+                return tabs;
+            };
+
+            // The upgrade menu's rows are instantiated from prefabs of their own.
+            given["BelviriaUpgradeBuildingMenu.reqItemGO"] = One("UpgradeReqItem", "RectTransform", "BelviriaBuildingUpgradeReqItem");
+            given["BelviriaUpgradeBuildingMenu.dropItemGO"] = One("UpgradeDropItem", "RectTransform", "BelviriaBuildingUpgradeDropItem");
+
+            // One villager prefab per unit, by SOUnitData.dataIndex: root BelviriaUnit, its skeleton on child "Skeleton".
+            given["BelviriaResource.villagers"] = c =>
+            {
+                int n = SOGameDatabase.core.allUnitData.Max(u => u.dataIndex) + 1;
+                return Enumerable.Range(0, n).Select(i => Made("villager:" + i, () =>
+                {
+                    GameObject unit = MakePrefab("Villager" + i, "BelviriaUnit");
+                    unit.GetComponent<BelviriaUnit>().animator = Child(unit, "Skeleton", "BelviriaUnitAnimator").GetComponent<BelviriaUnitAnimator>();
+                    return Done(unit);
+                })).ToArray();
+            };
+
+            // Buildings/<id>_<level>: the building (a farm's is BelviriaBuildingFarm) with its tapped child "Renderer".
+            prefabPatterns["Buildings/"] = rest =>
+            {
+                string id = rest.Substring(0, rest.LastIndexOf('_'));
+                GameObject go = MakePrefab(rest, id.StartsWith("farm") ? "BelviriaBuildingFarm" : "BelviriaBuilding", "BelviriaTimeSync", "BelviriaObjectToUISpawner");
+                GameObject r = Child(go, "Renderer", "SpriteRenderer", "BoxCollider2D", "BelviriaTimeSync");
+                r.tag = "Object";
+                var b = go.GetComponent<BelviriaBuilding>();
+                b.renderer = r.transform;
+                b.collider = r.GetComponent<BoxCollider2D>();
+                b.timeSync = go.GetComponent<BelviriaTimeSync>();
+                b.upgradeTimeSync = r.GetComponent<BelviriaTimeSync>();
+                b.additionalRenderers = new Transform[0];
+                return Done(go);
+            };
+        }
+
+        static Camera SetUpCamera(string name, bool main)
+        {
+            var cam = GameObject.Find(name).GetComponent<Camera>();
+            if (main) cam.gameObject.tag = "MainCamera";
+            cam.orthographicSize = 3f;
+            cam.transform.position = new Vector3(0, 5, -500);
+            return cam;
+        }
+
+        static BelviriaButtonUnlockTooltip Tooltip(Component c, string name, string buildingID)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(c.transform, false);
+            var t = go.AddComponent<BelviriaButtonUnlockTooltip>();
+            t.unlockWithPlayerLevel = false;
+            t.unlockWithPlacedBuilding = true;
+            t.buildingID = buildingID;
+            EngineLoop.FillPlaceholders(go);
+            return t;
         }
     }
 }

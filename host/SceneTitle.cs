@@ -30,8 +30,6 @@ namespace BelviriaHost
             given["BelviriaXmlAsset.gameLevelXML_Hard"] = Data<TextAsset>("Levels/GameLevel_Hard");
             given["BelviriaXmlAsset.gameRandomTalkXML"] = Data<TextAsset>("Data/RandomTalk");
             given["BelviriaTitleScreenController.buttonCG"] = SceneObj<CanvasGroup>("buttons", false, cg => cg.alpha = 0);
-            given["BelviriaDialogController.dialogPrefab"] = One("Dialog", "BelviriaDialog");
-            given["BelviriaRewardsMenu.rewardItemRoot"] = One("RewardItem", "BelviriaRewardItem");
         }
     }
 }

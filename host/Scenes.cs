@@ -33,6 +33,9 @@ namespace BelviriaHost
         {
             AddTitle();
             AddMenus();
+            AddOptions();
+            AddHeroes();
+            AddShops();
             AddGameplay();
             AddMap();
             AddBattle();

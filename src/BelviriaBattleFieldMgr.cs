@@ -112,7 +112,7 @@ public class BelviriaBattleFieldMgr : MonoBehaviour {
 			Transform obj = battlePool.Spawn(BelviriaTileResource.core.obstacleGO[(int)_2048Mgr.currentLevelData.goalData.obstacleType].transform);
 			gameStartInfo.SetMissionObject(obj, _2048Mgr.GoalObjectivePointRemaining, _2048Mgr.currentLevelData.goalData.goalType, _2048Mgr.currentLevelData.goalData.obstacleType);
 		} else {
-			if(_2048Mgr.currentLevelData.goalData.goalType == GoalType.MergeTiles || _2048Mgr.currentLevelData.goalData.goalType == GoalType.CollectDiamonds) {
+			if(_2048Mgr.currentLevelData.goalData.goalType == GoalType.Score2048 || _2048Mgr.currentLevelData.goalData.goalType == GoalType.CollectDiamonds) {
 				Belviria2048Tile tile = _2048Mgr.GetTile(_2048Mgr.currentLevelData.goalData.tileValue, (int)_2048Mgr.currentLevelData.goalData.goalType);
 				tile.TileValue = _2048Mgr.currentLevelData.goalData.tileValue;
 				gameStartInfo.SetMissionObject(tile.transform, _2048Mgr.GoalObjectivePointRemaining, _2048Mgr.currentLevelData.goalData.goalType, LevelObstacle.None);

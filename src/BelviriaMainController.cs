@@ -2175,6 +2175,7 @@ public class BelviriaMainController : MonoBehaviour
 					else
 					{
 						currentDraggedBuilding.SetLevel(1);
+						currentDraggedBuilding.IsNewbuilding = false;
 						data = savePlayerData.AddNewBuilding(currentDraggedBuilding, buildingInfo.restockTime, 0, false, true);
 					}
 

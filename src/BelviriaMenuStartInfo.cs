@@ -200,9 +200,9 @@ public class BelviriaMenuStartInfo : BelviriaCustomDialog
 		currentMissionObject.DOScale(new Vector3(0.8f, 0.8f, 0.8f), 0.3f);
 		
 		// Prepare the description
-		if(goalType == HGC.GoalType.MergeTiles)
+		if(goalType == HGC.GoalType.Score2048)
 		{
-		    // MergeTiles and GatherResource read TileValue, so the object passed in must carry a
+		    // Score2048 and GatherResource read TileValue, so the object passed in must carry a
 		    // Belviria2048Tile; a goal type not listed here leaves the previous description in
 		    // place.
 		    missionDescription.text = "Collect " + _obj.GetComponent<Belviria2048Tile>().TileValue + "-Tile " + count + " time(s)";

@@ -893,8 +893,8 @@ public class BelviriaSavePlayer
 			{
 				//Chapter Info
 				string chapterLabel = "chapter" + BelviriaGameData.allWorldData[a].chapterData[b].chapterID;
-				int chapterLocked = (!worldSaveData[a].locked) ? 1 : 2;
-				int chapterFinished = (!worldSaveData[a].finished) ? 1 : 2;
+				int chapterLocked = (!worldSaveData[a].chapterSaveData[b].locked) ? 1 : 2;
+				int chapterFinished = (!worldSaveData[a].chapterSaveData[b].finished) ? 1 : 2;
 				string chapterInfo = chapterLocked + string.Empty + chapterFinished;
 				int chapterInfoResult = int.Parse(chapterInfo);
 
@@ -1073,8 +1073,8 @@ public class BelviriaSavePlayer
 			{
 				//Chapter Info
 				string chapterLabel = "chapter" + BelviriaGameData.allWorldData[a].chapterData[b].chapterID;
-				int chapterLocked = (!worldSaveData[a].locked) ? 1 : 2;
-				int chapterFinished = (!worldSaveData[a].finished) ? 1 : 2;
+				int chapterLocked = (!worldSaveData[a].chapterSaveData[b].locked) ? 1 : 2;
+				int chapterFinished = (!worldSaveData[a].chapterSaveData[b].finished) ? 1 : 2;
 				string chapterInfo = chapterLocked + string.Empty + chapterFinished;
 				int chapterInfoResult = int.Parse(chapterInfo);
 				byteData.Serialize(chapterInfoResult);
@@ -3376,8 +3376,8 @@ public class BelviriaSavePlayer
 			{
 				//Chapter Info
 				string chapterLabel = "chapter" + BelviriaGameData.allWorldData[a].chapterData[b].chapterID;
-				int chapterLocked = (!worldSaveData[a].locked) ? 1 : 2;
-				int chapterFinished = (!worldSaveData[a].finished) ? 1 : 2;
+				int chapterLocked = (!worldSaveData[a].chapterSaveData[b].locked) ? 1 : 2;
+				int chapterFinished = (!worldSaveData[a].chapterSaveData[b].finished) ? 1 : 2;
 				string chapterInfo = chapterLocked + string.Empty + chapterFinished;
 				int chapterInfoResult = int.Parse(chapterInfo);
 				BelviriaSavePref.Save(chapterLabel, chapterInfoResult);

@@ -67,6 +67,9 @@ public class BelviriaServiceSavedGames : MonoBehaviour
 			BelviriaSavePlayer savPlayer = BelviriaUserData.GetSelectedPlayerData();
 			savPlayer.LoadPlayerData(result.Snapshot.bytes);
 			savPlayer.SavePlayerData();
+			// SavePlayerData does not write the spin wheel and video ad data.
+			savPlayer.SaveSpinWheelData();
+			savPlayer.SaveAllAdvancedRewardedVideoAdsData();
 
 			BelviriaRootController.instance.LoadScene("Gameplay", 2f, false, true, true, false);
 		} else {

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using BelviriaHost;
 using Xunit;
 
@@ -43,8 +44,20 @@ namespace Belviria.Tests
                 if (t.ContainsGenericParameters) continue;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+                if (t.TypeInitializer != null) RunInitializer(t.TypeInitializer);
             }
+        }
+
+        /// <summary>Runs a static initializer again (reflection's Invoke does not re-run it): a call through its pointer.</summary>
+        static void RunInitializer(ConstructorInfo cctor)
+        {
+            var dm = new DynamicMethod("cctor", typeof(void), Type.EmptyTypes, typeof(Session).Module, true);
+            ILGenerator il = dm.GetILGenerator();
+            il.Emit(OpCodes.Ldc_I8, (long)cctor.MethodHandle.GetFunctionPointer());
+            il.Emit(OpCodes.Conv_I);
+            il.EmitCalli(OpCodes.Calli, CallingConventions.Standard, typeof(void), Type.EmptyTypes, null);
+            il.Emit(OpCodes.Ret);
+            dm.Invoke(null, null);
         }
 
         public T Find<T>() where T : UnityEngine.Component

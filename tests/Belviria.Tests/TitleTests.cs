@@ -34,6 +34,7 @@ namespace Belviria.Tests
                 Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
                 Assert.Null(Object.FindObjectOfType<BelviriaTitleScreenController>());
                 Assert.NotNull(BelviriaRootController.instance);
+                Assert.True(s.Find<BelviriaMainController>().isActiveAndEnabled);
             }
         }
     }

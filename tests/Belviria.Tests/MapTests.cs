@@ -1,0 +1,198 @@
+// The world map (issue 10): choosing levels, starting them with energy, back to the village, coming back from a won
+// battle, and the custom level from the server.
+using System;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Belviria.Tests
+{
+    public class MapTests
+    {
+        const string ToMap = "call BelviriaTitleScreenController RegulerLogin\nwait 3\ncall BelviriaMainController OnAdventureButtonTriggered\nwait 3";
+
+        static BelviriaMapLevelList Level(string name)
+        {
+            return GameObject.Find(name).GetComponent<BelviriaMapLevelList>();
+        }
+
+        [Fact]
+        public void J40_TheMapShowsTheSavedLocksAndAnUnlockedLevelOpensItsGoal()
+        {
+            using (var s = new Session())
+            {
+                s.Run(ToMap);
+                Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
+                var map = s.Find<BelviriaMapLevelSelectionController>();
+                Assert.Equal(new[] { "1", "2" }, map.mapList.Select(m => m.chapterData.chapterID));
+                Assert.True(Level("Level1-1").coreBtn.interactable);
+                Assert.False(Level("Level1-2").coreBtn.interactable);
+                Assert.True(Level("Level1-2").lockTF.gameObject.activeSelf);
+
+                s.Run("call BelviriaMapLevelSelectionController OnChangeMediumDifficulty");
+                Assert.Equal(new[] { "1001", "1002" }, map.mapList.Select(m => m.chapterData.chapterID));
+                Assert.Equal(!BelviriaUserData.GetSelectedPlayerData().GetLevelSaveData(HGC.LevelDifficulty.MEDIUM, "1001", "1").locked,
+                    Level("Level1-1").coreBtn.interactable);
+
+                s.Run("call BelviriaMapLevelSelectionController OnChangeEasyDifficulty\n" +
+                      "call BelviriaMapChapterSelectionController SelectChapter ChapterList1\n" +
+                      "call BelviriaMapLevelSelectionController SelectLevel Level1-1");
+                Assert.Equal("1", BelviriaUserData.GetSelectedPlayerData().curSelectedChapter);
+                Assert.Equal("1", BelviriaGameData.currentSelectedChapterData.chapterID);
+                Assert.Equal("1", BelviriaGameData.currentSelectedLevelData.levelID);
+                Assert.True(map.mapSelectMenu.gameObject.activeSelf);
+                Assert.Equal("Collect 32-Tile 1 time(s)", map.mapSelectMenu.missionDescriptionText.text);
+                Assert.Equal("30", map.mapSelectMenu.moveText.text);
+            }
+        }
+
+        [Fact]
+        public void J41_StartingALevelSpendsOneSavedEnergyAndLoadsTheBattle()
+        {
+            string path;
+            using (var s = new Session())
+            {
+                path = s.DataPath;
+                s.Run(ToMap + "\ncall BelviriaMapLevelSelectionController SelectLevel Level1-1\ncall BelviriaMapLevelSelectMenu OnPlayTriggered");
+                Assert.Equal(4, (int)BelviriaUserData.GetSelectedPlayerData().energy);
+                s.Run("wait 8");
+                Assert.Equal("BattleField2048", SceneManager.GetActiveScene().name);
+                Assert.Equal("1", BelviriaGameData.currentSelectedChapterData.chapterID);
+                Assert.Equal("1", BelviriaGameData.currentSelectedLevelData.levelID);
+            }
+            using (var s = new Session(path))
+            {
+                s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 3");
+                Assert.Equal(4, (int)BelviriaUserData.GetSelectedPlayerData().energy);
+            }
+        }
+
+        [Fact]
+        public void J41_WithNoEnergyTheMenuOffersAnAdThatGivesTwo()
+        {
+            using (var s = new Session())
+            {
+                s.Run(ToMap + string.Concat(Enumerable.Repeat("\ncall BelviriaMapLevelSelectionController UseEnergy", 5)) +
+                      "\ncall BelviriaMapLevelSelectionController SelectLevel Level1-1\ncall BelviriaMapLevelSelectMenu OnPlayTriggered\nwait 5");
+                var map = s.Find<BelviriaMapLevelSelectionController>();
+                Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
+                Assert.Equal(0, (int)BelviriaUserData.GetSelectedPlayerData().energy);
+                Assert.True(map.energyMenu.gameObject.activeSelf);
+                Assert.True(map.energyMenu.twoButton.activeSelf);
+
+                s.Run("call BelviriaMapLevelSelectionController GetEnergyAction\nwait 1");
+                Assert.False(map.energyMenu.gameObject.activeSelf);
+                Assert.Equal(2, (int)BelviriaUserData.GetSelectedPlayerData().energy);
+            }
+        }
+
+        [Fact]
+        public void J42_BackToVillageLoadsTheVillageAsSaved()
+        {
+            using (var s = new Session())
+            {
+                s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 3");
+                int buildings = UnityEngine.Object.FindObjectsOfType<BelviriaBuilding>().Length;
+                s.Run("call BelviriaMainController OnAdventureButtonTriggered\nwait 3\ncall BelviriaMapLevelSelectionController BackToVillage");
+                Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
+                s.Run("call BelviriaDialog CallLeftCallback\nwait 4");
+                Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+                Assert.NotNull(s.Find<BelviriaMainController>());
+                Assert.Equal(buildings, UnityEngine.Object.FindObjectsOfType<BelviriaBuilding>().Length);
+            }
+        }
+
+        [Fact]
+        public void AWonBattleAddsItsExperienceLevelsUpWithTheRewardAndWalksOn()
+        {
+            using (var s = new Session())
+            {
+                s.Run(ToMap + "\ncall BelviriaMapLevelSelectionController SelectLevel Level1-1\ncall BelviriaMapLevelSelectMenu OnPlayTriggered\nwait 12");
+                var board = s.Find<Belviria2048Manager>();
+                string[] moves = { "Down", "Left", "Down", "Right" };
+                for (int i = 0; i < 80 && board.IsGamePlaying; i++)
+                    s.Run("call Belviria2048Manager Move " + moves[i % 4] + "\nwait 0.5");
+                var over = s.Find<BelviriaMenuGameOver>();
+                for (int i = 0; i < 60 && !over.nextBtn.gameObject.activeSelf; i++) s.Run("wait 1");
+                BelviriaSavePlayer player = BelviriaUserData.GetSelectedPlayerData();
+                Assert.Equal(1, (int)player.level);
+                Assert.Equal(0, (int)player.exp);
+                // the level's first clear with three stars: as much as level 2 needs
+                Assert.Equal(BelviriaGameData.GetEXPToLevelPlayer(2), BelviriaGameData.lastGameObtainedXP);
+                int golds = (int)player.golds;
+
+                // back on the map, the tutorial shown there is closed before the hero has walked on
+                s.Run("call BelviriaMenuGameOver OnNextTriggered\nwait 3\ncall BelviriaMenuEvents HideTutorialButtonTriggered\nwait 9");
+                Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
+                Assert.Equal(2, (int)player.level);
+                Assert.Equal(0, (int)player.exp);
+                Assert.Equal("2", player.lastProgressLevel);
+                Assert.True(Level("Level1-2").coreBtn.interactable);
+                Assert.True(BelviriaMenuResourcesRef.core.IsMenuActive(BelviriaMenuResourcesRef.MenuName.Canvas_LevelUpDialog));
+                int reward = SOGameDatabase.core.villageData.GetVillageUpgradeData(2).upgradeRewards
+                    .Where(r => r.item.id == "gold").Sum(r => r.quantity);
+                Assert.True(reward > 0);
+                Assert.Equal(golds + reward, (int)player.golds);
+                // the hero stands at the next level, whose menu is open
+                Assert.True(s.Find<BelviriaMapLevelSelectionController>().mapSelectMenu.gameObject.activeSelf);
+                Assert.Equal("2", BelviriaGameData.currentSelectedLevelData.levelID);
+            }
+        }
+
+        /// <summary>From the title to the map with the scene's custom level box ticked, until its fetch has ended.</summary>
+        static BelviriaMapLevelSelectionController ToCustomLevelMap(Session s)
+        {
+            s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 3");
+            BelviriaGameData.allWorldData[(int)HGC.LevelDifficulty.EASY].worldName = "built in";
+            s.Run("call BelviriaMainController OnAdventureButtonTriggered\nwait 2");
+            Assert.Contains("Fetching Custom Level from Server...", s.Run("show"));
+            // the reply comes in real time, while frames run game time far faster
+            for (int i = 0; i < 100 && s.Run("show").Contains("Fetching Custom Level"); i++)
+            {
+                Thread.Sleep(50);
+                s.Run("wait 0.1");
+            }
+            return s.Find<BelviriaMapLevelSelectionController>();
+        }
+
+        [Fact]
+        public void TheCustomLevelIsTheServersLevelXml()
+        {
+            Environment.SetEnvironmentVariable("BELVIRIA_CUSTOM_LEVEL", "1");
+            try
+            {
+                using (var s = new Session())
+                {
+                    var map = ToCustomLevelMap(s);
+                    Assert.Equal("Easy", BelviriaGameData.GetWorldData(HGC.LevelDifficulty.EASY).worldName);
+                    Assert.Equal(new[] { "1", "2" }, map.mapList.Select(m => m.chapterData.chapterID));
+                }
+            }
+            finally { Environment.SetEnvironmentVariable("BELVIRIA_CUSTOM_LEVEL", null); }
+        }
+
+        [Fact]
+        public void ACustomLevelThatCannotBeFetchedLeavesTheBuiltInLevels()
+        {
+            string hostMap = Environment.GetEnvironmentVariable("BELVIRIA_HOST_MAP");
+            Environment.SetEnvironmentVariable("BELVIRIA_CUSTOM_LEVEL", "1");
+            Environment.SetEnvironmentVariable("BELVIRIA_HOST_MAP", "203.0.113.10=127.0.0.1:9");
+            try
+            {
+                using (var s = new Session())
+                {
+                    var map = ToCustomLevelMap(s);
+                    Assert.Equal("built in", BelviriaGameData.GetWorldData(HGC.LevelDifficulty.EASY).worldName);
+                    Assert.All(map.mapList, m => Assert.True(string.IsNullOrEmpty(m.chapterData.chapterID)));
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BELVIRIA_CUSTOM_LEVEL", null);
+                Environment.SetEnvironmentVariable("BELVIRIA_HOST_MAP", hostMap);
+            }
+        }
+    }
+}

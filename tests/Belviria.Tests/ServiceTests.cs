@@ -1,0 +1,151 @@
+// The game's server and the cloud save (issue 5), from the start.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using BelviriaHost;
+using UnityEngine;
+using Xunit;
+
+namespace Belviria.Tests
+{
+    public class ServiceTests
+    {
+        /// <summary>Runs frames in real time (about 1.7 s of game time a second) until done or the time is up: replies come over HTTP.</summary>
+        static bool Pump(Func<bool> done, double seconds = 5)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!done() && sw.Elapsed.TotalSeconds < seconds)
+            {
+                EngineLoop.Frame();
+                Thread.Sleep(20);
+            }
+            return done();
+        }
+
+        static string Attr(BelviriaXML reply, string name)
+        {
+            return new BelviriaXMLNode(reply.SelectNodes("Data")[0]).GetAttributes(name);
+        }
+
+        [Fact]
+        public void OnlyAPlayerOfLevelTenOrMorePostsTheSharedDataOncePerCooldownAndReadsItBack()
+        {
+            using (var s = new Session())
+            {
+                BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
+                int posts = 0;
+                BelviriaMysqlConnector.core.OnPostPlayerSharedDataFinish += reply => posts++;
+                // A player under level 10 posts nothing.
+                p.level = 9;
+                s.Run("call BelviriaAutoSavePlayerDataToServer AutoSavePlayerDataToServer\nwait 2");
+                Assert.False(Pump(() => posts > 0, 1));
+
+                // After that call's cooldown, a player of level 12 does.
+                s.Run("wait 16");
+                p.level = 12;
+                p.golds = 321f;
+                s.Run("call BelviriaAutoSavePlayerDataToServer AutoSavePlayerDataToServer");
+                Assert.True(Pump(() => posts == 1));
+
+                // Within the 15 s cooldown a second call is dropped.
+                p.golds = 999f;
+                s.Run("call BelviriaAutoSavePlayerDataToServer AutoSavePlayerDataToServer\nwait 2");
+                Assert.False(Pump(() => posts > 1, 1));
+
+                BelviriaXML got = null;
+                BelviriaMysqlConnector.core.OnGetPlayerSharedDataFinish += reply => got = reply;
+                p.GetSharedDataFromServer("", "");
+                Assert.True(Pump(() => got != null));
+                Assert.Equal(new[] { "0", "1", "12", "321", "alice" },
+                    new[] { Attr(got, "error"), Attr(got, "isValid"), Attr(got, "level"), Attr(got, "golds"), Attr(got, "used_character") });
+            }
+        }
+
+        [Fact]
+        public void LoadingTheCloudSnapshotRestoresGoldDiamondsAndLevelIntoAChangedSave()
+        {
+            using (var s = new Session())
+            {
+                BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
+                p.golds = 777f;
+                p.diamonds = 33f;
+                p.level = 4;
+                p.SaveSpinWheelData(500f);
+                p.SaveAdvancedRewardedVideoAdsData("ad1", 100f, 3, false, true);
+                s.Run("call BelviriaServiceSavedGames AutoSavePlayerData");
+                Assert.True(File.Exists(Path.Combine(s.DataPath, "SavedGames", "AutoSave.snapshot")));
+
+                p.golds = 5f;
+                p.diamonds = 1f;
+                p.level = 2;
+                p.SaveSpinWheelData(0f);
+                p.SaveAdvancedRewardedVideoAdsData("ad1", 0f, 7, true, false);
+                p.SavePlayerData();
+                s.Run("call BelviriaServiceSavedGames LoadAutoSaveGames\nwait 1");
+
+                BelviriaSavePlayer loaded = BelviriaUserData.GetSelectedPlayerData();
+                Assert.Equal(new[] { 777f, 33f, 4f }, new[] { (float)loaded.golds, (float)loaded.diamonds, (float)(int)loaded.level });
+                // ...and written to the local save.
+                Assert.Equal(new[] { 777f, 33f, 4f }, new[] { BelviriaSavePref.LoadFloat("golds"), BelviriaSavePref.LoadFloat("diamonds"), (float)BelviriaSavePref.LoadInt("level") });
+                Assert.Equal(500, BelviriaSavePref.LoadInt("spinWheelRechargeElapsed"));
+                Assert.StartsWith("ad1,3,", BelviriaObscurePlayerPrefsX.GetStringArray("AdvancedVideoAdsX")[0]);
+            }
+        }
+
+        [Fact]
+        public void AFailedServerRequestGivesTheCallersNullNotAnException()
+        {
+            using (var s = new Session())
+            {
+                ServerHost.Stop();
+                BelviriaMysqlConnector server = BelviriaMysqlConnector.core;
+                var replies = new List<BelviriaXML>();
+                server.OnClaimCouponFinish += replies.Add;
+                server.OnGetConstantFinish += replies.Add;
+                server.OnPostPlayerSharedDataFinish += replies.Add;
+                server.OnGetPlayerSharedDataFinish += replies.Add;
+
+                TextWriter console = Console.Out;
+                var log = new StringWriter();
+                Console.SetOut(log);
+                try
+                {
+                    BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
+                    server.ClaimCouponFromServer("WELCOME");
+                    server.GetConstantFromServer();
+                    p.PostSharedDataToServer();
+                    p.GetSharedDataFromServer("", "");
+                    Assert.True(Pump(() => replies.Count == 4));
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+                Assert.Equal(new BelviriaXML[4], replies);
+                Assert.DoesNotContain("Exception", log.ToString());
+                Assert.Contains("NO INTERNET CONNECTION", log.ToString());
+            }
+        }
+
+        [Fact]
+        public void ACouponReplyOfEachKindReachesTheCallerAsThatKind()
+        {
+            using (var s = new Session())
+            {
+                var replies = new List<BelviriaXML>();
+                BelviriaMysqlConnector.core.OnClaimCouponFinish += replies.Add;
+                var kinds = new List<string>();
+                foreach (string code in new[] { "WELCOME", "OLDGIFT", "NOSUCHCODE", "WELCOME" })
+                {
+                    BelviriaMysqlConnector.core.ClaimCouponFromServer(code);
+                    Assert.True(Pump(() => replies.Count == kinds.Count + 1));
+                    kinds.Add(Attr(replies[kinds.Count], "error") + " " + Attr(replies[kinds.Count], "data"));
+                }
+                // claimed (with its items), expired, unknown, already claimed by this player
+                Assert.Equal(new[] { "0 gold:500,energy:5", "-2 ", "-1 ", "-3 " }, kinds);
+            }
+        }
+    }
+}
