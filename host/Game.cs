@@ -93,13 +93,16 @@ namespace BelviriaHost
             return words.ToArray();
         }
 
-        /// <summary>The live instance of a component type, active ones first.</summary>
+        /// <summary>The live instance of a component type, active ones first; "Type#n" is the n-th of them (from 1),
+        /// e.g. the n-th row of a list.</summary>
         public static Component Find(string typeName)
         {
+            int n = 1, hash = typeName.IndexOf('#');
+            if (hash > 0) { n = int.Parse(typeName.Substring(hash + 1)); typeName = typeName.Substring(0, hash); }
             Type t = FindType(typeName);
             if (t == null) return null;
             var all = UnityEngine.Object.FindObjectsOfType(t, true).OfType<Component>().ToList();
-            return all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
+            return all.Where(c => c.gameObject.activeInHierarchy).Concat(all.Where(c => !c.gameObject.activeInHierarchy)).ElementAtOrDefault(n - 1);
         }
 
         public static Type FindType(string typeName)

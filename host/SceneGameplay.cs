@@ -12,6 +12,7 @@ namespace BelviriaHost
             scenes["Gameplay"] = new[]
             {
                 new Obj("MainController", false, "BelviriaMainController"),
+                new Obj("Game", false, "SpawnPool"),
                 new Obj("IsometricMgr", false, "BelviriaIsometricMgr"),
                 new Obj("IsometricSelector", false, "BelviriaIsometricSelector"),
                 new Obj("PathFinder", false, "BelviriaMapGrid", "BelviriaPathfinding", "BelviriaPathRequestMgr"),

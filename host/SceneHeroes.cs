@@ -81,28 +81,10 @@ namespace BelviriaHost
             "BelviriaRebirthMenu.currentUnitData", "BelviriaRebirthItem.itemData",
         };
 
-        /// <summary>A reference that reads as null (a destroyed object, Unity's "None"): the table's answer for "left unset".</summary>
+        /// <summary>A reference the scene's file leaves as None: it stays null.</summary>
         static Func<Component, object> None(Type type)
         {
-            return c =>
-            {
-                UnityEngine.Object o;
-                if (typeof(Component).IsAssignableFrom(type))
-                {
-                    var go = new GameObject("None");
-                    o = go.AddComponent(type);
-                    Destroyed(go);
-                }
-                else
-                    o = ScriptableObject.CreateInstance(type);
-                Destroyed(o);
-                return o;
-            };
-        }
-
-        static void Destroyed(UnityEngine.Object o)
-        {
-            typeof(UnityEngine.Object).GetField("destroyed", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(o, true);
+            return c => EngineLoop.LeaveUnset;
         }
 
         /// <summary>One character graphic per SOUnitData.dataIndex: a BelviriaUnit with its skeleton on child "Skeleton".</summary>

@@ -21,6 +21,7 @@ namespace BelviriaHost
                 new Obj("ChapterSelection", false, "BelviriaMapChapterSelectionController"),
                 new Obj("EnergyTimeSync", false, "BelviriaEnergyTimeSync", "BelviriaTimeSync"),
                 new Obj("GameResource", false, "BelviriaGameResource"),
+                new Obj("Map", false, "SpawnPool"),
             };
 
             given["BelviriaMapLevelSelectionController.mapSelectMenu"] = SceneObj<BelviriaMapLevelSelectMenu>("LevelSelectMenu", false, m =>

@@ -83,7 +83,10 @@ namespace BelviriaHost
             {
                 Func<Component, object> make;
                 if (given.TryGetValue(t.Name + "." + f.Name, out make))
-                    return As(make(c), f.FieldType);
+                {
+                    object o = make(c);
+                    return o == EngineLoop.LeaveUnset ? o : As(o, f.FieldType);
+                }
             }
             return null;
         }

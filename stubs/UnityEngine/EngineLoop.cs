@@ -518,6 +518,8 @@ namespace UnityEngine
         /// <summary>Set by the host: what an unset serialized field of a component is given instead of a blank
         /// placeholder (the prefab or the array that the scene's file would hold), or null for a blank.</summary>
         public static Func<Component, FieldInfo, object> PlaceholderProvider;
+        /// <summary>The provider's answer for a field the scene's file leaves as None (it stays null).</summary>
+        public static readonly object LeaveUnset = new object();
 
         static void FillFields(object target, GameObject owner, int depth, bool placeholders)
         {
@@ -529,6 +531,7 @@ namespace UnityEngine
                     && (v == null || (v is Array a && a.Length == 0)))
                 {
                     object given = PlaceholderProvider(tc, f);
+                    if (given == LeaveUnset) continue;
                     if (given != null) { f.SetValue(target, given); continue; }
                 }
                 object n = Fill(v, f.FieldType, f.Name, owner, depth, placeholders);

@@ -33,7 +33,7 @@ namespace UnityEngine
                 foreach (var h in form.headers) content.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 request.Content = content;
             }
-            Task.Run(async () =>
+            task = Task.Run(async () =>
             {
                 try
                 {
@@ -76,7 +76,17 @@ namespace UnityEngine
             return false;
         }
 
-        public bool isDone { get { return done; } }
+        Task task;
+
+        /// <summary>A poll waits up to one frame's step of real time for the reply, so that game time and the
+        /// network's real time pass alike while a request is in flight.</summary>
+        bool Poll()
+        {
+            if (!done && task != null) task.Wait(TimeSpan.FromSeconds(EngineLoop.FrameStep));
+            return done;
+        }
+
+        public bool isDone { get { return Poll(); } }
         public string error { get { return done ? _error : null; } }
         public string text
         {
@@ -88,7 +98,7 @@ namespace UnityEngine
             }
         }
 
-        public override bool keepWaiting { get { return !done; } }
+        public override bool keepWaiting { get { return !Poll(); } }
     }
 
     public class WWWForm

@@ -94,13 +94,14 @@ namespace Belviria.Tests
             using (var s = new Session())
             {
                 s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 3");
-                int buildings = UnityEngine.Object.FindObjectsOfType<BelviriaBuilding>().Length;
+                int villagers = UnityEngine.Object.FindObjectsOfType<BelviriaUnit>().Length;
+                Assert.True(villagers > 0);
                 s.Run("call BelviriaMainController OnAdventureButtonTriggered\nwait 3\ncall BelviriaMapLevelSelectionController BackToVillage");
                 Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
                 s.Run("call BelviriaDialog CallLeftCallback\nwait 4");
                 Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
                 Assert.NotNull(s.Find<BelviriaMainController>());
-                Assert.Equal(buildings, UnityEngine.Object.FindObjectsOfType<BelviriaBuilding>().Length);
+                Assert.Equal(villagers, UnityEngine.Object.FindObjectsOfType<BelviriaUnit>().Length);
             }
         }
 
@@ -147,8 +148,7 @@ namespace Belviria.Tests
             s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 3");
             BelviriaGameData.allWorldData[(int)HGC.LevelDifficulty.EASY].worldName = "built in";
             s.Run("call BelviriaMainController OnAdventureButtonTriggered\nwait 2");
-            Assert.Contains("Fetching Custom Level from Server...", s.Run("show"));
-            // the reply comes in real time, while frames run game time far faster
+            // the reply comes in real time, while frames run game time faster
             for (int i = 0; i < 100 && s.Run("show").Contains("Fetching Custom Level"); i++)
             {
                 Thread.Sleep(50);
