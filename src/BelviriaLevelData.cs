@@ -4,7 +4,7 @@
 public struct BelviriaLevelData
 {
 	/// <summary>
-	/// What the stage asks for: reach tileValue (Score2048/MergeTiles), collect count diamonds, or
+	/// What the stage asks for: reach tileValue (Score2048), collect count diamonds, or
 	/// clear count obstacles of obstacleType.
 	/// </summary>
 	public struct GoalData

@@ -32,7 +32,7 @@ public class BelviriaMapLevelSelectMenu : BelviriaCustomDialog
         moveText.text = levelData.totalMove.ToString();
 
         BelviriaLevelData.GoalData goal = levelData.goalData;
-        if (goal.goalType == GoalType.Score2048 || goal.goalType == GoalType.MergeTiles)
+        if (goal.goalType == GoalType.Score2048)
         {
             missionDescriptionText.text = "Collect " + goal.tileValue + "-Tile " + goal.count + " time(s)";
         }

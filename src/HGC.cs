@@ -35,7 +35,7 @@ namespace HGC
     /// <summary>
     /// The value is also the tile type of the mission preview tile (CollectDiamonds = Diamond).
     /// </summary>
-    public enum GoalType { Score2048 = 0, MergeTiles, Obstacles, GatherResource, DefeatBoss, CollectDiamonds = 5 }
+    public enum GoalType { Score2048 = 0, Obstacles = 2, GatherResource, DefeatBoss, CollectDiamonds = 5 }
 
     /// <summary>
     /// Ascending rarity. Runes start at 2; names are saved and are translation keys.
