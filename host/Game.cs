@@ -126,6 +126,12 @@ namespace BelviriaHost
                 .FirstOrDefault(x => x.GetParameters().Length >= args.Length && x.GetParameters().Skip(args.Length).All(p => p.IsOptional));
             if (m == null)
                 return "no method " + words[1] + "." + words[2] + " taking " + args.Length + " argument(s)";
+            // A method that the scene's buttons call is pressed through them: not while none of them can be pressed.
+            var buttons = UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.UI.Button), true).OfType<UnityEngine.UI.Button>()
+                .Where(b => Enumerable.Range(0, b.onClick.GetPersistentEventCount())
+                    .Any(i => b.onClick.GetPersistentTarget(i) == target && b.onClick.GetPersistentMethodName(i) == m.Name)).ToList();
+            if (buttons.Count > 0 && !buttons.Any(b => b.gameObject.activeInHierarchy && b.interactable))
+                return "refused: the button that calls " + words[1] + "." + m.Name + " is hidden or not interactable";
             ParameterInfo[] ps = m.GetParameters();
             object[] values = new object[ps.Length];
             for (int i = 0; i < ps.Length; i++)

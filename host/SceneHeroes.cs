@@ -42,6 +42,9 @@ namespace BelviriaHost
                 .Select(i => Part<BelviriaHeroSlotList>(c, "heroSlot" + i, true, t => t.slotIndex = i)).ToList();
             given["BelviriaHeroSlotList.stars"] = Kids(5, "Image");
             given["BelviriaHeroSubMenuInfo.stars"] = Kids(5, "Image");
+            // Both summon buttons call OnCraftUnitTriggered: the premium one only while it is interactable (a paid player).
+            given["BelviriaHeroSubMenuInfo.craftBtn"] = Wired("craftBtn", "OnCraftUnitTriggered", "craftTF");
+            given["BelviriaHeroSubMenuInfo.craftPremiumBtn"] = Wired("craftPremiumBtn", "OnCraftUnitTriggered", "craftPremiumTF");
 
             // Hero info: one tab per HeroMenuInfo (the code indexes allTabs by it) with its sub-menu, hidden until selected;
             // one character graphic per SOUnitData.dataIndex; the weapon and armor slots (BelviriaSaveCharacter.equipments).

@@ -185,6 +185,21 @@ namespace BelviriaHost
             };
         }
 
+        /// <summary>A button (inside the object of the component's parentField) whose click calls its method, as the scene's file wires it: a `call` of that
+        /// method goes through the button, and is refused while no such button is active and interactable.</summary>
+        static Func<Component, object> Wired(string name, string method, string parentField)
+        {
+            return c =>
+            {
+                var go = new GameObject(name, typeof(RectTransform));
+                var parent = c.GetType().GetField(parentField).GetValue(c) as Transform;
+                go.transform.SetParent(parent ?? c.transform, false);
+                UnityEngine.UI.Button b = go.AddComponent<UnityEngine.UI.Button>();
+                b.onClick.AddPersistentListener(c, method);
+                return b;
+            };
+        }
+
         /// <summary>A data file of src/Resources, for a data reference.</summary>
         static Func<Component, object> Data<T>(string path) where T : UnityEngine.Object
         {

@@ -146,6 +146,8 @@ namespace Belviria.Tests
                 var info = s.Find<BelviriaHeroSubMenuInfo>();
                 Assert.False(info.craftTF.gameObject.activeSelf);
                 Assert.False(info.craftPremiumBtn.interactable);
+                Assert.StartsWith("refused", s.Run("call BelviriaHeroSubMenuInfo OnCraftUnitTriggered"));
+                Assert.False(P.GetCharacterData("cedric").owned);
 
                 P.GetNewItemData("crestArcher", 9);
                 s.Run("call BelviriaHeroesMenu OnClickHeroItem heroItem_bernard\nwait 1");
