@@ -14,11 +14,6 @@ namespace Belviria.Tests
     {
         const string ToMap = "call BelviriaTitleScreenController RegulerLogin\nwait 4\ncall BelviriaMainController OnAdventureButtonTriggered\nwait 5";
 
-        static Session New(string path = null)
-        {
-            return new Session(path);
-        }
-
         /// <summary>From the title through the village and the map into a level ("1-1"), played once the start panel is gone.</summary>
         static Belviria2048Manager Play(Session s, string level)
         {
@@ -75,7 +70,7 @@ namespace Belviria.Tests
         [Fact]
         public void ALevelFromTheMapIsLaidOutFromItsDataAndMovesAndSwipesPlayIt()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 var m = Play(s, "1-1");
                 BelviriaLevelData data = BelviriaGameData.GetWorldData(LevelDifficulty.EASY).GetChapterData("1").GetLevelData("1");
@@ -104,7 +99,7 @@ namespace Belviria.Tests
         [Fact]
         public void ReachingTheGoalWinsWithStarsProgressAndLoot()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 var m = Play(s, "1-1");
                 PlayUntilOver(s, m, new[] { "Down", "Left", "Down", "Right" });
@@ -133,7 +128,7 @@ namespace Belviria.Tests
         [Fact]
         public void RunningOutOfMovesLosesWithNothingUnlocked()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 BelviriaGameData.GetWorldData(LevelDifficulty.EASY).chapterData[0].levelData[0].totalMove = 2;
                 var m = Play(s, "1-1");
@@ -153,7 +148,7 @@ namespace Belviria.Tests
         [Fact]
         public void AChargedHeroSkillShufflesTheBoard()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 var m = Play(s, "2-1");
                 var skill = s.Find<BelviriaSkill2048Manager>();
@@ -182,7 +177,7 @@ namespace Belviria.Tests
         [Fact]
         public void GivingUpAfterTheConfirmDialogLoses()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 var m = Play(s, "1-1");
                 s.Run("call BelviriaBattleFieldMgr OnGiveUpTriggered");
@@ -205,7 +200,7 @@ namespace Belviria.Tests
         [Fact]
         public void AfterABattleRetrySpendsEnergyTheAdGivesTwoAndLevelSelectionLoadsTheMap()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 var player = BelviriaUserData.GetSelectedPlayerData();
                 var m = Play(s, "1-1");
@@ -240,7 +235,7 @@ namespace Belviria.Tests
         [Fact]
         public void TheBackKeyClosesTheTopOrGoesBack()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 4");
                 s.Run("key Escape");
@@ -284,7 +279,7 @@ namespace Belviria.Tests
         public void TheWholeLoopFromTheTitleToAWonLevelAndBackToTheVillage()
         {
             string path;
-            using (var s = New())
+            using (var s = new Session())
             {
                 path = s.DataPath;
                 var player = BelviriaUserData.GetSelectedPlayerData();
@@ -312,7 +307,7 @@ namespace Belviria.Tests
                 Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
                 s.Dispose();
 
-                using (var again = New(path))
+                using (var again = new Session(path))
                 {
                     var saved = BelviriaUserData.GetSelectedPlayerData();
                     Assert.Equal(4, (int)saved.energy);
@@ -329,7 +324,7 @@ namespace Belviria.Tests
         [Fact]
         public void EqualTilesMergeOncePerMove()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 var m = Enter(s, "1", "1");
                 Clear(m);
@@ -352,7 +347,7 @@ namespace Belviria.Tests
         [Fact]
         public void AMoveThatMovesNothingSpendsNoMove()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 var m = Enter(s, "1", "1");
                 Clear(m);
@@ -380,7 +375,7 @@ namespace Belviria.Tests
         [Fact]
         public void WallsAndObstaclesBlockAsTheCodeSays()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 var m = Enter(s, "1", "3");
                 Assert.Equal(2, m.GoalObjectivePointRemaining);
@@ -420,7 +415,7 @@ namespace Belviria.Tests
         [Fact]
         public void SpecialTilesActAsTheCodeSays()
         {
-            using (var s = New())
+            using (var s = new Session())
             {
                 var m = Enter(s, "1", "1");
                 Clear(m);
