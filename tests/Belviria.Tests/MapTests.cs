@@ -2,7 +2,6 @@
 // battle, and the custom level from the server.
 using System;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -149,11 +148,7 @@ namespace Belviria.Tests
             BelviriaGameData.allWorldData[(int)HGC.LevelDifficulty.EASY].worldName = "built in";
             s.Run("call BelviriaMainController OnAdventureButtonTriggered\nwait 2");
             // the reply comes in real time, while frames run game time faster
-            for (int i = 0; i < 100 && s.Run("show").Contains("Fetching Custom Level"); i++)
-            {
-                Thread.Sleep(50);
-                s.Run("wait 0.1");
-            }
+            Session.WaitFor(() => !s.Run("show").Contains("Fetching Custom Level"));
             return s.Find<BelviriaMapLevelSelectionController>();
         }
 

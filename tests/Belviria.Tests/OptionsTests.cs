@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using Facebook.Unity;
 using GooglePlayGames;
 using Xunit;
@@ -40,18 +39,6 @@ namespace Belviria.Tests
             finally { Console.SetOut(old); }
         }
 
-        /// <summary>The server stand-in answers in real time while frames run on game time: frames until it has.</summary>
-        static void Reply(Session s, Func<bool> answered)
-        {
-            for (int i = 0; i < 100 && !answered(); i++) { Thread.Sleep(50); Run(s, "wait 0.1"); }
-        }
-
-        static string Message()
-        {
-            BelviriaDialog d = BelviriaDialogController.core.GetCurrentActiveDialog();
-            return d == null ? null : d.messageText.text;
-        }
-
         static float Golds() { return BelviriaUserData.GetSelectedPlayerData().golds; }
 
         [Fact]
@@ -80,7 +67,7 @@ namespace Belviria.Tests
                 Run(s, "call BelviriaGameOptionsMenu OpenLeaderboard\nwait 0.5");
                 Assert.True(general.logoutButton.activeSelf);
                 Run(s, "call BelviriaGameOptionSubGeneral OnLogoutService");
-                Assert.Equal("Sign out from Google Play Service?", Message());
+                Assert.Equal("Sign out from Google Play Service?", Session.DialogText());
                 Assert.True(BelviriaServiceCenter.core.IsConnected());
                 Run(s, "call BelviriaDialog CallLeftCallback\nwait 0.5");
                 Assert.False(BelviriaServiceCenter.core.IsConnected());
@@ -141,13 +128,13 @@ namespace Belviria.Tests
                 int energy = BelviriaUserData.GetSelectedPlayerData().energy;
                 golds = Golds();
                 Logged(s, "call BelviriaCouponDialog EnterCoupon");
-                Reply(s, () => BelviriaSavePref.HasKey("CouponClaimed_WELCOME"));
+                Session.WaitFor(() => BelviriaSavePref.HasKey("CouponClaimed_WELCOME"));
                 Assert.Equal(golds + 500, Golds());
                 Assert.Equal(energy + 5, (int)BelviriaUserData.GetSelectedPlayerData().energy);
 
                 string again = Logged(s, "call BelviriaCouponDialog EnterCoupon\nwait 1.5");
                 Assert.DoesNotContain("claim_coupon", again);
-                Assert.Equal("You have claimed the coupon code.", Message());
+                Assert.Equal("You have claimed the coupon code.", Session.DialogText());
                 Assert.Equal(golds + 500, Golds());
             }
             using (var s = new Session(data))
@@ -167,8 +154,8 @@ namespace Belviria.Tests
                 foreach (var c in new[] { new[] { "OLDGIFT", "Coupon code has expired." }, new[] { "NOPE", "Invalid coupon code!\nPlease check the coupon number again." } })
                 {
                     Run(s, "call TMP_InputField set_text " + c[0] + "\ncall BelviriaCouponDialog EnterCoupon");
-                    Reply(s, () => Message() != "Claiming Coupon...");
-                    Assert.Equal(c[1], Message());
+                    Session.WaitFor(() => Session.DialogText() != "Claiming Coupon...");
+                    Assert.Equal(c[1], Session.DialogText());
                     Assert.False(BelviriaSavePref.HasKey("CouponClaimed_" + c[0]));
                     Run(s, "call BelviriaDialog CallLeftCallback");
                 }
@@ -176,7 +163,7 @@ namespace Belviria.Tests
 
                 string log = Logged(s, "call TMP_InputField set_text \"\"\ncall BelviriaCouponDialog EnterCoupon\nwait 1");
                 Assert.DoesNotContain("claim_coupon", log);
-                Assert.Equal("Please insert your coupon code.", Message());
+                Assert.Equal("Please insert your coupon code.", Session.DialogText());
             }
         }
 
@@ -211,7 +198,7 @@ namespace Belviria.Tests
                     Assert.Equal(golds + BelviriaGameData.INVITE_FRIEND_COIN_BONUS, Golds());
 
                     Run(s, "call BelviriaDialog CallLeftCallback\ncall BelviriaFriendMenu DisconnectFromFBTriggered");
-                    Assert.Equal("Disconnect from Facebook?", Message());
+                    Assert.Equal("Disconnect from Facebook?", Session.DialogText());
                     Run(s, "call BelviriaDialog CallLeftCallback\nwait 0.5");
                     Assert.False(FB.IsLoggedIn);
                     Assert.True(menu.disconnectedPanel.activeSelf);
@@ -252,13 +239,13 @@ namespace Belviria.Tests
             using (var s = new Session())
             {
                 Run(s, Options + "call BelviriaGameOptionsMenu OpenSavedGames\ncall BelviriaSavedGamesDialog OnSaveGame\nwait 0.5");
-                Assert.Equal("Games Saved", Message());
+                Assert.Equal("Games Saved", Session.DialogText());
                 Assert.Single(Directory.GetFiles(Path.Combine(s.DataPath, "SavedGames"), "*.snapshot"));
 
                 // The save changes: a coupon's gold.
                 Run(s, "call BelviriaDialog CallLeftCallback\ncall BelviriaGameOptionsMenu Deactivate\nwait 0.5\n"
                     + "call BelviriaMainController OnGameCouponTriggered\ncall TMP_InputField set_text WELCOME\ncall BelviriaCouponDialog EnterCoupon");
-                Reply(s, () => Golds() > 0);
+                Session.WaitFor(() => Golds() > 0);
                 Assert.Equal(500f, Golds());
 
                 Run(s, "call BelviriaCouponDialog Deactivate\nwait 0.5\ncall BelviriaMainController OnGameOptionsBtnTriggered\nwait 1\n"
@@ -278,7 +265,7 @@ namespace Belviria.Tests
             {
                 Run(s, Options + "call BelviriaGameOptionsMenu OnGameOptionTabSelected Tab1");
                 var info = s.Find<BelviriaGameOptionSubInfo>();
-                Reply(s, () => info.infoText.text != "Obtaining Info...");
+                Session.WaitFor(() => info.infoText.text != "Obtaining Info...");
                 Assert.StartsWith("Your Game Version : " + BelviriaGameData.GAME_VERSION + "\nNewest Game Version : 1\n", info.infoText.text);
                 Assert.Contains("Welcome to the village!", info.infoText.text);
                 Assert.False(info.updateBtn.interactable);

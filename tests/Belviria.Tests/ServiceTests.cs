@@ -1,9 +1,7 @@
 // The game's server and the cloud save (issue 5), from the start.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using BelviriaHost;
 using UnityEngine;
 using Xunit;
@@ -12,18 +10,6 @@ namespace Belviria.Tests
 {
     public class ServiceTests
     {
-        /// <summary>Runs frames in real time (about 1.7 s of game time a second) until done or the time is up: replies come over HTTP.</summary>
-        static bool Pump(Func<bool> done, double seconds = 5)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!done() && sw.Elapsed.TotalSeconds < seconds)
-            {
-                EngineLoop.Frame();
-                Thread.Sleep(20);
-            }
-            return done();
-        }
-
         static string Attr(BelviriaXML reply, string name)
         {
             return new BelviriaXMLNode(reply.SelectNodes("Data")[0]).GetAttributes(name);
@@ -40,24 +26,24 @@ namespace Belviria.Tests
                 // A player under level 10 posts nothing.
                 p.level = 9;
                 s.Run("call BelviriaAutoSavePlayerDataToServer AutoSavePlayerDataToServer\nwait 2");
-                Assert.False(Pump(() => posts > 0, 1));
+                Assert.False(Session.WaitFor(() => posts > 0, 1));
 
                 // After that call's cooldown, a player of level 12 does.
                 s.Run("wait 16");
                 p.level = 12;
                 p.golds = 321f;
                 s.Run("call BelviriaAutoSavePlayerDataToServer AutoSavePlayerDataToServer");
-                Assert.True(Pump(() => posts == 1));
+                Assert.True(Session.WaitFor(() => posts == 1));
 
                 // Within the 15 s cooldown a second call is dropped.
                 p.golds = 999f;
                 s.Run("call BelviriaAutoSavePlayerDataToServer AutoSavePlayerDataToServer\nwait 2");
-                Assert.False(Pump(() => posts > 1, 1));
+                Assert.False(Session.WaitFor(() => posts > 1, 1));
 
                 BelviriaXML got = null;
                 BelviriaMysqlConnector.core.OnGetPlayerSharedDataFinish += reply => got = reply;
                 p.GetSharedDataFromServer("", "");
-                Assert.True(Pump(() => got != null));
+                Assert.True(Session.WaitFor(() => got != null));
                 Assert.Equal(new[] { "0", "1", "12", "321", "alice" },
                     new[] { Attr(got, "error"), Attr(got, "isValid"), Attr(got, "level"), Attr(got, "golds"), Attr(got, "used_character") });
             }
@@ -117,7 +103,7 @@ namespace Belviria.Tests
                     server.GetConstantFromServer();
                     p.PostSharedDataToServer();
                     p.GetSharedDataFromServer("", "");
-                    Assert.True(Pump(() => replies.Count == 4));
+                    Assert.True(Session.WaitFor(() => replies.Count == 4));
                 }
                 finally
                 {
@@ -140,7 +126,7 @@ namespace Belviria.Tests
                 foreach (string code in new[] { "WELCOME", "OLDGIFT", "NOSUCHCODE", "WELCOME" })
                 {
                     BelviriaMysqlConnector.core.ClaimCouponFromServer(code);
-                    Assert.True(Pump(() => replies.Count == kinds.Count + 1));
+                    Assert.True(Session.WaitFor(() => replies.Count == kinds.Count + 1));
                     kinds.Add(Attr(replies[kinds.Count], "error") + " " + Attr(replies[kinds.Count], "data"));
                 }
                 // claimed (with its items), expired, unknown, already claimed by this player

@@ -1,8 +1,11 @@
 // Test helper: a fresh start of the game in its own save folder, driven by the host's typed commands.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Threading;
+using UnityEngine;
 using BelviriaHost;
 using Xunit;
 
@@ -58,6 +61,33 @@ namespace Belviria.Tests
             il.EmitCalli(OpCodes.Calli, CallingConventions.Standard, typeof(void), Type.EmptyTypes, null);
             il.Emit(OpCodes.Ret);
             dm.Invoke(null, null);
+        }
+
+        /// <summary>Runs frames while real time passes (about 1.7 s of game time a second) until done or the time is up:
+        /// the server stand-in answers over HTTP in real time.</summary>
+        public static bool WaitFor(Func<bool> done, double seconds = 5)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!done() && sw.Elapsed.TotalSeconds < seconds)
+            {
+                EngineLoop.Frame();
+                Thread.Sleep(20);
+            }
+            return done();
+        }
+
+        /// <summary>The message of the dialog on top, or null.</summary>
+        public static string DialogText()
+        {
+            BelviriaDialog d = BelviriaDialogController.core.GetCurrentActiveDialog();
+            return d == null ? null : d.messageText.text;
+        }
+
+        /// <summary>A date that many seconds ago, in the save's own form (year:month:day:hour:minute:second).</summary>
+        public static string EncodedDateAgo(double seconds)
+        {
+            DateTime d = DateTime.Now.AddSeconds(-seconds);
+            return d.Year + ":" + d.Month + ":" + d.Day + ":" + d.Hour + ":" + d.Minute + ":" + d.Second;
         }
 
         public T Find<T>() where T : UnityEngine.Component

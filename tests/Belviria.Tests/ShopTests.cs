@@ -29,14 +29,6 @@ namespace Belviria.Tests
             s.Run("wait 0.1");
         }
 
-        /// <summary>A saved date (the save's own form) that many hours ago.</summary>
-        static string Ago(double hours)
-        {
-            DateTime d = DateTime.Now.AddHours(-hours);
-            return d.Year + ":" + d.Month + ":" + d.Day + ":" + d.Hour + ":" + d.Minute + ":" + d.Second;
-        }
-
-        static string Dialog() { return BelviriaDialogController.core.GetCurrentActiveDialog().messageText.text; }
 
         [Fact]
         public void BlackMarketSellsFromItsStockRerollsForDiamondsAndKeepsItsOffersInTheSave()
@@ -56,13 +48,13 @@ namespace Belviria.Tests
 
                 // a reroll costs diamonds by the time left: with too few it sends the player to the premium shop
                 s.Run("call BelviriaRewardsMenu OKBtnTriggered\ncall BelviriaBlackMarketMenu OnReRollBlackMarketBtnTriggered");
-                Assert.StartsWith("Insufficient Diamonds!", Dialog());
+                Assert.StartsWith("Insufficient Diamonds!", Session.DialogText());
                 s.Run("call BelviriaDialog CallRightCallback");
                 Player.diamonds = 100;
                 s.Run("call BelviriaBlackMarketMenu OnReRollBlackMarketBtnTriggered\ncall BelviriaDialog CallLeftCallback\nwait 1");
                 Assert.Equal("bm_mountain", Player.lastBlackMarketID);
                 Assert.Equal(100 - 72, Has("diamond"));
-                Assert.Equal("Black Market is just Refreshed", Dialog());
+                Assert.Equal("Black Market is just Refreshed", Session.DialogText());
                 s.Run("call BelviriaDialog CallLeftCallback");
                 Press<BelviriaBlackMarketCellView>(s, 1);
                 s.Run("call BelviriaDialog CallLeftCallback\nwait 1");
@@ -74,7 +66,7 @@ namespace Belviria.Tests
                 Assert.Equal(2, Player.GetCurrentBlackMarketItemDataQuantity("iron"));
                 Assert.InRange(Player.blackMarketReRollElapsed, 21000, 21600);
                 // once the time is up the offers are new
-                Player.blackMarketEncryptedDate = Ago(7);
+                Player.blackMarketEncryptedDate = Session.EncodedDateAgo(25200);
                 s.Run("call BelviriaMainController OnBlackMarketTriggered\nwait 1");
                 Assert.Equal("bm_forest", Player.lastBlackMarketID);
                 Assert.Equal(5, Player.GetCurrentBlackMarketItemDataQuantity("wood"));
@@ -106,9 +98,9 @@ namespace Belviria.Tests
                 dataPath = s.DataPath;
                 s.Run("call BelviriaMainController OnVIPBtnTriggered\nwait 1");
                 Press<BelviriaVIPShopCellView>(s, 0);
-                Assert.Equal("Purchase Starter Pack?", Dialog());
+                Assert.Equal("Purchase Starter Pack?", Session.DialogText());
                 s.Run("call BelviriaDialog CallLeftCallback\nwait 1");
-                Assert.Equal("Purchase was cancelled.\nNo charges have been made.", Dialog());
+                Assert.Equal("Purchase was cancelled.\nNo charges have been made.", Session.DialogText());
                 Assert.Equal(2, Has("diamond"));
                 Assert.False(Player.premiumUser);
                 Assert.Equal(-1, Player.vipUser);
@@ -147,13 +139,13 @@ namespace Belviria.Tests
                 }
 
                 Press<BelviriaPremiumShopCellView>(s, 0);
-                Assert.Equal("Purchase Bag of Gold?", Dialog());
+                Assert.Equal("Purchase Bag of Gold?", Session.DialogText());
                 s.Run("call BelviriaDialog CallLeftCallback\nwait 1");
                 Assert.Equal(500, Has("gold"));
                 Assert.Equal(0, Has("diamond"));
 
                 Press<BelviriaPremiumShopCellView>(s, 1);
-                Assert.Equal("Insufficient Diamond!", Dialog());
+                Assert.Equal("Insufficient Diamond!", Session.DialogText());
                 s.Run("call BelviriaDialog CallLeftCallback");
                 Assert.Equal(500, Has("gold"));
 
@@ -161,7 +153,7 @@ namespace Belviria.Tests
                 s.Run("call BelviriaPremiumShopMenu OnPremiumShopTabSelected tab0\nwait 0.5");
                 Press<BelviriaPremiumShopCellView>(s, 0);
                 s.Run("call BelviriaDialog CallLeftCallback\nwait 1");
-                Assert.StartsWith("Purchase was cancelled.", Dialog());
+                Assert.StartsWith("Purchase was cancelled.", Session.DialogText());
                 Assert.Equal(0, Has("diamond"));
                 Assert.False(Player.premiumUser);
                 s.Run("call BelviriaDialog CallLeftCallback");
@@ -184,7 +176,7 @@ namespace Belviria.Tests
                 dataPath = s.DataPath;
                 s.Run("call BelviriaMainController OnGachaTriggered\nwait 1");
                 Press<BelviriaGachaCellView>(s, 0);
-                Assert.Equal("Insufficient Gold!", Dialog());
+                Assert.Equal("Insufficient Gold!", Session.DialogText());
                 s.Run("call BelviriaDialog CallLeftCallback");
 
                 chest = SOGameDatabase.core.allGachaData.First(g => g.id == "gacha_premium");
@@ -256,7 +248,7 @@ namespace Belviria.Tests
                 s.Run("wait 2\ncall BelviriaMainController OnDailyRewardsBtnTriggered\nwait 1");
                 Assert.Contains("Days Attended : 1 Day(s)", s.Run("show"));
                 s.Run("call BelviriaGameDailyRewards GetReward day1\ncall BelviriaGameDailyRewards ExecuteGetReward 0");
-                Assert.Equal("Your reward is sent to your mailbox!", Dialog());
+                Assert.Equal("Your reward is sent to your mailbox!", Session.DialogText());
                 Assert.True(Player.dailyRewardData[0].claimed);
                 var mail = Player.mailboxSaveData.Single();
                 Assert.Equal("gold", mail.itemRewardData.id);
@@ -295,10 +287,10 @@ namespace Belviria.Tests
             {
                 dataPath = s.DataPath;
                 var db = SOGameDatabase.core;
-                Player.AddNewMailbox("m1", db.GetItemData("gold"), 100, HGC.RewardSource.Daily_Login, Ago(0));
-                Player.AddNewMailbox("m2", db.GetItemData("wood"), 3, HGC.RewardSource.Daily_Login, Ago(0));
-                Player.AddNewMailbox("m3", db.GetItemData("gold"), 500, HGC.RewardSource.Daily_Login, Ago(8 * 24));
-                Player.AddNewMailbox("m4", db.GetItemData("iron"), 2, HGC.RewardSource.Daily_Login, Ago(0));
+                Player.AddNewMailbox("m1", db.GetItemData("gold"), 100, HGC.RewardSource.Daily_Login, BelviriaMath.GetEncodedCurrentTime());
+                Player.AddNewMailbox("m2", db.GetItemData("wood"), 3, HGC.RewardSource.Daily_Login, BelviriaMath.GetEncodedCurrentTime());
+                Player.AddNewMailbox("m3", db.GetItemData("gold"), 500, HGC.RewardSource.Daily_Login, Session.EncodedDateAgo(8 * 24 * 3600));
+                Player.AddNewMailbox("m4", db.GetItemData("iron"), 2, HGC.RewardSource.Daily_Login, BelviriaMath.GetEncodedCurrentTime());
                 Player.Save();
             }
             using (var s = Start(dataPath))
@@ -312,7 +304,7 @@ namespace Belviria.Tests
                 s.Run("call BelviriaRewardsMenu OKBtnTriggered");
 
                 Press<BelviriaMailBoxCellView>(s, 1, "OnClaimButtonClicked");
-                Assert.Equal("You've already claimed the Rewards.", Dialog());
+                Assert.Equal("You've already claimed the Rewards.", Session.DialogText());
                 s.Run("call BelviriaDialog CallLeftCallback");
                 Assert.Equal(100, Has("gold"));
 
@@ -323,7 +315,7 @@ namespace Belviria.Tests
                 Assert.Equal(new[] { "m3" }, Player.mailboxSaveData.Select(m => m.id));
 
                 Press<BelviriaMailBoxCellView>(s, 0, "OnDeleteButtonClicked");
-                Assert.Equal("Delete this mail?", Dialog());
+                Assert.Equal("Delete this mail?", Session.DialogText());
                 s.Run("call BelviriaDialog CallLeftCallback\ncall BelviriaMailBoxMenu Deactivate\nwait 1");
                 Assert.Empty(Player.mailboxSaveData);
             }

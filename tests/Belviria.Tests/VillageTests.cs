@@ -188,8 +188,7 @@ namespace Belviria.Tests
             // The game stays closed for 6 minutes: the save's encoded date is that much older.
             string prefs = System.IO.Path.Combine(path, "PlayerPrefs.json");
             var json = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(prefs));
-            System.DateTime then = System.DateTime.Now.AddSeconds(-360);
-            json["ObscuredPrefs.energyEncryptedDate"] = then.Year + ":" + then.Month + ":" + then.Day + ":" + then.Hour + ":" + then.Minute + ":" + then.Second;
+            json["ObscuredPrefs.energyEncryptedDate"] = Session.EncodedDateAgo(360);
             System.IO.File.WriteAllText(prefs, json.ToString());
             using (var s = Login(path))
             {
