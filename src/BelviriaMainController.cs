@@ -15,7 +15,6 @@ using MoreMountains;
 using MoreMountains.MMInterface;
 using CodeStage.AntiCheat.ObscuredTypes;
 using HGC;
-using HGC;
 
 using Random = UnityEngine.Random;
 
