@@ -13,10 +13,7 @@ namespace BelviriaHost
         static void AddHeroes()
         {
             foreach (string key in noneAtStart)
-            {
-                string[] k = key.Split('.');
-                given[key] = None(Game.FindType(k[0]).GetField(k[1]).FieldType);
-            }
+                given[key] = None;
 
             // A list entry's graphic is the entry itself: the list hides unused entries through it (and a hero entry is named
             // after its hero through it, heroItem_<id>, which a typed call can name).
@@ -83,12 +80,6 @@ namespace BelviriaHost
             "BelviriaHeroItem.itemData", "BelviriaHeroInfoMenu.selectedItemList", "BelviriaHeroInfoSkillList.unitData", "BelviriaHeroInfoSkillList.skillData",
             "BelviriaRebirthMenu.currentUnitData", "BelviriaRebirthItem.itemData",
         };
-
-        /// <summary>A reference the scene's file leaves as None: it stays null.</summary>
-        static Func<Component, object> None(Type type)
-        {
-            return c => EngineLoop.LeaveUnset;
-        }
 
         /// <summary>One character graphic per SOUnitData.dataIndex: a BelviriaUnit with its skeleton on child "Skeleton".</summary>
         static object UnitGraphics(Component c)

@@ -13,8 +13,8 @@ namespace BelviriaHost
         {
             // The row a menu last acted on is set at run time: the prefab leaves it empty (a blank row there would be
             // found as one of the list's rows).
-            prefabs["Menus/Canvas_MenuMailBox"] = () => Unset(Done(MakePrefab("Canvas_MenuMailBox", "RectTransform", "Canvas", "BelviriaMailBoxMenu")), "selectedCellView");
-            prefabs["Menus/Canvas_MenuAchievement"] = () => Unset(Done(MakePrefab("Canvas_MenuAchievement", "RectTransform", "Canvas", "BelviriaAchievementMenu")), "selectedCellView");
+            given["BelviriaMailBoxMenu.selectedCellView"] = None;
+            given["BelviriaAchievementMenu.selectedCellView"] = None;
 
             // The tabs of each menu, as children, in the order the code indexes them.
             given["BelviriaBlackMarketMenu.allTabs"] = Tabs<BelviriaTabListBlackMarket>(1);
@@ -112,20 +112,6 @@ namespace BelviriaHost
             GameObject go = Child(parent, name, components);
             EngineLoop.FillPlaceholders(go);
             return go;
-        }
-
-        static GameObject Unset(GameObject prefab, string field)
-        {
-            Component menu = prefab.GetComponent<BelviriaMenu>();
-            System.Reflection.FieldInfo f = menu.GetType().GetField(field);
-            var blank = f.GetValue(menu) as Component;
-            f.SetValue(menu, null);
-            if (blank != null)
-            {
-                blank.transform.SetParent(null, false);
-                UnityEngine.Object.Destroy(blank.gameObject);
-            }
-            return prefab;
         }
 
         static GameObject Hidden(GameObject go)

@@ -200,6 +200,10 @@ namespace BelviriaHost
             };
         }
 
+        /// <summary>A field the scene's file leaves as None: it stays null (a blank placeholder there would read as a
+        /// selection or as data).</summary>
+        static readonly Func<Component, object> None = c => EngineLoop.LeaveUnset;
+
         /// <summary>A data file of src/Resources, for a data reference.</summary>
         static Func<Component, object> Data<T>(string path) where T : UnityEngine.Object
         {
