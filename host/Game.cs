@@ -120,25 +120,47 @@ namespace BelviriaHost
             Component target = Find(words[1]);
             if (target == null)
                 return "no live " + words[1];
-            string[] args = words.Skip(3).ToArray();
+            return Call(target, words[2], words.Skip(3).ToArray());
+        }
+
+        /// <summary>Calls a public method of that component with typed arguments, as `call` does. A method that the scene's
+        /// buttons call is pressed through one of them that calls it with these arguments: refused while none of those is
+        /// active, enabled and interactable (Unity's UI would not let it be pressed).</summary>
+        public static string Call(Component target, string method, params string[] args)
+        {
+            string name = target.GetType().Name;
             MethodInfo m = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .Where(x => x.Name == words[2])
+                .Where(x => x.Name == method)
                 .FirstOrDefault(x => x.GetParameters().Length >= args.Length && x.GetParameters().Skip(args.Length).All(p => p.IsOptional));
             if (m == null)
-                return "no method " + words[1] + "." + words[2] + " taking " + args.Length + " argument(s)";
-            // A method that the scene's buttons call is pressed through them: not while none of them can be pressed.
-            var buttons = UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.UI.Button), true).OfType<UnityEngine.UI.Button>()
-                .Where(b => Enumerable.Range(0, b.onClick.GetPersistentEventCount())
-                    .Any(i => b.onClick.GetPersistentTarget(i) == target && b.onClick.GetPersistentMethodName(i) == m.Name)).ToList();
-            if (buttons.Count > 0 && !buttons.Any(b => b.gameObject.activeInHierarchy && b.interactable))
-                return "refused: the button that calls " + words[1] + "." + m.Name + " is hidden or not interactable";
+                return "no method " + name + "." + method + " taking " + args.Length + " argument(s)";
             ParameterInfo[] ps = m.GetParameters();
             object[] values = new object[ps.Length];
             for (int i = 0; i < ps.Length; i++)
                 values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
+            var wired = UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.UI.Button), true).OfType<UnityEngine.UI.Button>()
+                .Select(b => new { b, calls = Enumerable.Range(0, b.onClick.GetPersistentEventCount())
+                    .Where(i => b.onClick.GetPersistentTarget(i) == target && b.onClick.GetPersistentMethodName(i) == m.Name).ToList() })
+                .Where(x => x.calls.Count > 0).ToList();
+            if (wired.Count > 0)
+            {
+                var press = wired.FirstOrDefault(x => x.b.isActiveAndEnabled && x.b.IsInteractable() && x.calls.Any(i =>
+                    Carries(x.b.onClick.GetPersistentArgument(i), values)));
+                if (press == null)
+                    return "refused: no active, interactable button calls " + name + "." + m.Name + (args.Length > 0 ? " with " + string.Join(" ", args) : "");
+                press.b.onClick.Invoke();
+                EngineLoop.Frame();
+                return null;
+            }
             object result = m.Invoke(target, values);
             EngineLoop.Frame();
             return m.ReturnType == typeof(void) ? null : "=> " + (result ?? "null");
+        }
+
+        /// <summary>Whether a button's wired argument is the call's: none for a method without parameters.</summary>
+        static bool Carries(object argument, object[] values)
+        {
+            return argument == null ? values.Length == 0 : values.Length == 1 && argument.Equals(values[0]);
         }
 
         static object Convert(string s, Type t)

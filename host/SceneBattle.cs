@@ -38,6 +38,8 @@ namespace BelviriaHost
                 // The buttons shown after a win and after a loss; the named buttons are among them.
                 t.buttons = new[] { "nextBtn", "retryBtn", "levelSelectionBtn" }.Select(n => Hidden(t, n, typeof(UnityEngine.UI.Button)).transform).ToArray();
                 t.loseButtons = new[] { "loseRetryBtn", "loseLevelSelectionBtn" }.Select(n => Hidden(t, n, typeof(UnityEngine.UI.Button)).transform).ToArray();
+                foreach (var b in new[] { t.buttons[0], t.buttons[1], t.loseButtons[0], t.buttons[2], t.loseButtons[1] }.Zip(new[] { "OnNextTriggered", "OnRetryTriggered", "OnRetryTriggered", "OnLevelSelectionTriggered", "OnLevelSelectionTriggered" }))
+                    b.First.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(t, b.Second);
                 t.nextBtn = t.buttons[0].GetComponent<UnityEngine.UI.Button>();
                 t.retryBtn = t.buttons[1].GetComponent<UnityEngine.UI.Button>();
                 t.levelSelectionBtn = t.buttons[2].GetComponent<UnityEngine.UI.Button>();
@@ -60,6 +62,9 @@ namespace BelviriaHost
                 t.energyMenu = (BelviriaInsufficientEnergyMenu)SceneObj<BelviriaInsufficientEnergyMenu>("energyMenu", false, m => Adopt(m))(t);
                 Adopt(t);
             });
+            // The skill button (off until the skill is charged) and the give-up button (off once the game has ended).
+            given["BelviriaSkill2048Manager.skillBtn"] = Wired("skillBtn", "ExecuteSkillFromButtonTrigger");
+            given["BelviriaGamePlayUI.giveUpBtn"] = Wired("giveUpBtn", "OnGiveUpTriggered", target: c => UnityEngine.Object.FindObjectOfType<BelviriaBattleFieldMgr>());
             given["BelviriaMenuGameOver.rewardItemRoot"] = One("RewardItem", "BelviriaRewardItem");
             // The field camera is the main one: swipes and skill taps map screen points through it (board centre at 0,0).
             given["BelviriaBattleFieldMgr.fieldCamera"] = c =>

@@ -24,7 +24,7 @@ namespace BelviriaHost
                 new Obj("NotifAchievement", false, "BelviriaNotifSignAchievement"),
                 new Obj("GameCamera", false, "Camera"),
                 new Obj("FixedCamera", false, "Camera"),
-                new Obj("UI", false, "BelviriaSubOptions", "BelviriaEditorInfoSelection"),
+                new Obj("UI", false, "BelviriaSubOptions"),
             };
 
             // The cameras look at the map's middle (20x20 tiles of 0.5: iso centre (0, 5)).
@@ -36,11 +36,30 @@ namespace BelviriaHost
                 return SetUpCamera("GameCamera", true);
             };
             given["BelviriaMainController.fixedCamera"] = c => SetUpCamera("FixedCamera", false);
-            given["BelviriaMainController.blackMarketToolTip"] = c => Tooltip(c, "blackMarketBtn", "blackmarket");
-            given["BelviriaMainController.craftToolTip"] = c => Tooltip(c, "craftBtn", "equipment");
-            given["BelviriaMainController.tradeToolTip"] = c => Tooltip(c, "tradeBtn", "general_store");
-            given["BelviriaMainController.dailyRewardsBtn"] = c => ((Component)SceneObj<BelviriaButtonUnlockTooltip>("dailyRewardsBtn", true,
-                t => { t.unlockAtLevel = 3; EngineLoop.FillPlaceholders(t.gameObject); })(c)).transform;
+            // The village's feature buttons, locked by their tooltips until a building is placed or a player level reached.
+            given["BelviriaMainController.blackMarketToolTip"] = c => Tooltip(c, "blackMarketBtn", "OnBlackMarketTriggered", "blackmarket");
+            given["BelviriaMainController.craftToolTip"] = c => Tooltip(c, "craftBtn", "OnCraftBtnTriggered", "equipment");
+            given["BelviriaMainController.tradeToolTip"] = c => Tooltip(c, "tradeBtn", "OnTradeStoreTriggered", "general_store");
+            given["BelviriaMainController.dailyRewardsBtn"] = c => Tooltip(c, "dailyRewardsBtn", "OnDailyRewardsBtnTriggered", null, 3).transform;
+            // The shop buttons of the top bar sit in the group that edit mode makes non-interactable.
+            given["BelviriaMainController.openIAPButtonsCG"] = c =>
+            {
+                var cg = (CanvasGroup)SceneObj<CanvasGroup>("openIAPButtons", true)(c);
+                foreach (string m in new[] { "OnMoreGoldBtnTriggered", "OnMoreDiamondBtnTriggered", "OnMoreGoodsBtnTriggered", "OnVIPBtnTriggered" })
+                    WiredButton(cg.gameObject, m, c, m);
+                return cg;
+            };
+            // The building placement buttons call the village's own methods; OK is off while the building does not fit.
+            foreach (var b in new[,] { { "okBtn", "OnPlaceDraggedBuilding" }, { "cancelBtn", "OnCancelDraggedBuilding" },
+                { "sellBtn", "OnRemoveDraggedBuilding" }, { "rotateBtn", "OnRotateDraggedBuilding" } }.Pairs())
+                given["BelviriaEditorInfoSelection." + b.Item1] = Wired(b.Item1, b.Item2, target: c => Above(c, typeof(BelviriaMainController)));
+            WireAll(new[,]
+            {
+                { "BelviriaUpgradeBuildingMenu.upgradeBtn", "OnUpgradeBuilding" }, { "BelviriaUpgradeBuildingMenu.upgradeSpeedUpBtn", "OnSpeedUpUpgradeBuilding" },
+                { "BelviriaBuildingUpgradeReqItem.buyBtn", "OnDiamondClicked" }, { "BelviriaBuildingUpgradeReqItem.craftBtn", "OnCraftClicked" },
+                { "BelviriaBuildingPlansReqItem.buyBtn", "OnDiamondClicked" }, { "BelviriaBuildingPlansReqItem.craftBtn", "OnCraftClicked" },
+                { "BelviriaFarmSeedCellView.plantButton", "OnItemClicked" },
+            });
             given["BelviriaMainController.animationUIs"] = Many(2, typeof(BelviriaObjectUIShowAndHide), i => new GameObject("animationUI" + i, typeof(RectTransform), typeof(BelviriaObjectUIShowAndHide)));
             given["BelviriaMainController.mainTopPanelUI"] = c => new GameObject("mainTopPanelUI", typeof(RectTransform), typeof(BelviriaObjectUIShowAndHide));
             given["BelviriaMainController.editorBuildingInfoSelection"] = SceneObj<BelviriaEditorInfoSelection>("editorInfoSelection", false, t => EngineLoop.FillPlaceholders(t.gameObject));
@@ -103,14 +122,17 @@ namespace BelviriaHost
             return cam;
         }
 
-        static BelviriaButtonUnlockTooltip Tooltip(Component c, string name, string buildingID)
+        /// <summary>A feature button behind its unlock tooltip: unlocked by placing that building, or else at that player level.</summary>
+        static BelviriaButtonUnlockTooltip Tooltip(Component c, string name, string method, string buildingID, int unlockAtLevel = 0)
         {
             var go = new GameObject(name);
             go.transform.SetParent(c.transform, false);
             var t = go.AddComponent<BelviriaButtonUnlockTooltip>();
-            t.unlockWithPlayerLevel = false;
-            t.unlockWithPlacedBuilding = true;
+            t.unlockWithPlayerLevel = buildingID == null;
+            t.unlockAtLevel = unlockAtLevel;
+            t.unlockWithPlacedBuilding = buildingID != null;
             t.buildingID = buildingID;
+            t.coreBtn = WiredButton(go, "coreBtn", c, method);
             EngineLoop.FillPlaceholders(go);
             return t;
         }

@@ -42,6 +42,25 @@ namespace BelviriaHost
             // Both summon buttons call OnCraftUnitTriggered: the premium one only while it is interactable (a paid player).
             given["BelviriaHeroSubMenuInfo.craftBtn"] = Wired("craftBtn", "OnCraftUnitTriggered", "craftTF");
             given["BelviriaHeroSubMenuInfo.craftPremiumBtn"] = Wired("craftPremiumBtn", "OnCraftUnitTriggered", "craftPremiumTF");
+            // The buttons that the menus turn off or hide, each calling its menu's (or row's) method.
+            WireAll(new[,]
+            {
+                { "BelviriaHeroSubMenuInfo.levelUpBtn", "OnLevelUpBtnTriggered" }, { "BelviriaHeroSubMenuInfo.promoteBtn", "OnPromoteBtnTriggered" },
+                { "BelviriaHeroInfoSkillList.enhanceBtn", "OnEhanceSkill" },
+                { "BelviriaHeroInfoMenu.selectCharacterButton", "SelectCurrentHero" }, { "BelviriaHeroInfoMenu.backBtn", "Deactivate" },
+                { "BelviriaHeroInfoMenu.nextPreviewButton", "OnNextPreviewTriggered" }, { "BelviriaHeroInfoMenu.prevPreviewButton", "OnPreviousPreviewTriggered" },
+                { "BelviriaCraftingMenu.craftBtn", "OnCraftingItem" }, { "BelviriaCraftingMenu.speedUpCraftBtn", "OnSpeedUpCraftingProccess" },
+                { "BelviriaCraftReqItem.buyBtn", "OnDiamondClicked" },
+                { "BelviriaEquipmentUpgradeMenu.upgradeBtn", "OnEnhanceItem" },
+                { "BelviriaInventoryItemInfoMenu.equipBtn", "OnEquipItem" }, { "BelviriaInventoryItemInfoMenu.replaceBtn", "OnEquipItem" },
+                { "BelviriaInventoryItemInfoMenu.unequipBtn", "OnUnEquipItem" }, { "BelviriaInventoryItemInfoMenu.enhanceBtn", "OnEnhanceItem" },
+                { "BelviriaInventoryItemInfoMenu.levelUpBtn", "OnLevelUpItem" }, { "BelviriaInventoryItemInfoMenu.modifyBtn", "OnModifyItem" },
+                { "BelviriaInventoryItemInfoMenu.smeltBtn", "OnSmeltItem" }, { "BelviriaInventoryItemInfoMenu.searchBtn", "OnSearchItem" },
+            });
+            // The inventory's close button (locked while an item's info is open) and its tabs, each selecting itself.
+            given["BelviriaInventoryMenu.infoCloseButton"] = Wired("infoCloseButton", "Deactivate", argument: c => true);
+            given["BelviriaTabListInventory.button"] = Wired("button", "OnInventoryTabSelected", target: Holder<BelviriaInventoryMenu>(), argument: c => c);
+            given["BelviriaSpawnUnitAnimation.okBtn"] = c => ((Component)Wired("okBtn", "Deactivate")(c)).transform;
 
             // Hero info: one tab per HeroMenuInfo (the code indexes allTabs by it) with its sub-menu, hidden until selected;
             // one character graphic per SOUnitData.dataIndex; the weapon and armor slots (BelviriaSaveCharacter.equipments).

@@ -65,6 +65,16 @@ namespace BelviriaHost
             given["BelviriaMapChapterSelectionController.scrollSnap"] = SceneObj<BelviriaChapterHorizontalScrollSnap>("scrollSnap", true,
                 s => { s.menuChapter = s.transform.parent.GetComponent<BelviriaMapChapterSelectionController>(); EngineLoop.FillPlaceholders(s.gameObject); });
 
+            // A chapter's or a stage's buttons select it; the level list's row enters its level; the map's button scrolls back
+            // to the hero.
+            WireAll(new[,]
+            {
+                { "BelviriaChapterList.coreBtn", "Selected" }, { "BelviriaChapterList.chapterButton", "Selected" },
+                { "BelviriaStageLevelList.normalBtn", "Selected" }, { "BelviriaStageLevelList.finishedBtn", "Selected" },
+                { "BelviriaLevelCellView.enterButton", "OnEnterButtonClicked" },
+                { "BelviriaMapLevelSelectionController.scrollToCharacterPositionBtn", "ScrollToCurrentCharacterPosition" },
+            });
+
             // The chapters' background images, loaded by name while they are near the view.
             prefabPatterns["GameMaps/ChapterMaps/"] = rest => MakePrefab(rest, "Image");
         }
@@ -79,7 +89,9 @@ namespace BelviriaHost
                 GameObject lgo = Child(go, "Level" + chapter + "-" + l, "BelviriaMapLevelList");
                 var level = lgo.GetComponent<BelviriaMapLevelList>();
                 level.mapList = map;
+                // its click chooses this level (turned off while the level is locked)
                 level.coreBtn = Child(lgo, "coreBtn", "Button", "Image").GetComponent<Button>();
+                level.coreBtn.onClick.AddPersistentListener(c, "SelectLevel", level);
                 level.lockTF = Child(lgo, "lock").transform;
                 level.starTF = Child(lgo, "stars").transform;
                 level.playerPosition = Child(lgo, "playerPosition").transform;

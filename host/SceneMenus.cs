@@ -116,6 +116,10 @@ namespace BelviriaHost
             given["BelviriaAchievementBroadcastMgr.nameText"] = c => Child(((BelviriaAchievementBroadcastMgr)c).notification.gameObject, "nameText", "TextMeshProUGUI");
 
             given["BelviriaDialogController.dialogPrefab"] = One("Dialog", "RectTransform", "BelviriaDialog");
+            // A dialog shows its left (OK) and right buttons by its kind.
+            WireAll(new[,] { { "BelviriaDialog.leftButton", "CallLeftCallback" }, { "BelviriaDialog.rightButton", "CallRightCallback" } });
+            // The rewards popup hides itself when closed, its rows with it.
+            given["BelviriaRewardsMenu.rewardsTF"] = SceneObj<Transform>("rewardsTF", true);
             given["BelviriaRewardsMenu.rewardItemRoot"] = One("RewardItem", "RectTransform", "BelviriaRewardItem");
             given["BelviriaLevelUpMenu.rewardItemRoot"] = One("RewardItem", "RectTransform", "BelviriaRewardItem");
             given["BelviriaGameResource.spawnerItemRoot"] = One("SpawnerItem", "BelviriaObjectToUISpawnerItem");

@@ -37,6 +37,8 @@ namespace BelviriaHost
                 return Done(p);
             };
 
+            given["BelviriaGameOptionSubInfo.updateBtn"] = Wired("updateBtn", "OnUpdateGame");
+
             prefabs["Menus/Canvas_MenuHelp"] = () =>
             {
                 GameObject p = MakePrefab("Canvas_MenuHelp", "RectTransform", "Canvas", "BelviriaHelpMenu");
@@ -52,8 +54,8 @@ namespace BelviriaHost
                 menu.contentDesc = Part<TMPro.TextMeshProUGUI>(page, "contentDesc");
                 menu.contentImg = Part<Image>(page, "contentImg");
                 menu.noImgCont = Child(page, "noImgCont");
-                menu.prevButton = Part<Button>(page, "prevButton");
-                menu.nextButton = Part<Button>(page, "nextButton");
+                menu.prevButton = WiredButton(page, "prevButton", menu, "OnPreviousContent");
+                menu.nextButton = WiredButton(page, "nextButton", menu, "OnNextContent");
                 menu.indContainer = Child(page, "indContainer").transform;
                 menu.backToCategoryButton = Part<Button>(page, "backToCategoryButton");
                 page.SetActive(false);
@@ -76,7 +78,17 @@ namespace BelviriaHost
                 var tab = Part<BelviriaTabListFriend>(p, "TabFriends");
                 tab.button = tab.gameObject.AddComponent<Button>();
                 menu.allTabs = new[] { tab };
-                menu.friendScrollView = Part<BelviriaFriendScrollView>(p, "FriendScrollView");
+                // The player's name and picture and the friend rows show while connected; connecting and leaving are
+                // each on the panel of its state.
+                menu.connectedPanel = Child(p, "connectedPanel");
+                menu.disconnectedPanel = Child(p, "disconnectedPanel");
+                menu.profileName = Part<TMPro.TextMeshProUGUI>(menu.connectedPanel, "profileName");
+                menu.profilePict = Part<RawImage>(menu.connectedPanel, "profilePict");
+                menu.loadingFriendInfo = Part<TMPro.TextMeshProUGUI>(menu.connectedPanel, "loadingFriendInfo");
+                menu.friendScrollView = Part<BelviriaFriendScrollView>(menu.connectedPanel, "FriendScrollView");
+                WiredButton(menu.connectedPanel, "disconnectBtn", menu, "DisconnectFromFBTriggered");
+                WiredButton(menu.connectedPanel, "inviteBtn", menu, "InviteFriendButtonTriggered");
+                WiredButton(menu.disconnectedPanel, "connectBtn", menu, "ConnectWithFBTriggered");
                 return Done(p);
             };
         }

@@ -41,7 +41,13 @@ namespace BelviriaHost
 
             // Gacha: the chest scene is a hidden panel of the menu; its chest's animation event calls ChestRewardAnimation.
             given["BelviriaMenuGachaShop.gachaScene"] = c => Hidden(Part(c, "gachaScene", "RectTransform", "BelviriaGachaSceneAnimation"));
-            given["BelviriaGachaSceneAnimation.gachaAnimator"] = c => Part(c, "chest", "RectTransform", "Animator", "ChestRewardAnimation");
+            // The chest's open clip (half a second) calls its animation event ExecuteItem at its end.
+            given["BelviriaGachaSceneAnimation.gachaAnimator"] = c =>
+            {
+                GameObject chest = Part(c, "chest", "RectTransform", "Animator", "ChestRewardAnimation");
+                chest.GetComponent<Animator>().AddClipEvent("OpenChest", 0.5f, "ExecuteItem");
+                return chest;
+            };
             given["ChestRewardAnimation.gachaScene"] = c => c.GetComponentInParent<BelviriaGachaSceneAnimation>();
             given["BelviriaGachaSceneAnimation.rewardItemRoot"] = One("RewardItem", "RectTransform", "BelviriaRewardItem");
 
@@ -72,6 +78,17 @@ namespace BelviriaHost
             };
             given["BelviriaRouletteMenu.doubleSpinDialog"] = c => Hidden(Part(c, "doubleSpin", "RectTransform", "BelviriaGameDoubleSpin"));
             given["BelviriaGameDoubleSpin.rouletteSpin"] = c => c.GetComponentInParent<BelviriaRouletteMenu>();
+
+            // The buttons that the menus and rows turn off or hide; a day card's claim button hands its card to the menu.
+            WireAll(new[,]
+            {
+                { "BelviriaAchievementCellView.claimButton", "OnClaimButtonClicked" }, { "BelviriaMailBoxCellView.claimButton", "OnClaimButtonClicked" },
+                { "BelviriaBlackMarketCellView.buyButton", "OnBuyButtonClicked" },
+                { "BelviriaGachaCellView.buyButton", "OnBuyButtonClicked" }, { "BelviriaGachaCellView.optionalBuyBtn", "OnBuyButtonClicked" },
+                { "BelviriaGachaSceneAnimation.chestButton", "OnChestClicked" }, { "BelviriaGachaSceneAnimation.backButton", "Deactivate" },
+                { "BelviriaRouletteMenu.spinBtn", "Spin" }, { "BelviriaRouletteMenu.closeBtn", "OnCloseBtnTriggered" },
+            });
+            given["BelviriaDailyRewardsItem.claimBtn"] = Wired("claimBtn", "GetReward", target: c => Above(c, typeof(BelviriaGameDailyRewards)), argument: c => c);
 
             // Daily rewards: the 7 day cards ("day1".."day7") and the claim dialog (hidden).
             given["BelviriaGameDailyRewards.rewardsItem"] = c =>

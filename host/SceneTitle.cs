@@ -29,7 +29,14 @@ namespace BelviriaHost
             given["BelviriaXmlAsset.gameLevelXML_Medium"] = Data<TextAsset>("Levels/GameLevel_Medium");
             given["BelviriaXmlAsset.gameLevelXML_Hard"] = Data<TextAsset>("Levels/GameLevel_Hard");
             given["BelviriaXmlAsset.gameRandomTalkXML"] = Data<TextAsset>("Data/RandomTalk");
-            given["BelviriaTitleScreenController.buttonCG"] = SceneObj<CanvasGroup>("buttons", false, cg => cg.alpha = 0);
+            // The two login buttons, hidden until loading has finished and they fade in.
+            given["BelviriaTitleScreenController.buttonCG"] = c =>
+            {
+                var cg = (CanvasGroup)SceneObj<CanvasGroup>("buttons", false, g => g.alpha = 0)(c);
+                WiredButton(cg.gameObject, "regulerLoginBtn", c, "RegulerLogin");
+                WiredButton(cg.gameObject, "facebookLoginBtn", c, "FacebookLogin");
+                return cg;
+            };
         }
     }
 }

@@ -185,19 +185,34 @@ namespace BelviriaHost
             };
         }
 
-        /// <summary>A button (inside the object of the component's parentField) whose click calls its method, as the scene's file wires it: a `call` of that
-        /// method goes through the button, and is refused while no such button is active and interactable.</summary>
-        static Func<Component, object> Wired(string name, string method, string parentField)
+        /// <summary>A button of the component, as the scene's file wires it: inside the component's object (or the object of its
+        /// parentField), so hidden with it; its click calls the method on the target (the component itself when none is
+        /// given), with the argument that its row carries where the method takes one. A `call` of that method goes through
+        /// the button, and is refused while no such button is active, enabled and interactable.</summary>
+        static Func<Component, object> Wired(string name, string method, string parentField = null,
+            Func<Component, object> target = null, Func<Component, object> argument = null)
         {
             return c =>
             {
-                var go = new GameObject(name, typeof(RectTransform));
-                var parent = c.GetType().GetField(parentField).GetValue(c) as Transform;
-                go.transform.SetParent(parent ?? c.transform, false);
-                UnityEngine.UI.Button b = go.AddComponent<UnityEngine.UI.Button>();
-                b.onClick.AddPersistentListener(c, method);
-                return b;
+                var parent = parentField == null ? null : c.GetType().GetField(parentField).GetValue(c) as Transform;
+                return WiredButton((parent ?? c.transform).gameObject, name, target == null ? c : (Component)target(c), method, argument == null ? null : argument(c));
             };
+        }
+
+        /// <summary>Buttons wired to a method of their own component, "Type.field" -> method (see Wired).</summary>
+        static void WireAll(string[,] table)
+        {
+            foreach (var w in table.Pairs())
+                given[w.Item1] = Wired(w.Item1.Substring(w.Item1.IndexOf('.') + 1), w.Item2);
+        }
+
+        static UnityEngine.UI.Button WiredButton(GameObject parent, string name, Component target, string method, object argument = null)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            UnityEngine.UI.Button b = go.AddComponent<UnityEngine.UI.Button>();
+            b.onClick.AddPersistentListener(target, method, argument);
+            return b;
         }
 
         /// <summary>A field the scene's file leaves as None: it stays null (a blank placeholder there would read as a

@@ -7,12 +7,14 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    /// <summary>A listener that the scene's file wires (the inspector's): a target and the name of its method.</summary>
+    /// <summary>A listener that the scene's file wires (the inspector's): a target, the name of its method and the
+    /// argument it is called with, if it takes one.</summary>
     [System.Serializable]
     public class PersistentCall
     {
         public Object target;
         public string methodName;
+        public object argument;
     }
 
     public abstract class UnityEventBase
@@ -24,17 +26,21 @@ namespace UnityEngine.Events
         public int GetPersistentEventCount() { return persistentCalls.Count; }
         public Object GetPersistentTarget(int index) { return persistentCalls[index].target; }
         public string GetPersistentMethodName(int index) { return persistentCalls[index].methodName; }
+        /// <summary>Stand-in only: the argument a wired listener is called with, or null where its method takes none.</summary>
+        public object GetPersistentArgument(int index) { return persistentCalls[index].argument; }
 
         /// <summary>Stand-in only: the host's scene table wires a listener as the scene's file would.</summary>
-        public void AddPersistentListener(Object target, string methodName)
+        public void AddPersistentListener(Object target, string methodName, object argument = null)
         {
-            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
         protected void InvokePersistent()
         {
             foreach (PersistentCall call in persistentCalls.ToArray())
-                if (call.target != null) call.target.GetType().GetMethod(call.methodName, System.Type.EmptyTypes).Invoke(call.target, null);
+                if (call.target != null)
+                    System.Linq.Enumerable.First(call.target.GetType().GetMethods(), m => m.Name == call.methodName && m.GetParameters().Length == (call.argument == null ? 0 : 1))
+                        .Invoke(call.target, call.argument == null ? null : new[] { call.argument });
         }
     }
 

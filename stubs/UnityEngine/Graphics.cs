@@ -1,6 +1,10 @@
 // Stand-in for UnityEngine's graphics types that src uses: Sprite, Texture, Texture2D, TextureFormat, ImageConversion,
 // Renderer, SpriteRenderer, MeshRenderer, ParticleRenderer, ParticleSystem and Animator are plain stand-ins (nothing is
-// drawn or animated; values are stored). Camera is a working replacement of the orthographic screen-to-world mapping.
+// drawn or animated; values are stored; an Animator's trigger runs its clip's animation events on game time). Camera is a
+// working replacement of the orthographic screen-to-world mapping.
+using System.Collections.Generic;
+using System.Linq;
+
 namespace UnityEngine
 {
     public class Sprite : Object { }
@@ -44,10 +48,55 @@ namespace UnityEngine
 
     public class ParticleSystem : Component { }
 
+    /// <summary>Nothing is animated; a trigger plays its clip's time on game time (scaled by speed, while the animator is
+    /// active and enabled), and the clip's animation events call their method on the animator's object, as Unity's do.</summary>
     public class Animator : Behaviour
     {
+        /// <summary>An animation event of the clip that a trigger starts: its time in the clip and the method it calls.</summary>
+        [System.Serializable]
+        public class ClipEvent
+        {
+            public string trigger, method;
+            public float time;
+        }
+
         public float speed { get; set; } = 1f;
-        public void SetTrigger(string name) { }
+        [SerializeField] List<ClipEvent> clipEvents = new List<ClipEvent>();
+        string playing;
+        float clipTime;
+        static readonly List<Animator> running = new List<Animator>();
+
+        static Animator()
+        {
+            EngineLoop.OnFrame += () =>
+            {
+                foreach (Animator a in running.ToList())
+                {
+                    if (a.destroyed) { running.Remove(a); continue; }
+                    if (!a.isActiveAndEnabled) continue;
+                    float from = a.clipTime;
+                    a.clipTime += Time.deltaTime * a.speed;
+                    List<ClipEvent> clip = a.clipEvents.Where(e => e.trigger == a.playing).ToList();
+                    foreach (ClipEvent e in clip.Where(e => e.time > from && e.time <= a.clipTime))
+                        foreach (MonoBehaviour mb in a.GetComponents<MonoBehaviour>()) EngineLoop.Send(mb, e.method);
+                    if (clip.All(e => e.time <= a.clipTime)) running.Remove(a);
+                }
+            };
+            EngineLoop.OnReset += running.Clear;
+        }
+
+        /// <summary>Stand-in only: the host's table gives the clip of a trigger its animation event, as the clip file would.</summary>
+        public void AddClipEvent(string trigger, float time, string method)
+        {
+            clipEvents.Add(new ClipEvent { trigger = trigger, time = time, method = method });
+        }
+
+        public void SetTrigger(string name)
+        {
+            playing = name;
+            clipTime = 0f;
+            if (!running.Contains(this)) running.Add(this);
+        }
     }
 
     public class Camera : Behaviour

@@ -12,7 +12,7 @@ namespace Belviria.Tests
 {
     public class BattleTests
     {
-        const string ToMap = "call BelviriaTitleScreenController RegulerLogin\nwait 4\ncall BelviriaMainController OnAdventureButtonTriggered\nwait 5";
+        const string ToMap = "wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 4\ncall BelviriaMainController OnAdventureButtonTriggered\nwait 5";
 
         /// <summary>From the title through the village and the map into a level ("1-1"), played once the start panel is gone.</summary>
         static Belviria2048Manager Play(Session s, string level)
@@ -150,11 +150,11 @@ namespace Belviria.Tests
         {
             using (var s = new Session())
             {
-                var m = Play(s, "2-1");
+                var m = Enter(s, "2", "1");
                 var skill = s.Find<BelviriaSkill2048Manager>();
                 // chapter 2 enables skills; alice's passive Extra Moves (level 1: +1) ran before the game
                 Assert.Equal(36, m.CurrentMoveRemaining);
-                Assert.False(skill.skillBtn.enabled);
+                Assert.StartsWith("refused", s.Run("call BelviriaSkill2048Manager ExecuteSkillFromButtonTrigger"));   // not charged
                 string[] moves = { "Left", "Up", "Right", "Down" };
                 for (int i = 0; i < 60 && !skill.skillBtn.enabled; i++)
                     s.Run("call Belviria2048Manager Move " + moves[i % 4] + "\nwait 0.5");
@@ -237,7 +237,7 @@ namespace Belviria.Tests
         {
             using (var s = new Session())
             {
-                s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 4");
+                s.Run("wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 4");
                 s.Run("key Escape");
                 Assert.True(BelviriaExitDialog.core == null);   // a tutorial that plays takes no key
                 s.Run("call BelviriaMenuEvents HideTutorialButtonTriggered\nkey Escape");

@@ -9,7 +9,7 @@ namespace Belviria.Tests
 {
     public class HeroTests
     {
-        const string Login = "call BelviriaTitleScreenController RegulerLogin\nwait 3";
+        const string Login = "wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 3";
         const string Ok = "wait 1\ncall BelviriaDialog CallLeftCallback\nwait 1";
         const string OpenAlice = "call BelviriaMainController OnHeroesBtnTriggered\nwait 1\ncall BelviriaHeroesMenu OnClickHeroItem heroItem_alice\nwait 1";
 
@@ -23,6 +23,7 @@ namespace Belviria.Tests
             {
                 path = s.DataPath;
                 s.Run(Login);
+                s.Place("equipment");                          // the forge opens crafting
                 P.GetNewItemData("potion_exp", 4);
                 P.GetNewItemData("iron", 3);
                 P.GetNewItemData("wood", 2);
@@ -45,7 +46,7 @@ namespace Belviria.Tests
                 s.Run("call BelviriaCraftingMenu OnCraftingItem\n" + Ok);
                 Assert.Equal(1, P.GetSavedItemQuantity("potion_exp"));
                 Assert.Equal(1, P.GetSavedItemQuantity("potion_exp_big"));
-                Assert.False(menu.craftBtn.interactable);      // 1 of 3 left
+                Assert.StartsWith("refused", s.Run("call BelviriaCraftingMenu OnCraftingItem"));   // 1 of 3 left
                 Assert.Contains("[itemReqStatus] <color=#FF0000FF>1</color>/3", s.Run("show"));
             }
             using (var s = new Session(path))
@@ -114,7 +115,7 @@ namespace Belviria.Tests
                 Assert.Equal(1, sword.upgradeLevel);
                 Assert.Equal(0, (int)(float)P.golds);           // Uncommon: 100 gold and 2 iron at +0
                 Assert.Equal(0, P.GetSavedItemQuantity("iron"));
-                Assert.False(upgrade.upgradeBtn.interactable);  // +1 asks 600 gold and 4 iron
+                Assert.StartsWith("refused", s.Run("call BelviriaEquipmentUpgradeMenu OnEnhanceItem"));   // +1 asks 600 gold and 4 iron
 
                 s.Run("call BelviriaEquipmentUpgradeMenu Deactivate\nwait 1\ncall BelviriaInventoryItemInfoMenu OnModifyItem\n" + Ok);
                 Assert.Single(sword.bonusData);                  // grade 2 rolls one bonus
@@ -172,21 +173,22 @@ namespace Belviria.Tests
                 alice.level = 19;
                 s.Run(OpenAlice);
                 var info = s.Find<BelviriaHeroSubMenuInfo>();
-                Assert.False(info.levelUpBtn.interactable);      // no potion: refused
+                Assert.StartsWith("refused", s.Run("call BelviriaHeroSubMenuInfo OnLevelUpBtnTriggered"));   // no potion
                 P.GetNewItemData("potion_exp", 1);
                 P.GetNewItemData("gold", 60);
                 s.Run(OpenAlice + "\ncall BelviriaHeroSubMenuInfo OnLevelUpBtnTriggered\n" + Ok);
                 Assert.Equal(20, alice.level);
                 Assert.Equal(0, P.GetSavedItemQuantity("potion_exp"));
                 Assert.True(info.promoteBtn.gameObject.activeSelf);
-                s.Run("call BelviriaHeroSubMenuInfo OnPromoteBtnTriggered\n" + Ok);
+                P.GetNewItemData("potion_exp", 1);               // a promotion asks what a level-up asks
+                s.Run(OpenAlice + "\ncall BelviriaHeroSubMenuInfo OnPromoteBtnTriggered\n" + Ok);
                 Assert.Equal(2, alice.star);
                 Assert.Equal(1, alice.level);
 
                 s.Run("call BelviriaHeroInfoMenu OnTabSelected tab_Skill\nwait 1\ncall BelviriaHeroInfoSkillList OnEhanceSkill\n" + Ok);
                 Assert.Equal(2, alice.GetCharacterSkill2048Data("skill_shuffle").level);
                 Assert.Equal(10, (int)(float)P.golds);
-                Assert.False(s.Find<BelviriaHeroSubMenuSkill>().skillList[0].enhanceBtn.interactable);  // 10 of 50 gold
+                Assert.StartsWith("refused", s.Run("call BelviriaHeroInfoSkillList OnEhanceSkill"));   // 10 of 50 gold
             }
         }
 

@@ -10,7 +10,7 @@ namespace Belviria.Tests
 {
     public class MapTests
     {
-        const string ToMap = "call BelviriaTitleScreenController RegulerLogin\nwait 3\ncall BelviriaMainController OnAdventureButtonTriggered\nwait 3";
+        const string ToMap = "wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 3\ncall BelviriaMainController OnAdventureButtonTriggered\nwait 3";
 
         static BelviriaMapLevelList Level(string name)
         {
@@ -27,7 +27,7 @@ namespace Belviria.Tests
                 var map = s.Find<BelviriaMapLevelSelectionController>();
                 Assert.Equal(new[] { "1", "2" }, map.mapList.Select(m => m.chapterData.chapterID));
                 Assert.True(Level("Level1-1").coreBtn.interactable);
-                Assert.False(Level("Level1-2").coreBtn.interactable);
+                Assert.StartsWith("refused", s.Run("call BelviriaMapLevelSelectionController SelectLevel Level1-2"));
                 Assert.True(Level("Level1-2").lockTF.gameObject.activeSelf);
 
                 s.Run("call BelviriaMapLevelSelectionController OnChangeMediumDifficulty");
@@ -63,7 +63,7 @@ namespace Belviria.Tests
             }
             using (var s = new Session(path))
             {
-                s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 3");
+                s.Run("wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 3");
                 Assert.Equal(4, (int)BelviriaUserData.GetSelectedPlayerData().energy);
             }
         }
@@ -92,7 +92,7 @@ namespace Belviria.Tests
         {
             using (var s = new Session())
             {
-                s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 3");
+                s.Run("wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 3");
                 int villagers = UnityEngine.Object.FindObjectsOfType<BelviriaUnit>().Length;
                 Assert.True(villagers > 0);
                 s.Run("call BelviriaMainController OnAdventureButtonTriggered\nwait 3\ncall BelviriaMapLevelSelectionController BackToVillage");
@@ -144,7 +144,7 @@ namespace Belviria.Tests
         /// <summary>From the title to the map with the scene's custom level box ticked, until its fetch has ended.</summary>
         static BelviriaMapLevelSelectionController ToCustomLevelMap(Session s)
         {
-            s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 3");
+            s.Run("wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 3");
             BelviriaGameData.allWorldData[(int)HGC.LevelDifficulty.EASY].worldName = "built in";
             s.Run("call BelviriaMainController OnAdventureButtonTriggered\nwait 2");
             // the reply comes in real time, while frames run game time faster

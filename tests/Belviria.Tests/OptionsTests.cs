@@ -12,7 +12,7 @@ namespace Belviria.Tests
 {
     public class OptionsTests
     {
-        const string Login = "call BelviriaTitleScreenController RegulerLogin\nwait 3\n";
+        const string Login = "wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 3\n";
         const string Options = Login + "call BelviriaMainController OnGameOptionsBtnTriggered\nwait 1\n";
 
         /// <summary>Runs the commands, none of which may fail, and returns what they print.</summary>
@@ -268,13 +268,12 @@ namespace Belviria.Tests
                 Session.WaitFor(() => info.infoText.text != "Obtaining Info...");
                 Assert.StartsWith("Your Game Version : " + BelviriaGameData.GAME_VERSION + "\nNewest Game Version : 1\n", info.infoText.text);
                 Assert.Contains("Welcome to the village!", info.infoText.text);
-                Assert.False(info.updateBtn.interactable);
+                Assert.StartsWith("refused", s.Run("call BelviriaGameOptionSubInfo OnUpdateGame"));   // no newer version
 
-                string log = Logged(s, "call BelviriaGameOptionSubInfo OnUpdateGame\ncall BelviriaGameOptionsMenu OnGameOptionTabSelected Tab2\n"
+                string log = Logged(s, "call BelviriaGameOptionsMenu OnGameOptionTabSelected Tab2\n"
                     + "call BelviriaGameOptionSubSocial OnFacebookBtnTriggered\ncall BelviriaGameOptionSubSocial OnYoutubeBtnTriggered\n"
                     + "call BelviriaGameOptionSubSocial OnWebsiteBtnTriggered");
-                Assert.Equal(4, log.Split('\n').Count(l => l.StartsWith("OpenURL: ")));
-                Assert.Contains("OpenURL: market://details?id=com.example.game", log);
+                Assert.Equal(3, log.Split('\n').Count(l => l.StartsWith("OpenURL: ")));
 
                 // The credits show and scroll down to their end.
                 Run(s, "call BelviriaGameOptionsMenu OnGameOptionTabSelected Tab3\nwait 0.5");

@@ -90,6 +90,27 @@ namespace Belviria.Tests
             return d.Year + ":" + d.Month + ":" + d.Day + ":" + d.Hour + ":" + d.Minute + ":" + d.Second;
         }
 
+        /// <summary>Presses the button of that row or menu that calls the method, as `call` does (refused while the button
+        /// is off); returns what it prints.</summary>
+        public string Press(Component c, string method, params string[] args)
+        {
+            return Game.Call(c, method, args);
+        }
+
+        /// <summary>Buys that building in the village's shop and places it where the shop puts it, with its gold given for
+        /// it: the feature that the building unlocks opens.</summary>
+        public void Place(string id)
+        {
+            BelviriaSavePlayer save = BelviriaUserData.GetSelectedPlayerData();
+            float golds = save.golds;
+            save.golds = 100000f;
+            Run("call BelviriaMainController OnMarketBtnTriggered\nwait 1");
+            Press(System.Linq.Enumerable.First(UnityEngine.Object.FindObjectsOfType<BelviriaShopCellView>(), c => c.cellData.data.id == id), "OnBuyButtonClicked");
+            Run("call BelviriaDialog CallLeftCallback\nwait 1\ncall BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
+            save.golds = golds;
+            save.SaveGold();
+        }
+
         public T Find<T>() where T : UnityEngine.Component
         {
             return (T)Game.Find(typeof(T).Name);

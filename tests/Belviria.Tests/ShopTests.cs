@@ -17,16 +17,15 @@ namespace Belviria.Tests
         static Session Start(string dataPath = null)
         {
             var s = new Session(dataPath);
-            s.Run("wait 3\ncall BelviriaTitleScreenController RegulerLogin\nwait 3");
+            s.Run("wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 3");
             return s;
         }
 
         /// <summary>The row of a list showing that data index: its button, as the player presses it.</summary>
-        static void Press<T>(Session s, int row, string button = "OnBuyButtonClicked") where T : EnhancedScrollerCellView
+        static string Press<T>(Session s, int row, string button = "OnBuyButtonClicked") where T : EnhancedScrollerCellView
         {
             T cell = Object.FindObjectsOfType<T>().First(c => c.active && c.dataIndex == row);
-            typeof(T).GetMethod(button).Invoke(cell, null);
-            s.Run("wait 0.1");
+            return s.Press(cell, button) + s.Run("wait 0.1");
         }
 
 
@@ -37,6 +36,7 @@ namespace Belviria.Tests
             using (var s = Start())
             {
                 dataPath = s.DataPath;
+                s.Place("blackmarket");
                 Player.golds = 100;
                 s.Run("call BelviriaMainController OnBlackMarketTriggered\nwait 1");
                 Press<BelviriaBlackMarketCellView>(s, 0);
@@ -78,6 +78,7 @@ namespace Belviria.Tests
         {
             using (var s = Start())
             {
+                s.Place("general_store");
                 Player.GetNewItemData("wood", 5);
                 s.Run("call BelviriaMainController OnTradeStoreTriggered\nwait 1");
                 Assert.Contains("[itemNameText] EXP Potion", s.Run("show"));
@@ -175,9 +176,7 @@ namespace Belviria.Tests
             {
                 dataPath = s.DataPath;
                 s.Run("call BelviriaMainController OnGachaTriggered\nwait 1");
-                Press<BelviriaGachaCellView>(s, 0);
-                Assert.Equal("Insufficient Gold!", Session.DialogText());
-                s.Run("call BelviriaDialog CallLeftCallback");
+                Assert.StartsWith("refused", Press<BelviriaGachaCellView>(s, 0));   // short of gold
 
                 chest = SOGameDatabase.core.allGachaData.First(g => g.id == "gacha_premium");
                 var before = chest.gachaItems.ToDictionary(l => l.item.id, l => Has(l.item.id));
@@ -195,10 +194,9 @@ namespace Belviria.Tests
                 foreach (var kv in before)
                     Assert.Equal(kv.Value + (got.ContainsKey(kv.Key) ? got[kv.Key] : 0), Has(kv.Key));
 
-                // the chest shows each item as its animation's event comes, then the scene closes
-                s.Run("wait 3\ncall BelviriaGachaSceneAnimation OnChestClicked\nwait 0.5");
-                for (int i = 0; i < scene.gachaRewardItems.Count; i++)
-                    s.Run("call ChestRewardAnimation ExecuteItem\nwait 1");
+                // the chest shows each item as its opening clip's event comes, then the scene closes
+                s.Run("wait 3\ncall BelviriaGachaSceneAnimation OnChestClicked\nwait " + 1.5f * scene.gachaRewardItems.Count);
+                Assert.Equal(scene.gachaRewardItems.Count, scene.rewardItems.Count);
                 Assert.True(scene.backButton.gameObject.activeSelf);
                 s.Run("call BelviriaGachaSceneAnimation Deactivate\nwait 2");
                 Assert.False(scene.gameObject.activeSelf);
@@ -241,11 +239,13 @@ namespace Belviria.Tests
         public void DailyRewardGoesToTheMailboxAndOnANewDayOpensByItselfAndDoublesAfterAnAd()
         {
             string dataPath;
-            using (var s = Start())
+            using (var s = new Session())
             {
                 dataPath = s.DataPath;
+                s.Run("wait 5");
+                Player.level = 3;                              // the daily rewards open at level 3
                 // the village sets up the rewards 1.5 s after it starts: day 1
-                s.Run("wait 2\ncall BelviriaMainController OnDailyRewardsBtnTriggered\nwait 1");
+                s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 5\ncall BelviriaMainController OnDailyRewardsBtnTriggered\nwait 1");
                 Assert.Contains("Days Attended : 1 Day(s)", s.Run("show"));
                 s.Run("call BelviriaGameDailyRewards GetReward day1\ncall BelviriaGameDailyRewards ExecuteGetReward 0");
                 Assert.Equal("Your reward is sent to your mailbox!", Session.DialogText());
@@ -254,9 +254,9 @@ namespace Belviria.Tests
                 Assert.Equal("gold", mail.itemRewardData.id);
                 Assert.Equal(100, mail.itemRewardCount);
                 Assert.Equal(0, Has("gold"));
+                Assert.StartsWith("refused", s.Run("call BelviriaGameDailyRewards GetReward day1"));   // claimed
 
-                // a day later, at level 3 and past the tutorial
-                Player.level = 3;
+                // a day later, past the tutorial
                 Player.SaveLevelAndEXP();
                 BelviriaMenuEvents.core.ExecuteEvent("Tutorial26");
                 DateTime y = DateTime.Now.AddDays(-1);
@@ -303,9 +303,7 @@ namespace Belviria.Tests
                 Assert.True(Player.GetAchievementSaveData("acv_basic_mailbox").completed);
                 s.Run("call BelviriaRewardsMenu OKBtnTriggered");
 
-                Press<BelviriaMailBoxCellView>(s, 1, "OnClaimButtonClicked");
-                Assert.Equal("You've already claimed the Rewards.", Session.DialogText());
-                s.Run("call BelviriaDialog CallLeftCallback");
+                Assert.StartsWith("refused", Press<BelviriaMailBoxCellView>(s, 1, "OnClaimButtonClicked"));
                 Assert.Equal(100, Has("gold"));
 
                 s.Run("call BelviriaMailBoxMenu OnClaimAllMailItem\nwait 0.5\ncall BelviriaRewardsMenu OKBtnTriggered");
@@ -334,6 +332,7 @@ namespace Belviria.Tests
             using (var s = Start())
             {
                 dataPath = s.DataPath;
+                s.Place("blackmarket");
                 Player.golds = 20;
                 s.Run("call BelviriaMainController OnBlackMarketTriggered\nwait 1");
                 Press<BelviriaBlackMarketCellView>(s, 0);
@@ -352,18 +351,18 @@ namespace Belviria.Tests
                 int row = Array.IndexOf(ids(), "acv_market_buy");
                 var cell = Object.FindObjectsOfType<BelviriaAchievementCellView>().First(c => c.active && c.dataIndex == row);
                 Assert.Equal("1/1", cell.progressText.text);
-                Assert.True(cell.claimButton.interactable);
+                int unclaimed = Player.TotalAchievementThatHasCompletedWithUnclaimedReward();
                 Press<BelviriaAchievementCellView>(s, row, "OnClaimButtonClicked");
                 Assert.Equal(50, Has("gold"));
-                Assert.False(cell.claimButton.interactable);
+                Assert.StartsWith("refused", s.Press(cell, "OnClaimButtonClicked"));
                 Assert.True(Player.GetAchievementSaveData("acv_market_buy").rewardClaimed);
-                Assert.Equal(0, Player.TotalAchievementThatHasCompletedWithUnclaimedReward());
+                Assert.Equal(unclaimed - 1, Player.TotalAchievementThatHasCompletedWithUnclaimedReward());
             }
             using (var s = Start(dataPath))
             {
                 Assert.True(Player.GetAchievementSaveData("acv_market_buy").rewardClaimed);
                 s.Run("call BelviriaMainController OnNativeAchievementBtnTriggered\nwait 1");
-                Assert.DoesNotContain(Object.FindObjectsOfType<BelviriaAchievementCellView>(), c => c.active && c.claimButton.interactable);
+                Assert.DoesNotContain(Object.FindObjectsOfType<BelviriaAchievementCellView>(), c => c.active && c.claimButton.interactable && c.cellData.data.id == "acv_market_buy");
                 Assert.Equal(50, Has("gold"));
             }
         }

@@ -28,7 +28,7 @@ namespace Belviria.Tests
         {
             using (var s = new Session())
             {
-                s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 1");
+                s.Run("wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 1");
                 Assert.Equal("Title", SceneManager.GetActiveScene().name);
                 s.Run("wait 1.5");
                 Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);

@@ -15,7 +15,7 @@ namespace Belviria.Tests
         static Session Login(string dataPath = null)
         {
             var s = new Session(dataPath);
-            s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 4");
+            s.Run("wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 4");
             return s;
         }
 
@@ -65,7 +65,7 @@ namespace Belviria.Tests
             using (var s = Login())
             {
                 path = s.DataPath;
-                Save.golds = 50f;
+                Save.golds = 60f;
                 Buy(s, "farm");
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
 
@@ -74,16 +74,21 @@ namespace Belviria.Tests
                     + "call BelviriaMainController OnPlaceDraggedBuilding\ncall BelviriaMainController OnEditExitBtnTriggered\nwait 1");
                 Assert.Equal(13, Saved("farm").tileX);
                 Assert.Equal(13, Saved("farm").tileY);
+                s.Run("call BelviriaMainController OnMarketBtnTriggered\nwait 1\ncall BelviriaShopMenu OnShopTabSelected BelviriaTabListShop1\nwait 1");
+                Object.FindObjectsOfType<BelviriaShopCellView>().First(c => c.cellData.data.id == "flower").OnBuyButtonClicked();
+                s.Run("call BelviriaDialog CallLeftCallback\nwait 1\ncall BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
             }
             using (var s = Login(path))
             {
-                Assert.Equal(13, s.Find<BelviriaMainController>().activeBuildings.Single().tileY);
-                Assert.Contains("Sell this for 25 Golds?", s.Run("call BelviriaMainController OnEditBtnTriggered\ntap 540 1440\n"
+                Assert.Equal(13, Saved("farm").tileY);
+                // only a decoration can be sold: the sell button stays hidden for the farm
+                Assert.StartsWith("refused", s.Run("call BelviriaMainController OnEditBtnTriggered\ntap 540 1440\ncall BelviriaMainController OnRemoveDraggedBuilding"));
+                Assert.Contains("Sell this for 5 Golds?", s.Run("call BelviriaMainController OnCancelDraggedBuilding\ntap " + Centre + "\n"
                     + "call BelviriaMainController OnRemoveDraggedBuilding\nshow"));
                 s.Run("call BelviriaDialog CallLeftCallback\nwait 1");
-                Assert.Equal(25f, (float)Save.golds);
-                Assert.Empty(Save.buildingSaveData);
-                Assert.Empty(s.Find<BelviriaMainController>().activeBuildings);
+                Assert.Equal(5f, (float)Save.golds);
+                Assert.Null(Saved("flower"));
+                Assert.Single(s.Find<BelviriaMainController>().activeBuildings);
             }
         }
 
@@ -145,7 +150,9 @@ namespace Belviria.Tests
                 Save.golds = 60f;
                 Buy(s, "farm");
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1\ntap " + Centre + "\nwait 1");
-                Object.FindObjectsOfType<BelviriaFarmSeedCellView>().First(c => c.cellData.data.id == "wheat").OnItemClicked();
+                var seeds = Object.FindObjectsOfType<BelviriaFarmSeedCellView>();
+                Assert.StartsWith("refused", s.Press(seeds.First(c => c.cellData.data.id == "carrot"), "OnItemClicked"));   // level 2
+                s.Press(seeds.First(c => c.cellData.data.id == "wheat"), "OnItemClicked");
                 s.Run("wait 1");
                 Assert.Equal(0f, (float)Save.golds);                  // farm 50, wheat 10
                 Assert.Equal("wheat", Saved("farm").param);
@@ -259,13 +266,13 @@ namespace Belviria.Tests
                 Save.golds = 60f;
                 Buy(s, "farm");
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1\ntap " + Centre + "\nwait 1");
-                Object.FindObjectsOfType<BelviriaFarmSeedCellView>().First(c => c.cellData.data.id == "wheat").OnItemClicked();
-                Assert.Contains("Please harvest it before sell it.", s.Run("wait 1\ncall BelviriaMainController OnEditBtnTriggered\ntap " + Centre
-                    + "\ndrag " + Centre + " 540 1520\ncall BelviriaMainController OnRemoveDraggedBuilding\nshow"));
+                s.Press(Object.FindObjectsOfType<BelviriaFarmSeedCellView>().First(c => c.cellData.data.id == "wheat"), "OnItemClicked");
+                Assert.StartsWith("refused", s.Run("wait 1\ncall BelviriaMainController OnEditBtnTriggered\ntap " + Centre
+                    + "\ndrag " + Centre + " 540 1520\ncall BelviriaMainController OnRemoveDraggedBuilding"));
                 var iso = s.Find<BelviriaIsometricMgr>();
                 Assert.Equal(0, iso.tiles[11, 11].tileType);          // lifted while held
 
-                s.Run("call BelviriaDialog CallLeftCallback\ncall BelviriaMainController OnCancelDraggedBuilding\nwait 1");
+                s.Run("call BelviriaMainController OnCancelDraggedBuilding\nwait 1");
                 var farm = (BelviriaBuildingFarm)s.Find<BelviriaMainController>().activeBuildings.Single();
                 Assert.Equal(new Vector3(0, 5, 5), farm.transform.position);
                 Assert.Equal(2, iso.tiles[11, 11].tileType);

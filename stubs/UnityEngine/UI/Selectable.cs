@@ -1,4 +1,5 @@
-// Stands in for UnityEngine.UI's Selectable, Button, Toggle and Slider: plain stand-ins that keep their state;
+// Stands in for UnityEngine.UI's Selectable, Button, Toggle and Slider: plain stand-ins that keep their state (IsInteractable
+// also asks the CanvasGroups above, as Unity's does);
 // Button.onClick, Toggle.onValueChanged and Slider.onValueChanged are real events (a test or the host invokes them).
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -11,6 +12,15 @@ namespace UnityEngine.UI
         private Graphic m_TargetGraphic;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+
+        /// <summary>Interactable, and no enabled CanvasGroup on this object or above it says otherwise.</summary>
+        public bool IsInteractable()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
+                    if (g.enabled && !g.interactable) return false;
+            return m_Interactable;
+        }
 
         /// <summary>The target graphic as an Image; like a button made in the editor, it is the object's own Image.</summary>
         public Image image
