@@ -35,6 +35,7 @@ namespace Belviria.Tests
                 Assert.Null(Object.FindObjectOfType<BelviriaTitleScreenController>());
                 Assert.NotNull(BelviriaRootController.instance);
                 Assert.True(s.Find<BelviriaMainController>().isActiveAndEnabled);
+                Assert.Contains("[tutorialInfoText] Welcome to your village!", s.Run("show"));   // the tutorial's text, not its id
             }
         }
     }
