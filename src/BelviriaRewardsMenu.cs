@@ -60,6 +60,9 @@ public class BelviriaRewardsMenu : BelviriaCustomDialog
 		}
 		unsavedItems.Clear();
 		savePlayer.SaveAllItems();
+		if (BelviriaMainController.core != null) {
+			BelviriaMainController.core.RefreshPlayerInfo();
+		}
 	}
 
 	public void OKBtnTriggered()

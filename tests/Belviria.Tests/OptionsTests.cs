@@ -130,6 +130,7 @@ namespace Belviria.Tests
                 Logged(s, "call BelviriaCouponDialog EnterCoupon");
                 Session.WaitFor(() => BelviriaSavePref.HasKey("CouponClaimed_WELCOME"));
                 Assert.Equal(golds + 500, Golds());
+                Assert.Equal((golds + 500).ToString(), BelviriaMainController.core.goldText.text);   // the top bar shows it at once
                 Assert.Equal(energy + 5, (int)BelviriaUserData.GetSelectedPlayerData().energy);
 
                 string again = Logged(s, "call BelviriaCouponDialog EnterCoupon\nwait 1.5");
