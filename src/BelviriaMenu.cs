@@ -111,6 +111,14 @@ public class BelviriaMenu : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A menu destroyed with its scene leaves the active menus.
+	/// </summary>
+	void OnDestroy()
+	{
+		activeMenus.Remove(this);
+	}
+
+	/// <summary>
 	/// Hides the menu this one was opened from, once this one covers the screen.
 	/// </summary>
 	protected virtual void DeactivateLastGO()

@@ -256,6 +256,8 @@ namespace Belviria.Tests
                 BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
                 Assert.Equal(new[] { 0f, 2f, 1f }, new float[] { p.golds, p.diamonds, p.level });
                 Assert.NotNull(BelviriaMainController.core);
+                Run(s, "call BelviriaRewardsMenu OKBtnTriggered\ncall BelviriaMenuEvents HideTutorialButtonTriggered\nkey Escape");   // no menu of the old scene is left to take the key
+                Assert.True(BelviriaExitDialog.core != null);
             }
         }
 
