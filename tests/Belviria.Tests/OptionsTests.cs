@@ -130,6 +130,7 @@ namespace Belviria.Tests
                 Logged(s, "call BelviriaCouponDialog EnterCoupon");
                 Session.WaitFor(() => BelviriaSavePref.HasKey("CouponClaimed_WELCOME"));
                 Assert.Equal(golds + 500, Golds());
+                Assert.Equal((golds + 500).ToString(), BelviriaMainController.core.goldText.text);   // the top bar shows it at once
                 Assert.Equal(energy + 5, (int)BelviriaUserData.GetSelectedPlayerData().energy);
 
                 string again = Logged(s, "call BelviriaCouponDialog EnterCoupon\nwait 1.5");
@@ -255,6 +256,8 @@ namespace Belviria.Tests
                 BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
                 Assert.Equal(new[] { 0f, 2f, 1f }, new float[] { p.golds, p.diamonds, p.level });
                 Assert.NotNull(BelviriaMainController.core);
+                Run(s, "call BelviriaRewardsMenu OKBtnTriggered\ncall BelviriaMenuEvents HideTutorialButtonTriggered\nkey Escape");   // no menu of the old scene is left to take the key
+                Assert.True(BelviriaExitDialog.core != null);
             }
         }
 
