@@ -127,6 +127,9 @@ namespace Belviria.Tests
                 Assert.Equal("sword_longSword_B", saved.item.id);
                 Assert.Equal(1, saved.upgradeLevel);
                 Assert.Single(saved.bonusData);
+                s.Run("call BelviriaMainController OnBagBtnTriggered\nwait 1\ncall BelviriaInventoryMenu OnClickInventoryItem item_Warrior\nwait 1");
+                Assert.StartsWith("refused", s.Run("call BelviriaInventoryItemInfoMenu OnSmeltItem"));   // alice wears it
+                s.Run("call BelviriaInventoryMenu Deactivate\nwait 1");
                 s.Run(OpenAlice + "\ncall BelviriaHeroItemList OnItemClicked\nwait 1\ncall BelviriaItem OnItemClicked\nwait 1\ncall BelviriaInventoryItemInfoMenu OnUnEquipItem\nwait 1");
                 Assert.Null(P.GetCharacterData("alice").equipments[0].data);
                 Assert.Equal("", saved.usedByUnitID);

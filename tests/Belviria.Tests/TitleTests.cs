@@ -16,6 +16,7 @@ namespace Belviria.Tests
                 Assert.Contains("[versionText] Ver. " + BelviriaGameData.GAME_VERSION_CODE, s.Run("show"));
                 var title = s.Find<BelviriaTitleScreenController>();
                 Assert.False(title.buttonCG.gameObject.activeSelf);
+                Assert.StartsWith("refused", s.Run("call BelviriaTitleScreenController RegulerLogin"));   // not faded in yet
 
                 s.Run("wait 10");
                 Assert.True(title.buttonCG.gameObject.activeSelf);
