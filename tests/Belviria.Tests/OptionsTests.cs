@@ -203,6 +203,7 @@ namespace Belviria.Tests
                     Run(s, "call BelviriaDialog CallLeftCallback\nwait 0.5");
                     Assert.False(FB.IsLoggedIn);
                     Assert.True(menu.disconnectedPanel.activeSelf);
+                    Assert.DoesNotContain("Hello, Rina", s.Run("show"));
                 }
             }
             finally { Environment.SetEnvironmentVariable("BELVIRIA_FB_DATA", null); }

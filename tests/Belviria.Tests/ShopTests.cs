@@ -228,7 +228,7 @@ namespace Belviria.Tests
                     var reward = wheel.items[slot].spinWheelData.itemReward;
                     foreach (var kv in counts)
                         Assert.Equal(kv.Value + (kv.Key == reward.item.id ? reward.quantity : 0), Has(kv.Key));
-                    s.Run("call BelviriaRewardsMenu OKBtnTriggered\nwait 0.5");
+                    Assert.DoesNotContain("[itemName]", s.Run("call BelviriaRewardsMenu OKBtnTriggered\nwait 0.5\nshow"));   // the popup's rows close with it
                     Assert.Equal(spin == 0, s.Find<BelviriaGameDoubleSpin>().gameObject.activeSelf);
                 }
                 Assert.True(BelviriaSpinWheelTimeSync.core.timeSync.Initialized);

@@ -81,8 +81,9 @@ namespace Belviria.Tests
             using (var s = Login(path))
             {
                 Assert.Equal(13, Saved("farm").tileY);
+                Assert.StartsWith("refused", s.Run("call BelviriaMainController OnEditBtnTriggered\ncall BelviriaMainController OnMoreGoldBtnTriggered"));   // shops are shut while editing
                 // only a decoration can be sold: the sell button stays hidden for the farm
-                Assert.StartsWith("refused", s.Run("call BelviriaMainController OnEditBtnTriggered\ntap 540 1440\ncall BelviriaMainController OnRemoveDraggedBuilding"));
+                Assert.StartsWith("refused", s.Run("tap 540 1440\ncall BelviriaMainController OnRemoveDraggedBuilding"));
                 Assert.Contains("Sell this for 5 Golds?", s.Run("call BelviriaMainController OnCancelDraggedBuilding\ntap " + Centre + "\n"
                     + "call BelviriaMainController OnRemoveDraggedBuilding\nshow"));
                 s.Run("call BelviriaDialog CallLeftCallback\nwait 1");
@@ -118,6 +119,7 @@ namespace Belviria.Tests
                 Buy(s, "house");
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 31\ntap " + Centre + "\nwait 1\ntap " + Centre + "\nwait 1");
                 Save.diamonds = 3f;
+                Assert.StartsWith("refused", s.Run("call BelviriaUpgradeBuildingMenu OnUpgradeBuilding"));   // 0 of 2 wood
                 s.Run("call BelviriaBuildingUpgradeReqItem OnDiamondClicked\ncall BelviriaBuildingUpgradeReqItem OnDiamondClicked\n"
                     + "call BelviriaUpgradeBuildingMenu OnUpgradeBuilding\ncall BelviriaDialog CallLeftCallback\nwait 1");
                 Assert.Equal(0f, (float)Save.golds);
