@@ -38,8 +38,8 @@ namespace BelviriaHost
                 // The buttons shown after a win and after a loss; the named buttons are among them.
                 t.buttons = new[] { "nextBtn", "retryBtn", "levelSelectionBtn" }.Select(n => Hidden(t, n, typeof(UnityEngine.UI.Button)).transform).ToArray();
                 t.loseButtons = new[] { "loseRetryBtn", "loseLevelSelectionBtn" }.Select(n => Hidden(t, n, typeof(UnityEngine.UI.Button)).transform).ToArray();
-                foreach (var b in new[] { t.buttons[0], t.buttons[1], t.loseButtons[0], t.buttons[2], t.loseButtons[1] }.Zip(new[] { "OnNextTriggered", "OnRetryTriggered", "OnRetryTriggered", "OnLevelSelectionTriggered", "OnLevelSelectionTriggered" }))
-                    b.First.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(t, b.Second);
+                foreach (var (b, click) in t.buttons.Concat(t.loseButtons).Zip(new[] { "OnNextTriggered", "OnRetryTriggered", "OnLevelSelectionTriggered", "OnRetryTriggered", "OnLevelSelectionTriggered" }))
+                    b.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(t, click);
                 t.nextBtn = t.buttons[0].GetComponent<UnityEngine.UI.Button>();
                 t.retryBtn = t.buttons[1].GetComponent<UnityEngine.UI.Button>();
                 t.levelSelectionBtn = t.buttons[2].GetComponent<UnityEngine.UI.Button>();

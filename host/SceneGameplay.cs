@@ -52,7 +52,7 @@ namespace BelviriaHost
             // The building placement buttons call the village's own methods; OK is off while the building does not fit.
             foreach (var b in new[,] { { "okBtn", "OnPlaceDraggedBuilding" }, { "cancelBtn", "OnCancelDraggedBuilding" },
                 { "sellBtn", "OnRemoveDraggedBuilding" }, { "rotateBtn", "OnRotateDraggedBuilding" } }.Pairs())
-                given["BelviriaEditorInfoSelection." + b.Item1] = Wired(b.Item1, b.Item2, target: c => Above(c, typeof(BelviriaMainController)));
+                given["BelviriaEditorInfoSelection." + b.Item1] = Wired(b.Item1, b.Item2, target: Holder<BelviriaMainController>());
             WireAll(new[,]
             {
                 { "BelviriaUpgradeBuildingMenu.upgradeBtn", "OnUpgradeBuilding" }, { "BelviriaUpgradeBuildingMenu.upgradeSpeedUpBtn", "OnSpeedUpUpgradeBuilding" },

@@ -88,7 +88,7 @@ namespace BelviriaHost
                 { "BelviriaGachaSceneAnimation.chestButton", "OnChestClicked" }, { "BelviriaGachaSceneAnimation.backButton", "Deactivate" },
                 { "BelviriaRouletteMenu.spinBtn", "Spin" }, { "BelviriaRouletteMenu.closeBtn", "OnCloseBtnTriggered" },
             });
-            given["BelviriaDailyRewardsItem.claimBtn"] = Wired("claimBtn", "GetReward", target: c => Above(c, typeof(BelviriaGameDailyRewards)), argument: c => c);
+            given["BelviriaDailyRewardsItem.claimBtn"] = Wired("claimBtn", "GetReward", target: Holder<BelviriaGameDailyRewards>(), argument: c => c);
 
             // Daily rewards: the 7 day cards ("day1".."day7") and the claim dialog (hidden).
             given["BelviriaGameDailyRewards.rewardsItem"] = c =>
