@@ -1,4 +1,4 @@
-// The start: builds the "Title" scene and reads typed commands (DESIGN.md, "The start and its console").
+// The start: builds the "Title" scene and reads typed commands (README, "Start").
 using System;
 
 namespace BelviriaHost

@@ -1,4 +1,4 @@
-// The host's table: the Battle part, scene "BattleField2048" (notes/scene-map-battle.md): the 2048 board, its tile and
+// The host's table: the Battle part, scene "BattleField2048": the 2048 board, its tile and
 // obstacle prefabs, the hero, the HUD, the start, win and game-over panels. Everything is spawned from the scene's pool "Battle".
 using System;
 using System.Linq;

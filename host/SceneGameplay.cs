@@ -1,4 +1,4 @@
-// The host's table: the Gameplay part (the village, notes/scene-gameplay.md): its scene, the building prefabs
+// The host's table: the Gameplay part (the village): its scene, the building prefabs
 // (Resources "Buildings/<id>_<level>") and the villagers on the Title root (BelviriaResource.villagers).
 using System.Linq;
 using UnityEngine;

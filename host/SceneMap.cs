@@ -1,4 +1,4 @@
-// The host's table, scene "MapSelection" (notes/scene-map-battle.md): the world map with its chapters and levels, the
+// The host's table, scene "MapSelection": the world map with its chapters and levels, the
 // level menu, the insufficient-energy menu, the chapter list, the energy display and the experience targets.
 // Level buttons are named "Level<chapter>-<level>" as the map shows them (e.g. "Level1-2"), the chapters' maps
 // "Chapter<n>" and the chapter list's entries "ChapterList<n>", so a typed `call` can pass them by name.

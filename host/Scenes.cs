@@ -1,5 +1,6 @@
-// The host's scene and prefab table: what the engine's scene and prefab files would hold (DESIGN.md,
-// "Scenes and prefabs"). Components are named by type so that a scene builds with what the game has.
+// The host's scene and prefab table: what the engine's scene and prefab files would hold: each scene's root
+// objects and their components, each prefab's component, the data file of each data reference. Components are named
+// by type so that a scene builds with what the game has.
 // Each scene's part of the table is in its own file (Scene*.cs); this file holds the table's machinery.
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@
 // posted (in memory, and in <stateFolder>/shared_data.json and coupon_claims.json when given a folder), and
 // serves the level XML. The host and the tests start it; port from BELVIRIA_SERVER_PORT (default 8085).
 //
-// Contract (also in notes/gameserver-contract.md). Base: http://127.0.0.1:<port>/conn_fantasy_story/
+// Contract. Base: http://127.0.0.1:<port>/conn_fantasy_story/
 // Fields are read from the query string and from a POST body (application/x-www-form-urlencoded or
 // multipart/form-data). Every answer but GameLevel.xml is one XML element, text/xml UTF-8: <Data error="…" …/>
 //   claim_coupon      fields: code, sID (the player's id; optional, default "")

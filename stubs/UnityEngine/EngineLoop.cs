@@ -498,7 +498,8 @@ namespace UnityEngine
 
         static bool IsStubType(Type t) { return t.Assembly == typeof(Object).Assembly; }
 
-        /// <summary>Gives every unset serialized reference of the components under root a blank placeholder (DESIGN.md).
+        /// <summary>Gives every unset serialized reference of the components under root a blank placeholder: a new
+        /// object with a component of the field's type, or the scene's own instance where it holds just one of that project type.
         /// As Unity's loading does, null strings, arrays and lists of serialized fields become empty and null
         /// [Serializable] class fields get an instance.</summary>
         public static void FillPlaceholders(GameObject root)
