@@ -20,7 +20,6 @@ namespace UnityEngine
             }
         }
         public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static bool isEditor { get { return false; } }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
         public static void Quit() { Debug.Log("Application.Quit"); quitRequested = true; }

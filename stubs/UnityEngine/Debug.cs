@@ -9,11 +9,8 @@ namespace UnityEngine
         static void Write(string line) { Console.Out.WriteLine(line); }
 
         public static void Log(object message) { Write(Text(message)); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: " + Text(message)); }
         public static void LogError(object message) { Write("Error: " + Text(message)); }
         public static void LogException(Exception exception) { Write("Exception: " + exception); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + Text(message)); }
     }
 }

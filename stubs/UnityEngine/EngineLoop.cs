@@ -29,7 +29,7 @@ namespace UnityEngine
         internal static string activeSceneName = "";
         const double Eps = 1e-6;
 
-        sealed class PendingInvoke { public MonoBehaviour owner; public string method; public double due; public float repeat; public long seq; }
+        sealed class PendingInvoke { public MonoBehaviour owner; public string method; public double due; public long seq; }
         static long invokeSeq;
 
         // ---------------- registry ----------------
@@ -331,14 +331,14 @@ namespace UnityEngine
         }
 
         // ---------------- Invoke ----------------
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
             if (FindInvokeTarget(owner.GetType(), method) == null)
             {
                 Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called.");
                 return;
             }
-            invokes.Add(new PendingInvoke { owner = owner, method = method, due = Time.timeD + time, repeat = repeat, seq = ++invokeSeq });
+            invokes.Add(new PendingInvoke { owner = owner, method = method, due = Time.timeD + time, seq = ++invokeSeq });
         }
 
         static MethodInfo FindInvokeTarget(Type type, string name)
@@ -367,7 +367,7 @@ namespace UnityEngine
             {
                 if (!invokes.Contains(inv)) continue; // cancelled by an earlier one
                 if (inv.owner.destroyed) { invokes.Remove(inv); continue; }
-                if (inv.repeat > 0f) inv.due += inv.repeat; else invokes.Remove(inv);
+                invokes.Remove(inv);
                 try { FindInvokeTarget(inv.owner.GetType(), inv.method).Invoke(inv.owner, null); }
                 catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
             }

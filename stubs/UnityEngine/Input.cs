@@ -39,8 +39,6 @@ namespace UnityEngine
         public static int touchCount { get { return current.Length; } }
         public static Touch GetTouch(int index) { return current[index]; }
 
-        public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }

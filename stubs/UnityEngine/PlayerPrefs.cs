@@ -48,7 +48,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) dirty = true; }
-        public static void DeleteAll() { Values.Clear(); dirty = true; }
 
         public static void Save()
         {

@@ -77,12 +77,9 @@ namespace UnityEngine
             s.Remove(this);
             s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
         }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         // ---- local values ----
         public Vector3 localPosition { get { return localPositionField; } set { localPositionField = value; } }
-        public Quaternion localRotation { get { return localRotationField; } set { localRotationField = value; } }
         public Vector3 localScale { get { return localScaleField; } set { localScaleField = value; } }
         public Vector3 localEulerAngles
         {

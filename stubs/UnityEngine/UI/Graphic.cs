@@ -48,8 +48,6 @@ namespace UnityEngine.UI
         readonly List<UIVertex> verts = new List<UIVertex>();
         readonly List<int> indices = new List<int>();
 
-        public int currentVertCount { get { return verts.Count; } }
-
         public void Clear() { verts.Clear(); indices.Clear(); }
 
         public void AddUIVertexQuad(UIVertex[] verts)
