@@ -17,8 +17,21 @@ namespace Belviria.Tests
     {
         public readonly string DataPath;
 
+        /// <summary>The data folder of the session that ended last: a later session of its test may take it on (given
+        /// its path); else it is removed when the next session starts, or when the run ends.</summary>
+        static string endedFolder;
+
+        static Session() { AppDomain.CurrentDomain.ProcessExit += (sender, e) => RemoveEndedFolder(null); }
+
+        static void RemoveEndedFolder(string takenOn)
+        {
+            if (endedFolder != null && endedFolder != takenOn && Directory.Exists(endedFolder)) Directory.Delete(endedFolder, true);
+            endedFolder = null;
+        }
+
         public Session(string dataPath = null)
         {
+            RemoveEndedFolder(dataPath);
             DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "belviria-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
             Environment.SetEnvironmentVariable("BELVIRIA_DATA_PATH", DataPath);
@@ -98,6 +111,7 @@ namespace Belviria.Tests
         public void Dispose()
         {
             Game.Shutdown();
+            endedFolder = DataPath;
         }
     }
 }
