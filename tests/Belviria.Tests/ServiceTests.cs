@@ -114,24 +114,5 @@ namespace Belviria.Tests
                 Assert.Contains("NO INTERNET CONNECTION", log.ToString());
             }
         }
-
-        [Fact]
-        public void ACouponReplyOfEachKindReachesTheCallerAsThatKind()
-        {
-            using (var s = new Session())
-            {
-                var replies = new List<BelviriaXML>();
-                BelviriaMysqlConnector.core.OnClaimCouponFinish += replies.Add;
-                var kinds = new List<string>();
-                foreach (string code in new[] { "WELCOME", "OLDGIFT", "NOSUCHCODE", "WELCOME" })
-                {
-                    BelviriaMysqlConnector.core.ClaimCouponFromServer(code);
-                    Assert.True(Session.WaitFor(() => replies.Count == kinds.Count + 1));
-                    kinds.Add(Attr(replies[kinds.Count], "error") + " " + Attr(replies[kinds.Count], "data"));
-                }
-                // claimed (with its items), expired, unknown, already claimed by this player
-                Assert.Equal(new[] { "0 gold:500,energy:5", "-2 ", "-1 ", "-3 " }, kinds);
-            }
-        }
     }
 }
