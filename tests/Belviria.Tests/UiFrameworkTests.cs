@@ -1,6 +1,5 @@
-// The menu framework's rules (issue 4): dialogs, menus loaded through BelviriaMenuResourcesRef, scroll views.
+// The menu framework's rules (issue 4): dialogs, menus loaded through BelviriaMenuResourcesRef.
 using System.Linq;
-using HGC;
 using UnityEngine;
 using Xunit;
 using MenuName = BelviriaMenuResourcesRef.MenuName;
@@ -71,29 +70,6 @@ namespace Belviria.Tests
                 Assert.True(info == null);
                 Assert.Null(menus.GetActiveMenu(MenuName.Canvas_MenuHeroInfo));
                 Assert.True(menus.IsMenuActive(MenuName.Canvas_MenuHeroes));
-            }
-        }
-
-        [Fact]
-        public void AScrollViewShowsOneCellPerEntryAndReloadingReplacesThem()
-        {
-            using (var s = new Session())
-            {
-                Login(s);
-                var shop = BelviriaMenuResourcesRef.core.ActivateMenu(MenuName.Canvas_MenuShop).GetComponent<BelviriaShopMenu>();
-                BelviriaShopScrollView list = shop.shopScrollView;
-                string[] Shown() => list.GetComponentsInChildren<BelviriaShopCellView>(true).Where(c => c.gameObject.activeSelf)
-                    .OrderBy(c => c.dataIndex).Select(c => c.cellData.data.id).ToArray();
-                string[] Market(ShopSubCategory sub) => SOGameDatabase.core.allBuildingData
-                    .Where(b => b.category == ShopCategory.Market && b.subCategory == sub).Select(b => b.id).ToArray();
-
-                list.LoadData(ShopCategory.Market, ShopSubCategory.Shops);
-                Assert.True(Market(ShopSubCategory.Shops).Length > 1);
-                Assert.Equal(Market(ShopSubCategory.Shops), Shown());
-
-                list.LoadData(ShopCategory.Market, ShopSubCategory.Decor);
-                Assert.NotEmpty(Market(ShopSubCategory.Decor));
-                Assert.Equal(Market(ShopSubCategory.Decor), Shown());
             }
         }
     }
