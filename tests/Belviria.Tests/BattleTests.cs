@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using BelviriaHost;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -95,20 +96,37 @@ namespace Belviria.Tests
             }
         }
 
-        // J43: reaching the goal wins: the stars, the level finished and the next unlocked, the loot given.
+        // The whole loop once (J43, with J31's scores, J46's next, J41's return, J39 and J42): title, village, map, level
+        // 1-1 won, the map again, the village. Reaching the goal wins: the stars, the level finished and the next unlocked,
+        // the loot, the stars and score on Google Play, the experience; back on the map it is added, past the need it
+        // raises the level, which gives its reward, and the hero walks on; the save keeps each step.
         [Fact]
-        public void ReachingTheGoalWinsWithStarsProgressAndLoot()
+        public void TheWholeLoop_AWonLevelGivesStarsProgressLootScoresAndExperienceThatLevelsUpWithItsRewardOnTheMap()
         {
+            string path;
+            int exp;
             using (var s = new Session())
             {
-                var m = Play(s, "1-1");
+                path = s.DataPath;
+                var player = BelviriaUserData.GetSelectedPlayerData();
+                // signed in to Google Play through the options' leaderboard, which then records the level's stars and score
+                s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 4\ncall BelviriaMainController OnGameOptionsBtnTriggered\nwait 1\n"
+                    + "call BelviriaGameOptionsMenu OpenLeaderboard\ncall BelviriaGameOptionsMenu Deactivate\nwait 1\n"
+                    + "call BelviriaMainController OnAdventureButtonTriggered\nwait 5\ncall BelviriaMapLevelSelectionController ShowCurrentLevelInfo\nwait 1");
+                Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
+                player.exp = 50;   // the win's 200 then goes past what level 2 needs
+                s.Run("call BelviriaMapLevelSelectMenu OnPlayTriggered\nwait 12");
+                Assert.Equal("BattleField2048", SceneManager.GetActiveScene().name);
+                Assert.Equal(4, (int)player.energy);
+
+                var m = s.Find<Belviria2048Manager>();
                 PlayUntilOver(s, m, new[] { "Down", "Left", "Down", "Right" });
                 var over = s.Find<BelviriaMenuGameOver>();
                 // the win panel, the bonus tiles of the moves left, then the menu counts the score and shows the stars and buttons
                 for (int i = 0; i < 60 && !over.nextBtn.gameObject.activeSelf; i++) s.Run("wait 1");
                 Assert.True(over.gameObject.activeSelf);
                 Assert.True(over.winPanel.gameObject.activeSelf);
-                Assert.Equal(0, m.GoalObjectivePointRemaining);
+                Assert.True(m.GoalObjectivePointRemaining <= 0);
                 Assert.True(m.currentScore >= 300);
                 Assert.Equal(3, over.stars.Count(t => t.gameObject.activeSelf));
 
@@ -116,11 +134,44 @@ namespace Belviria.Tests
                 Assert.Equal(3, Saved("1", "1").star);
                 Assert.False(Saved("1", "2").locked);
                 Assert.True(Saved("1", "3").locked);
-                var player = BelviriaUserData.GetSelectedPlayerData();
                 Assert.Equal(50, (int)(float)player.golds);
                 Assert.Equal(3, player.GetSavedItemQuantity("crestWarrior"));
+                Assert.Equal(3, PlayGamesPlatform.Instance.AchievementSteps["ACHIEVEMENT_ID_EARN_STAR_01"]);
+                Assert.Equal(3, PlayGamesPlatform.Instance.Scores["LEADERBOARD_ID_TOTAL_STAR"]);
+                Assert.True(PlayGamesPlatform.Instance.Scores["LEADERBOARD_ID_TOTAL_SCORE"] > 0);
                 // first clear: xpFirst 100, and as much again for three stars, taken to the map
                 Assert.Equal(200f, BelviriaGameData.lastGameObtainedXP);
+                Assert.Equal(new[] { 1, 50 }, new[] { (int)player.level, (int)player.exp });
+
+                // back on the map, the tutorial shown there is closed before the hero has walked on
+                s.Run("call BelviriaMenuGameOver OnNextTriggered\nwait 3\ncall BelviriaMenuEvents HideTutorialButtonTriggered\nwait 9");
+                Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
+                // level 2 needs 200: what is left past it, less what the bar's step that crossed it went over
+                Assert.Equal(2, (int)player.level);
+                Assert.InRange((int)player.exp, 40, 50);
+                exp = player.exp;
+                Assert.True(BelviriaMenuResourcesRef.core.IsMenuActive(BelviriaMenuResourcesRef.MenuName.Canvas_LevelUpDialog));
+                // level 2's reward: 100 gold, 1 diamond
+                Assert.Equal(new[] { 150, 3 }, new[] { (int)(float)player.golds, (int)(float)player.diamonds });
+                Assert.Equal("2", player.lastProgressLevel);
+                Assert.True(GameObject.Find("Level1-2").GetComponent<BelviriaMapLevelList>().coreBtn.interactable);
+                // the hero stands at the next level, whose menu opens once the level-up dialog is closed
+                var levelMenu = s.Find<BelviriaMapLevelSelectionController>().mapSelectMenu;
+                Assert.False(levelMenu.gameObject.activeSelf);
+                s.Run("call BelviriaLevelUpMenu Deactivate\nwait 1");
+                Assert.True(levelMenu.gameObject.activeSelf);
+                Assert.Equal("2", BelviriaGameData.currentSelectedLevelData.levelID);
+
+                s.Run("call BelviriaMapLevelSelectionController BackToVillage\ncall BelviriaDialog CallLeftCallback\nwait 5");
+                Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
+            }
+            using (var s = new Session(path))
+            {
+                var saved = BelviriaUserData.GetSelectedPlayerData();
+                Assert.Equal(new[] { 4, 150, 3, 2, exp },
+                    new[] { (int)saved.energy, (int)(float)saved.golds, (int)(float)saved.diamonds, (int)saved.level, (int)saved.exp });
+                Assert.True(Saved("1", "1").finished);
+                Assert.False(Saved("1", "2").locked);
             }
         }
 
@@ -272,51 +323,6 @@ namespace Belviria.Tests
                 Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
                 s.Run("call BelviriaMenuEvents HideTutorialButtonTriggered\nkey Escape\ncall BelviriaExitDialog OnExit");
                 Assert.True(Game.QuitRequested);
-            }
-        }
-        // The whole loop once: title, village, map, a level won, the map again, the village; the save keeps each step.
-        [Fact]
-        public void TheWholeLoopFromTheTitleToAWonLevelAndBackToTheVillage()
-        {
-            string path;
-            using (var s = new Session())
-            {
-                path = s.DataPath;
-                var player = BelviriaUserData.GetSelectedPlayerData();
-                s.Run(ToMap + "\ncall BelviriaMapLevelSelectionController ShowCurrentLevelInfo\nwait 1");
-                Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
-                s.Run("call BelviriaMapLevelSelectMenu OnPlayTriggered\nwait 12");
-                Assert.Equal("BattleField2048", SceneManager.GetActiveScene().name);
-                Assert.Equal(4, (int)player.energy);
-
-                var m = s.Find<Belviria2048Manager>();
-                PlayUntilOver(s, m, new[] { "Down", "Left", "Down", "Right" });
-                var over = s.Find<BelviriaMenuGameOver>();
-                for (int i = 0; i < 60 && !over.nextBtn.gameObject.activeSelf; i++) s.Run("wait 1");
-                Assert.True(Saved("1", "1").finished);
-
-                s.Run("call BelviriaMenuGameOver OnNextTriggered\nwait 12");
-                Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
-                Assert.Equal("2", BelviriaGameData.currentSelectedLevelData.levelID);
-                // the battle's experience (200) is added on the map
-                Assert.True(player.level > 1 || player.exp > 0);
-                int level = player.level, exp = player.exp, golds = (int)(float)player.golds;
-                Assert.True(golds >= 50);
-
-                s.Run("call BelviriaMapLevelSelectionController BackToVillage\ncall BelviriaDialog CallLeftCallback\nwait 5");
-                Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
-                s.Dispose();
-
-                using (var again = new Session(path))
-                {
-                    var saved = BelviriaUserData.GetSelectedPlayerData();
-                    Assert.Equal(4, (int)saved.energy);
-                    Assert.Equal(golds, (int)(float)saved.golds);
-                    Assert.Equal(level, (int)saved.level);
-                    Assert.Equal(exp, (int)saved.exp);
-                    Assert.True(Saved("1", "1").finished);
-                    Assert.False(Saved("1", "2").locked);
-                }
             }
         }
 

@@ -1,5 +1,5 @@
-// The world map (issue 10): choosing levels, starting them with energy, back to the village, coming back from a won
-// battle, and the custom level from the server.
+// The world map (issue 10): choosing levels, starting them with energy, back to the village, and the custom level from
+// the server. Coming back from a won battle is in BattleTests' whole loop.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -101,43 +101,6 @@ namespace Belviria.Tests
                 Assert.Equal("Gameplay", SceneManager.GetActiveScene().name);
                 Assert.NotNull(s.Find<BelviriaMainController>());
                 Assert.Equal(villagers, UnityEngine.Object.FindObjectsOfType<BelviriaUnit>().Length);
-            }
-        }
-
-        [Fact]
-        public void AWonBattleAddsItsExperienceLevelsUpWithTheRewardAndWalksOn()
-        {
-            using (var s = new Session())
-            {
-                s.Run(ToMap + "\ncall BelviriaMapLevelSelectionController SelectLevel Level1-1\ncall BelviriaMapLevelSelectMenu OnPlayTriggered\nwait 12");
-                var board = s.Find<Belviria2048Manager>();
-                string[] moves = { "Down", "Left", "Down", "Right" };
-                for (int i = 0; i < 80 && board.IsGamePlaying; i++)
-                    s.Run("call Belviria2048Manager Move " + moves[i % 4] + "\nwait 0.5");
-                var over = s.Find<BelviriaMenuGameOver>();
-                for (int i = 0; i < 60 && !over.nextBtn.gameObject.activeSelf; i++) s.Run("wait 1");
-                BelviriaSavePlayer player = BelviriaUserData.GetSelectedPlayerData();
-                Assert.Equal(1, (int)player.level);
-                Assert.Equal(0, (int)player.exp);
-                // the level's first clear with three stars: as much as level 2 needs
-                Assert.Equal(BelviriaGameData.GetEXPToLevelPlayer(2), BelviriaGameData.lastGameObtainedXP);
-                int golds = (int)player.golds;
-
-                // back on the map, the tutorial shown there is closed before the hero has walked on
-                s.Run("call BelviriaMenuGameOver OnNextTriggered\nwait 3\ncall BelviriaMenuEvents HideTutorialButtonTriggered\nwait 9");
-                Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
-                Assert.Equal(2, (int)player.level);
-                Assert.Equal(0, (int)player.exp);
-                Assert.Equal("2", player.lastProgressLevel);
-                Assert.True(Level("Level1-2").coreBtn.interactable);
-                Assert.True(BelviriaMenuResourcesRef.core.IsMenuActive(BelviriaMenuResourcesRef.MenuName.Canvas_LevelUpDialog));
-                int reward = SOGameDatabase.core.villageData.GetVillageUpgradeData(2).upgradeRewards
-                    .Where(r => r.item.id == "gold").Sum(r => r.quantity);
-                Assert.True(reward > 0);
-                Assert.Equal(golds + reward, (int)player.golds);
-                // the hero stands at the next level, whose menu is open
-                Assert.True(s.Find<BelviriaMapLevelSelectionController>().mapSelectMenu.gameObject.activeSelf);
-                Assert.Equal("2", BelviriaGameData.currentSelectedLevelData.levelID);
             }
         }
 

@@ -198,20 +198,6 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J39_ExperiencePastTheNeedRaisesTheLevelAndGivesItsReward()
-        {
-            using (var s = Login())
-            {
-                s.Run("call BelviriaMainController OnAdventureButtonTriggered\nwait 5\ncall BelviriaMapLevelSelectionController _CheatAddEXP 250\nwait 8");
-                Assert.Equal(2, (int)Save.level);                     // level 2 needs 200
-                Assert.InRange((int)Save.exp, 40, 50);
-                Assert.Equal(100f, (float)Save.golds);                // level 2 reward: 100 gold, 1 diamond
-                Assert.Equal(3f, (float)Save.diamonds);
-                Assert.NotNull(s.Find<BelviriaLevelUpMenu>());
-            }
-        }
-
-        [Fact]
         public void AVillagerWalksAroundABuildingNeverCuttingItsCorner()
         {
             using (var s = Login())
