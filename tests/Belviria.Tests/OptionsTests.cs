@@ -220,27 +220,45 @@ namespace Belviria.Tests
             }
         }
 
+        // J32: the save's byte form keeps what a player would see come back; loading it replaces a changed save, writes
+        // it to the local save (with the spin wheel and the ads' counts, which the local save keeps apart) and rebuilds
+        // the village.
         [Fact]
         public void CloudSaveWritesASnapshotAndLoadBringsItBack()
         {
             using (var s = new Session())
             {
-                Run(s, Options + "call BelviriaGameOptionsMenu OpenSavedGames\ncall BelviriaSavedGamesDialog OnSaveGame\nwait 0.5");
+                Run(s, Login);
+                BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
+                SaveTests.Play(p);
+                p.inventorySaveData[0].bonusData.Add(new BelviriaAttributesBonusData { attributes = HGC.UnitAttributes.Attack, addType = HGC.AdditionalType.Percentage, fromAttribute = HGC.UnitAttributes.Attack, value = 12.5f });
+                p.SaveSpinWheelData(500f);
+                p.SaveAdvancedRewardedVideoAdsData("ad1", 100f, 3, false, true);
+                string saved = SaveTests.Summary(p);
+                Run(s, "call BelviriaMainController OnGameOptionsBtnTriggered\nwait 1\ncall BelviriaGameOptionsMenu OpenSavedGames\ncall BelviriaSavedGamesDialog OnSaveGame\nwait 0.5");
                 Assert.Equal("Games Saved", Session.DialogText());
                 Assert.Single(Directory.GetFiles(Path.Combine(s.DataPath, "SavedGames"), "*.snapshot"));
 
-                // The save changes: a coupon's gold.
+                // The save changes: a coupon's gold and energy, the spin wheel, an ad's count.
+                p.SaveSpinWheelData(0f);
+                p.SaveAdvancedRewardedVideoAdsData("ad1", 0f, 7, true, false);
                 Run(s, "call BelviriaDialog CallLeftCallback\ncall BelviriaGameOptionsMenu Deactivate\nwait 0.5\n"
                     + "call BelviriaMainController OnGameCouponTriggered\ncall TMP_InputField set_text WELCOME\ncall BelviriaCouponDialog EnterCoupon");
-                Session.WaitFor(() => Golds() > 0);
-                Assert.Equal(500f, Golds());
+                Session.WaitFor(() => Golds() > 1250f);
+                Assert.Equal(1750f, Golds());
 
                 Run(s, "call BelviriaCouponDialog Deactivate\nwait 0.5\ncall BelviriaMainController OnGameOptionsBtnTriggered\nwait 1\n"
                     + "call BelviriaGameOptionsMenu OpenSavedGames\ncall BelviriaSavedGamesDialog OnLoadGame");
-                Assert.Equal(500f, Golds());
-                Run(s, "call BelviriaDialog CallLeftCallback\nwait 3");
-                BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
-                Assert.Equal(new[] { 0f, 2f, 1f }, new float[] { p.golds, p.diamonds, p.level });
+                Assert.Equal(1750f, Golds());
+                // read back before the village is rebuilt from it (its building then writes its own state into the save)
+                Run(s, "call BelviriaDialog CallLeftCallback\nwait 0.5");
+                BelviriaSavePlayer loaded = BelviriaUserData.GetSelectedPlayerData();
+                Assert.Equal(saved, SaveTests.Summary(loaded));
+                Assert.Equal(12.5f, loaded.inventorySaveData[0].bonusData[0].value);
+                Assert.Equal(new[] { 1250f, 7f, 3f }, new[] { BelviriaSavePref.LoadFloat("golds"), BelviriaSavePref.LoadFloat("diamonds"), (float)BelviriaSavePref.LoadInt("level") });
+                Assert.Equal(500, BelviriaSavePref.LoadInt("spinWheelRechargeElapsed"));
+                Assert.StartsWith("ad1,3,", BelviriaObscurePlayerPrefsX.GetStringArray("AdvancedVideoAdsX")[0]);
+                Run(s, "wait 3");
                 Assert.NotNull(BelviriaMainController.core);
             }
         }

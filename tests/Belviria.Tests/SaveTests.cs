@@ -109,25 +109,6 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void TheCloudSaveByteFormRoundTripsASave()
-        {
-            using (var s = new Session())
-            {
-                BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
-                Play(p);
-                p.inventorySaveData[0].bonusData.Add(new BelviriaAttributesBonusData { attributes = HGC.UnitAttributes.Attack, addType = HGC.AdditionalType.Percentage, fromAttribute = HGC.UnitAttributes.Attack, value = 12.5f });
-                byte[] bytes = p.GetSaveDataByteArray();
-
-                var loaded = new BelviriaSavePlayer();
-                loaded.Init();
-                loaded.LoadPlayerData(bytes);
-                Assert.Equal(Summary(p), Summary(loaded));
-                Assert.Equal(12.5f, loaded.inventorySaveData[0].bonusData[0].value);
-                Assert.Equal("bernard", loaded.characterDatas[1].charID);
-            }
-        }
-
-        [Fact]
         public void AnEncodedDateReadBackGivesTheElapsedTimeItWasWrittenWith()
         {
             using (var s = new Session())

@@ -1,4 +1,4 @@
-// The game's server and the cloud save (issue 5), from the start.
+// The game's server (issue 5), from the start; that issue's cloud save is tested through the options menu (OptionsTests).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,37 +46,6 @@ namespace Belviria.Tests
                 Assert.True(Session.WaitFor(() => got != null));
                 Assert.Equal(new[] { "0", "1", "12", "321", "alice" },
                     new[] { Attr(got, "error"), Attr(got, "isValid"), Attr(got, "level"), Attr(got, "golds"), Attr(got, "used_character") });
-            }
-        }
-
-        [Fact]
-        public void LoadingTheCloudSnapshotRestoresGoldDiamondsAndLevelIntoAChangedSave()
-        {
-            using (var s = new Session())
-            {
-                BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
-                p.golds = 777f;
-                p.diamonds = 33f;
-                p.level = 4;
-                p.SaveSpinWheelData(500f);
-                p.SaveAdvancedRewardedVideoAdsData("ad1", 100f, 3, false, true);
-                s.Run("call BelviriaServiceSavedGames AutoSavePlayerData");
-                Assert.True(File.Exists(Path.Combine(s.DataPath, "SavedGames", "AutoSave.snapshot")));
-
-                p.golds = 5f;
-                p.diamonds = 1f;
-                p.level = 2;
-                p.SaveSpinWheelData(0f);
-                p.SaveAdvancedRewardedVideoAdsData("ad1", 0f, 7, true, false);
-                p.SavePlayerData();
-                s.Run("call BelviriaServiceSavedGames LoadAutoSaveGames\nwait 1");
-
-                BelviriaSavePlayer loaded = BelviriaUserData.GetSelectedPlayerData();
-                Assert.Equal(new[] { 777f, 33f, 4f }, new[] { (float)loaded.golds, (float)loaded.diamonds, (float)(int)loaded.level });
-                // ...and written to the local save.
-                Assert.Equal(new[] { 777f, 33f, 4f }, new[] { BelviriaSavePref.LoadFloat("golds"), BelviriaSavePref.LoadFloat("diamonds"), (float)BelviriaSavePref.LoadInt("level") });
-                Assert.Equal(500, BelviriaSavePref.LoadInt("spinWheelRechargeElapsed"));
-                Assert.StartsWith("ad1,3,", BelviriaObscurePlayerPrefsX.GetStringArray("AdvancedVideoAdsX")[0]);
             }
         }
 
