@@ -110,7 +110,7 @@ namespace Belviria.Tests
                 path = s.DataPath;
                 var player = BelviriaUserData.GetSelectedPlayerData();
                 // signed in to Google Play through the options' leaderboard, which then records the level's stars and score
-                s.Run("call BelviriaTitleScreenController RegulerLogin\nwait 4\ncall BelviriaMainController OnGameOptionsBtnTriggered\nwait 1\n"
+                s.Run("wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 4\ncall BelviriaMainController OnGameOptionsBtnTriggered\nwait 1\n"
                     + "call BelviriaGameOptionsMenu OpenLeaderboard\ncall BelviriaGameOptionsMenu Deactivate\nwait 1\n"
                     + "call BelviriaMainController OnAdventureButtonTriggered\nwait 5\ncall BelviriaMapLevelSelectionController ShowCurrentLevelInfo\nwait 1");
                 Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
