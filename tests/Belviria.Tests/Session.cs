@@ -110,16 +110,23 @@ namespace Belviria.Tests
             return Game.Call(c, method, args);
         }
 
-        /// <summary>Buys that building in the village's shop and places it where the shop puts it, with its gold given for
-        /// it: the feature that the building unlocks opens.</summary>
+        /// <summary>Opens the village's shop (on that tab), taps the building's buy button and confirms the dialog.</summary>
+        public void Buy(string id, string tab = "BelviriaTabListShop0")
+        {
+            Run("call BelviriaMainController OnMarketBtnTriggered\nwait 1\ncall BelviriaShopMenu OnShopTabSelected " + tab + "\nwait 1");
+            Press(System.Linq.Enumerable.First(UnityEngine.Object.FindObjectsOfType<BelviriaShopCellView>(), c => c.cellData.data.id == id), "OnBuyButtonClicked");
+            Run("call BelviriaDialog CallLeftCallback\nwait 1");
+        }
+
+        /// <summary>Buys that building and places it where the shop puts it, with its gold given for it: the feature that the
+        /// building unlocks opens.</summary>
         public void Place(string id)
         {
             BelviriaSavePlayer save = BelviriaUserData.GetSelectedPlayerData();
             float golds = save.golds;
             save.golds = 100000f;
-            Run("call BelviriaMainController OnMarketBtnTriggered\nwait 1");
-            Press(System.Linq.Enumerable.First(UnityEngine.Object.FindObjectsOfType<BelviriaShopCellView>(), c => c.cellData.data.id == id), "OnBuyButtonClicked");
-            Run("call BelviriaDialog CallLeftCallback\nwait 1\ncall BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
+            Buy(id);
+            Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
             save.golds = golds;
             save.SaveGold();
         }

@@ -19,14 +19,6 @@ namespace Belviria.Tests
             return s;
         }
 
-        /// <summary>Opens the shop, taps the building's buy button and confirms the dialog.</summary>
-        static void Buy(Session s, string id)
-        {
-            s.Run("call BelviriaMainController OnMarketBtnTriggered\nwait 1");
-            Object.FindObjectsOfType<BelviriaShopCellView>().First(c => c.cellData.data.id == id).OnBuyButtonClicked();
-            s.Run("call BelviriaDialog CallLeftCallback\nwait 1");
-        }
-
         static BelviriaSavePlayer.BuildingSaveData Saved(string id)
         {
             return Save.buildingSaveData.FirstOrDefault(b => b.buildingID == id);
@@ -39,14 +31,14 @@ namespace Belviria.Tests
             using (var s = Login())
             {
                 path = s.DataPath;
-                Buy(s, "farm");                       // 50 gold, the player has none
+                s.Buy("farm");                       // 50 gold, the player has none
                 Assert.True(BelviriaMenu.IsActive);
                 Assert.Null(Object.FindObjectOfType<BelviriaBuildingFarm>());
                 Assert.Equal(0f, (float)Save.golds);
 
                 Save.golds = 120f;
                 s.Run("call BelviriaShopMenu Deactivate\nwait 1");
-                Buy(s, "farm");
+                s.Buy("farm");
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
                 Assert.Equal(70f, (float)Save.golds);
                 Assert.Equal(10, Saved("farm").tileX);
@@ -66,7 +58,7 @@ namespace Belviria.Tests
             {
                 path = s.DataPath;
                 Save.golds = 60f;
-                Buy(s, "farm");
+                s.Buy("farm");
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
 
                 // Tile (10,10) is drawn at world (0, 5), the screen's centre; (13,13) at (0, 6.5), 480 pixels higher.
@@ -74,9 +66,8 @@ namespace Belviria.Tests
                     + "call BelviriaMainController OnPlaceDraggedBuilding\ncall BelviriaMainController OnEditExitBtnTriggered\nwait 1");
                 Assert.Equal(13, Saved("farm").tileX);
                 Assert.Equal(13, Saved("farm").tileY);
-                s.Run("call BelviriaMainController OnMarketBtnTriggered\nwait 1\ncall BelviriaShopMenu OnShopTabSelected BelviriaTabListShop1\nwait 1");
-                Object.FindObjectsOfType<BelviriaShopCellView>().First(c => c.cellData.data.id == "flower").OnBuyButtonClicked();
-                s.Run("call BelviriaDialog CallLeftCallback\nwait 1\ncall BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
+                s.Buy("flower", "BelviriaTabListShop1");                     // a decoration
+                s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
             }
             using (var s = Login(path))
             {
@@ -99,7 +90,7 @@ namespace Belviria.Tests
             using (var s = Login())
             {
                 Save.golds = 200f;
-                Buy(s, "general_store");                             // built in 15 s, then pays every 60 s
+                s.Buy("general_store");                             // built in 15 s, then pays every 60 s
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 16");
                 Assert.Equal(1, Saved("general_store").level);
                 s.Run("wait 55\ntap " + Centre + "\nwait 1");
@@ -116,7 +107,7 @@ namespace Belviria.Tests
         {
             using (var s = Login())
             {
-                Buy(s, "house");
+                s.Buy("house");
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 31\ntap " + Centre + "\nwait 1\ntap " + Centre + "\nwait 1");
                 Save.diamonds = 3f;
                 Assert.StartsWith("refused", s.Run("call BelviriaUpgradeBuildingMenu OnUpgradeBuilding"));   // 0 of 2 wood
@@ -150,7 +141,7 @@ namespace Belviria.Tests
             using (var s = Login())
             {
                 Save.golds = 60f;
-                Buy(s, "farm");
+                s.Buy("farm");
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1\ntap " + Centre + "\nwait 1");
                 var seeds = Object.FindObjectsOfType<BelviriaFarmSeedCellView>();
                 Assert.StartsWith("refused", s.Press(seeds.First(c => c.cellData.data.id == "carrot"), "OnItemClicked"));   // level 2
@@ -211,7 +202,7 @@ namespace Belviria.Tests
         {
             using (var s = Login())
             {
-                Buy(s, "house");                                      // tiles (10..11, 10..11); only (11,11) blocks
+                s.Buy("house");                                      // tiles (10..11, 10..11); only (11,11) blocks
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
                 Vector3[] path = null;
                 bool found = false;
@@ -230,9 +221,9 @@ namespace Belviria.Tests
         {
             using (var s = Login())
             {
-                Buy(s, "house");
+                s.Buy("house");
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
-                Buy(s, "house");                                      // lands on the first one, at the screen's centre
+                s.Buy("house");                                      // lands on the first one, at the screen's centre
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1");
                 Assert.Single(Save.buildingSaveData);
                 Assert.False(s.Find<BelviriaIsometricSelector>().IsAllSelectorValid);
@@ -252,7 +243,7 @@ namespace Belviria.Tests
             using (var s = Login())
             {
                 Save.golds = 60f;
-                Buy(s, "farm");
+                s.Buy("farm");
                 s.Run("call BelviriaMainController OnPlaceDraggedBuilding\nwait 1\ntap " + Centre + "\nwait 1");
                 s.Press(Object.FindObjectsOfType<BelviriaFarmSeedCellView>().First(c => c.cellData.data.id == "wheat"), "OnItemClicked");
                 Assert.StartsWith("refused", s.Run("wait 1\ncall BelviriaMainController OnEditBtnTriggered\ntap " + Centre
