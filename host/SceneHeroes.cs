@@ -132,12 +132,7 @@ namespace BelviriaHost
         /// <summary>The menu of that type that holds the component (a part refers to its own menu, not to a new one).</summary>
         static Func<Component, object> Holder<T>() where T : Component
         {
-            return c =>
-            {
-                for (Transform t = c.transform.parent; t != null; t = t.parent)
-                    if (t.GetComponent<T>() != null) return t.GetComponent<T>();
-                return null;
-            };
+            return c => Above(c, typeof(T));
         }
     }
 }
