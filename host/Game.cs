@@ -125,7 +125,8 @@ namespace BelviriaHost
 
         /// <summary>Calls a public method of that component with typed arguments, as `call` does. A method that the scene's
         /// buttons call is pressed through one of them that calls it with these arguments: refused while none of those is
-        /// active, enabled and interactable (Unity's UI would not let it be pressed).</summary>
+        /// active, enabled and interactable (Unity's UI would not let it be pressed); any other method is refused while the
+        /// component's object is not active (a closed menu or dialog), a property's getter still answers.</summary>
         public static string Call(Component target, string method, params string[] args)
         {
             string name = target.GetType().Name;
@@ -152,6 +153,8 @@ namespace BelviriaHost
                 EngineLoop.Frame();
                 return null;
             }
+            if (!target.gameObject.activeInHierarchy && !m.Name.StartsWith("get_"))
+                return "refused: " + name + " is shut (not active), so none of its buttons can be pressed";
             object result = m.Invoke(target, values);
             EngineLoop.Frame();
             return m.ReturnType == typeof(void) ? null : "=> " + (result ?? "null");

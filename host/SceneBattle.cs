@@ -61,9 +61,12 @@ namespace BelviriaHost
                 t.topPanelUI = top.AddComponent<BelviriaObjectUIShowAndHide>();
                 t.energyMenu = (BelviriaInsufficientEnergyMenu)SceneObj<BelviriaInsufficientEnergyMenu>("energyMenu", false, m => Adopt(m))(t);
                 Adopt(t);
+                // The top bar's buttons, shown once the results have played.
+                foreach (string m in new[] { "OnMoreGoldBtnTriggered", "OnMoreDiamondBtnTriggered", "OnMoreGoodsBtnTriggered", "OnPlayerProfileBtnTriggered" })
+                    WiredButton(t.topPlayerMenuTF.gameObject, m, t, m);
             });
-            // The skill button (off until the skill is charged) and the give-up button (off once the game has ended).
-            given["BelviriaSkill2048Manager.skillBtn"] = Wired("skillBtn", "ExecuteSkillFromButtonTrigger");
+            // The skill button (on the skill's panel, off until the skill is charged) and the give-up button (off once the game has ended).
+            given["BelviriaSkill2048Manager.skillBtn"] = Wired("skillBtn", "ExecuteSkillFromButtonTrigger", "skillPanel");
             given["BelviriaGamePlayUI.giveUpBtn"] = Wired("giveUpBtn", "OnGiveUpTriggered", target: c => UnityEngine.Object.FindObjectOfType<BelviriaBattleFieldMgr>());
             given["BelviriaMenuGameOver.rewardItemRoot"] = One("RewardItem", "BelviriaRewardItem");
             // The field camera is the main one: swipes and skill taps map screen points through it (board centre at 0,0).

@@ -27,8 +27,10 @@ namespace BelviriaHost
             given["BelviriaUIComboBox.items"] = c => Enum.GetValues(typeof(InventorySort)).Cast<InventorySort>()
                 .Select(s => (BelviriaUIComboBoxItem)Part<BelviriaUIComboBoxItemSortInventory>(((BelviriaUIComboBox)c).expandedPanel, "sort_" + s, true,
                     t => { t.sortType = s; Fill(t); t.buttonText.text = s.ToString(); })).ToArray();
+            given["BelviriaUIComboBoxItemSortInventory.button"] = Wired("button", "OnClickComboBoxItem", target: Holder<BelviriaUIComboBox>(), argument: c => c);
             given["BelviriaUIComboBox.currentSelectedComboBoxItem"] = c => ((BelviriaUIComboBox)c).items[0];
-            given["BelviriaInventoryItemInfoMenu.smeltDialog"] = c => Part<BelviriaInventorySmeltDialog>(c, "smeltDialog", false);
+            given["BelviriaInventoryItemInfoMenu.smeltDialog"] = c => Part<BelviriaInventorySmeltDialog>(c, "smeltDialog", false,
+                d => WiredButton(d.gameObject, "smeltBtn", d, "OnSmeltingItem"));
             given["BelviriaInventoryItemInfoMenu.searchDialog"] = c => Part<BelviriaInventorySearchDialog>(c, "searchDialog", false);
             given["BelviriaInventorySmeltDialog.infoMenu"] = Holder<BelviriaInventoryItemInfoMenu>();
             given["BelviriaInventorySearchDialog.infoMenu"] = Holder<BelviriaInventoryItemInfoMenu>();
@@ -40,12 +42,16 @@ namespace BelviriaHost
             given["BelviriaHeroSlotList.stars"] = Kids(5, "Image");
             given["BelviriaHeroSubMenuInfo.stars"] = Kids(5, "Image");
             // Both summon buttons call OnCraftUnitTriggered: the premium one only while it is interactable (a paid player).
+            // An owned hero's level-up and promote buttons are on its info panel, the summon panels on the unowned hero's.
+            given["BelviriaHeroSubMenuInfo.craftTF"] = c => Child(Panel(c, "craftInfoTF"), "craftTF", "RectTransform");
+            given["BelviriaHeroSubMenuInfo.craftPremiumTF"] = c => Child(Panel(c, "craftInfoTF"), "craftPremiumTF", "RectTransform");
+            given["BelviriaHeroSubMenuInfo.levelUpBtn"] = Wired("levelUpBtn", "OnLevelUpBtnTriggered", "regularInfoTF");
+            given["BelviriaHeroSubMenuInfo.promoteBtn"] = Wired("promoteBtn", "OnPromoteBtnTriggered", "regularInfoTF");
             given["BelviriaHeroSubMenuInfo.craftBtn"] = Wired("craftBtn", "OnCraftUnitTriggered", "craftTF");
             given["BelviriaHeroSubMenuInfo.craftPremiumBtn"] = Wired("craftPremiumBtn", "OnCraftUnitTriggered", "craftPremiumTF");
             // The buttons that the menus turn off or hide, each calling its menu's (or row's) method.
             WireAll(new[,]
             {
-                { "BelviriaHeroSubMenuInfo.levelUpBtn", "OnLevelUpBtnTriggered" }, { "BelviriaHeroSubMenuInfo.promoteBtn", "OnPromoteBtnTriggered" },
                 { "BelviriaHeroInfoSkillList.enhanceBtn", "OnEhanceSkill" },
                 { "BelviriaHeroInfoMenu.selectCharacterButton", "SelectCurrentHero" }, { "BelviriaHeroInfoMenu.backBtn", "Deactivate" },
                 { "BelviriaHeroInfoMenu.nextPreviewButton", "OnNextPreviewTriggered" }, { "BelviriaHeroInfoMenu.prevPreviewButton", "OnPreviousPreviewTriggered" },

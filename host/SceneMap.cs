@@ -30,11 +30,12 @@ namespace BelviriaHost
                 m.stars = Stars(m);
                 EngineLoop.FillPlaceholders(m.gameObject);
             });
-            given["BelviriaMapLevelSelectionController.energyMenu"] = SceneObj<BelviriaInsufficientEnergyMenu>("EnergyMenu", false, m =>
-            {
-                m.singleButton = Child(m.gameObject, "singleButton");
-                m.twoButton = Child(m.gameObject, "twoButton");
-            });
+            given["BelviriaMapLevelSelectionController.energyMenu"] = SceneObj<BelviriaInsufficientEnergyMenu>("EnergyMenu", false, m => EngineLoop.FillPlaceholders(m.gameObject));
+            // The energy menu's rows (the map's and the game-over's): the ad's button only in the two-button row, shown while
+            // an ad is ready.
+            Func<Component, object> energyHolder = c => Above(c, typeof(BelviriaMapLevelSelectionController)) ?? Above(c, typeof(BelviriaMenuGameOver));
+            given["BelviriaInsufficientEnergyMenu.singleButton"] = Row("singleButton", energyHolder);
+            given["BelviriaInsufficientEnergyMenu.twoButton"] = Row("twoButton", energyHolder, ("GetEnergyAction", null));
             given["BelviriaMapLevelSelectionController.mapList"] = c =>
             {
                 // The scene's "custom level from the server" box, ticked by the setting BELVIRIA_CUSTOM_LEVEL=1.

@@ -57,7 +57,7 @@ namespace BelviriaHost
                 menu.prevButton = WiredButton(page, "prevButton", menu, "OnPreviousContent");
                 menu.nextButton = WiredButton(page, "nextButton", menu, "OnNextContent");
                 menu.indContainer = Child(page, "indContainer").transform;
-                menu.backToCategoryButton = Part<Button>(page, "backToCategoryButton");
+                menu.backToCategoryButton = WiredButton(page, "backToCategoryButton", menu, "OnBackToCategoryTriggered");
                 page.SetActive(false);
                 menu.indNumRoot = Made("given:IndItem", () => Done(MakePrefab("IndItem", "BelviriaIndItem"))).transform;
                 return Done(p);

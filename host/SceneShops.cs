@@ -99,6 +99,9 @@ namespace BelviriaHost
                 return items;
             };
             given["BelviriaGameDailyRewards.dailyRewardConfirmDialog"] = c => Hidden(Part(c, "dailyRewardConfirm", "RectTransform", "BelviriaDoubleRewardNotif"));
+            // Its rows: the claim in each, and the double (after an ad) in the two-button row, shown while an ad is ready.
+            given["BelviriaDoubleRewardNotif.singleButton"] = Row("singleButton", Holder<BelviriaGameDailyRewards>(), ("ExecuteGetReward", 0));
+            given["BelviriaDoubleRewardNotif.twoButton"] = Row("twoButton", Holder<BelviriaGameDailyRewards>(), ("ExecuteGetReward", 0), ("DoubleRewardAccepted", null));
         }
 
         /// <summary>n tab children of the menu, each set up by setup(tab, index).</summary>

@@ -193,10 +193,31 @@ namespace BelviriaHost
         static Func<Component, object> Wired(string name, string method, string parentField = null,
             Func<Component, object> target = null, Func<Component, object> argument = null)
         {
+            return c => WiredButton(parentField == null ? c.gameObject : Panel(c, parentField), name,
+                target == null ? c : (Component)target(c), method, argument == null ? null : argument(c));
+        }
+
+        /// <summary>The component's panel in that field: made now (as the table gives it, or a child named after the field)
+        /// where the field comes after the one being filled.</summary>
+        static GameObject Panel(Component c, string field)
+        {
+            FieldInfo f = c.GetType().GetField(field);
+            if (f.GetValue(c) == null)
+                f.SetValue(c, Given(c, f) ?? As(Child(c.gameObject, field, "RectTransform"), f.FieldType));
+            object v = f.GetValue(c);
+            return v as GameObject ?? ((Component)v).gameObject;
+        }
+
+        /// <summary>A button row of a dialog, shown by the dialog's code: a child of the dialog, its buttons (method, argument)
+        /// calling the component that holds the dialog.</summary>
+        static Func<Component, object> Row(string name, Func<Component, object> holder, params (string, object)[] buttons)
+        {
             return c =>
             {
-                var parent = parentField == null ? null : c.GetType().GetField(parentField).GetValue(c) as Transform;
-                return WiredButton((parent ?? c.transform).gameObject, name, target == null ? c : (Component)target(c), method, argument == null ? null : argument(c));
+                GameObject row = Child(c.gameObject, name, "RectTransform");
+                foreach (var (method, argument) in buttons)
+                    WiredButton(row, method, (Component)holder(c), method, argument);
+                return row;
             };
         }
 

@@ -112,7 +112,7 @@ namespace Belviria.Tests
                 // signed in to Google Play through the options' leaderboard, which then records the level's stars and score
                 s.Run("wait 5\ncall BelviriaTitleScreenController RegulerLogin\nwait 4\ncall BelviriaMainController OnGameOptionsBtnTriggered\nwait 1\n"
                     + "call BelviriaGameOptionsMenu OpenLeaderboard\ncall BelviriaGameOptionsMenu Deactivate\nwait 1\n"
-                    + "call BelviriaMainController OnAdventureButtonTriggered\nwait 5\ncall BelviriaMapLevelSelectionController ShowCurrentLevelInfo\nwait 1");
+                    + "call BelviriaMainController OnAdventureButtonTriggered\nwait 5\ncall BelviriaMapLevelSelectionController SelectLevel Level1-1");
                 Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
                 player.exp = 50;   // the win's 200 then goes past what level 2 needs
                 s.Run("call BelviriaMapLevelSelectMenu OnPlayTriggered\nwait 12");

@@ -68,7 +68,7 @@ namespace Belviria.Tests
                 P.GetNewItemData("wood", 5);
                 P.GetNewItemData("sword_shortSword_A");
                 P.GetNewItemData("iron", 2);
-                s.Run("call BelviriaMainController OnBagBtnTriggered\nwait 1\ncall BelviriaUIComboBox OnClickComboBoxItem sort_Name\nwait 1");
+                s.Run("call BelviriaMainController OnBagBtnTriggered\nwait 1\ncall BelviriaUIComboBox OnComboMainBtnTriggered\ncall BelviriaUIComboBox OnClickComboBoxItem sort_Name\nwait 1");
                 var bag = s.Find<BelviriaInventoryMenu>();
                 Assert.Equal(new[] { "iron", "sword_shortSword_A", "wood" }, bag.inventoryScrollview._data[0].data.Select(d => d.item.id));
                 Assert.Equal("3/50", bag.quantityText.text);
@@ -154,10 +154,12 @@ namespace Belviria.Tests
                 Assert.False(P.GetCharacterData("cedric").owned);
 
                 P.GetNewItemData("crestArcher", 9);
-                s.Run("call BelviriaHeroesMenu OnClickHeroItem heroItem_bernard\nwait 1");
+                s.Run("call BelviriaHeroInfoMenu Deactivate\nwait 1\ncall BelviriaHeroesMenu OnClickHeroItem heroItem_bernard\nwait 1");
+                info = s.Find<BelviriaHeroSubMenuInfo>();      // the info menu is loaded anew
                 Assert.False(info.craftBtn.interactable);       // 9 of 10 crests: refused
                 P.GetNewItemData("crestArcher", 1);
-                s.Run("call BelviriaHeroesMenu OnClickHeroItem heroItem_bernard\nwait 1");
+                s.Run("call BelviriaHeroInfoMenu Deactivate\nwait 1\ncall BelviriaHeroesMenu OnClickHeroItem heroItem_bernard\nwait 1");
+                info = s.Find<BelviriaHeroSubMenuInfo>();
                 Assert.True(info.craftBtn.interactable);
                 s.Run("call BelviriaHeroSubMenuInfo OnCraftUnitTriggered\n" + Ok + "\nwait 8");
                 Assert.True(P.GetCharacterData("bernard").owned);

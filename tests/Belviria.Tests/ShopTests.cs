@@ -250,6 +250,8 @@ namespace Belviria.Tests
                 s.Run("call BelviriaGameDailyRewards GetReward day1\ncall BelviriaGameDailyRewards ExecuteGetReward 0");
                 Assert.Equal("Your reward is sent to your mailbox!", Session.DialogText());
                 Assert.True(Player.dailyRewardData[0].claimed);
+                // the claim dialog has closed: its claim can't be pressed again
+                Assert.StartsWith("refused", s.Run("call BelviriaDialog CallLeftCallback\ncall BelviriaGameDailyRewards ExecuteGetReward 0"));
                 var mail = Player.mailboxSaveData.Single();
                 Assert.Equal("gold", mail.itemRewardData.id);
                 Assert.Equal(100, mail.itemRewardCount);
