@@ -54,7 +54,9 @@ namespace Belviria.Tests
             using (var s = new Session())
             {
                 path = s.DataPath;
-                s.Run(ToMap + "\ncall BelviriaMapLevelSelectionController SelectLevel Level1-1\ncall BelviriaMapLevelSelectMenu OnPlayTriggered");
+                // the level menu is shut until a level is chosen: its play button can't be pressed
+                Assert.Contains("refused: BelviriaMapLevelSelectMenu is shut", s.Run(ToMap + "\ncall BelviriaMapLevelSelectMenu OnPlayTriggered"));
+                s.Run("call BelviriaMapLevelSelectionController SelectLevel Level1-1\ncall BelviriaMapLevelSelectMenu OnPlayTriggered");
                 Assert.Equal(4, (int)BelviriaUserData.GetSelectedPlayerData().energy);
                 s.Run("wait 8");
                 Assert.Equal("BattleField2048", SceneManager.GetActiveScene().name);
@@ -84,6 +86,7 @@ namespace Belviria.Tests
                 s.Run("call BelviriaMapLevelSelectionController GetEnergyAction\nwait 1");
                 Assert.False(map.energyMenu.gameObject.activeSelf);
                 Assert.Equal(2, (int)BelviriaUserData.GetSelectedPlayerData().energy);
+                Assert.StartsWith("refused", s.Run("call BelviriaMapLevelSelectionController GetEnergyAction"));   // the menu has closed
             }
         }
 
