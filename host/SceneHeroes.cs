@@ -41,12 +41,12 @@ namespace BelviriaHost
                 .Select(i => Part<BelviriaHeroSlotList>(c, "heroSlot" + i, true, t => t.slotIndex = i)).ToList();
             given["BelviriaHeroSlotList.stars"] = Kids(5, "Image");
             given["BelviriaHeroSubMenuInfo.stars"] = Kids(5, "Image");
-            // Both summon buttons call OnCraftUnitTriggered: the premium one only while it is interactable (a paid player).
             // An owned hero's level-up and promote buttons are on its info panel, the summon panels on the unowned hero's.
             given["BelviriaHeroSubMenuInfo.craftTF"] = c => Child(Panel(c, "craftInfoTF"), "craftTF", "RectTransform");
             given["BelviriaHeroSubMenuInfo.craftPremiumTF"] = c => Child(Panel(c, "craftInfoTF"), "craftPremiumTF", "RectTransform");
             given["BelviriaHeroSubMenuInfo.levelUpBtn"] = Wired("levelUpBtn", "OnLevelUpBtnTriggered", "regularInfoTF");
             given["BelviriaHeroSubMenuInfo.promoteBtn"] = Wired("promoteBtn", "OnPromoteBtnTriggered", "regularInfoTF");
+            // Both summon buttons call OnCraftUnitTriggered: the premium one only while it is interactable (a paid player).
             given["BelviriaHeroSubMenuInfo.craftBtn"] = Wired("craftBtn", "OnCraftUnitTriggered", "craftTF");
             given["BelviriaHeroSubMenuInfo.craftPremiumBtn"] = Wired("craftPremiumBtn", "OnCraftUnitTriggered", "craftPremiumTF");
             // The buttons that the menus turn off or hide, each calling its menu's (or row's) method.
