@@ -1984,7 +1984,7 @@ public class Belviria2048Manager : MonoBehaviour
 		}
 
 		// Obstacle Damage
-		var obs = obstacles[newTile.row][newTile.col];
+		var obs = obstacles[tile.row][tile.col];
 		// Obstacle Damage : Inside
 		bool IsGoalObtained = false;
 		if (obs != null)
@@ -2596,6 +2596,7 @@ public class Belviria2048Manager : MonoBehaviour
 		// loop always ends.
 		int fallbackCount = 50;
 		int curCallbackCount = 0;
+		this.UnFreezeMovementReduction();
 
 		while(this.CurrentMoveRemaining > 0)
 		{
@@ -2830,6 +2831,7 @@ public class Belviria2048Manager : MonoBehaviour
 				{
 					if (this.IsInArea(nRow, nCol))
 					{
+						IsGoalObtained = false;
 						obs = obstacles[nRow][nCol];
 						if (obs != null)
 						{
@@ -4350,6 +4352,7 @@ public class Belviria2048Manager : MonoBehaviour
 		}
 		
 		CacheNextTileValue = input;
+		this.lastSpawnedTileValue = input;
 		CacheNextTileTypeCombo = IsDiamondTilesGenerated ? HGC.LevelTileTypeCombo.Diamond : HGC.LevelTileTypeCombo.Normal;
 		if (tileType != HGC.LevelTileTypeCombo.Normal)
 		{
