@@ -114,6 +114,11 @@ public class BelviriaAchievementMenu : BelviriaMenu
 		selectedCellView = null;
 
 		achievementScrollView.RemoveAllData ();
+
+		if (currentSelectedTab != null) {
+			currentSelectedTab.Deselected ();
+			currentSelectedTab = null;
+		}
 	}
 
 	public void Notify ()
