@@ -380,6 +380,10 @@ public class BelviriaCraftingMenu : BelviriaMenu
                 }
             }
         }
+        else
+        {
+            complete = false;
+        }
         return complete;
     }
 
@@ -395,7 +399,8 @@ public class BelviriaCraftingMenu : BelviriaMenu
 
     /// <summary>
     /// Needs at least one material row, so recipes costing only currency are never crafted. The
-    /// rows are copied because CraftingComplete matches them by index against craftingRequirement.
+    /// rows are copied because CraftingComplete matches them in order against the material
+    /// entries of craftingRequirement.
     /// </summary>
     void OnProcessCrafting()
     {
@@ -508,6 +513,7 @@ public class BelviriaCraftingMenu : BelviriaMenu
 
         BelviriaSavePlayer playerData = BelviriaUserData.GetSelectedPlayerData();
         int len = craftProgressItemData.craftingRequirement.Length;
+        int reqIndex = 0;
 
         for (int i = 0; i < len; i++)
         {
@@ -519,7 +525,7 @@ public class BelviriaCraftingMenu : BelviriaMenu
                 playerData.UseItemData(curData.item.id,
                     curData.quantity * this.craftQuantity);
             }
-            else if (curData.item.id == this.craftProgressReqItems[i].itemData.id)
+            else if (curData.item.id == this.craftProgressReqItems[reqIndex++].itemData.id)
             {
                 playerData.UseItemData(curData.item.id,
                 curData.quantity * this.craftQuantity);
@@ -581,13 +587,13 @@ public class BelviriaCraftingMenu : BelviriaMenu
                 playerData.GetNewItemData(reqItem.itemData.id, 1);
                 playerData.SaveAllItems();
 
+                playerData.diamonds -= reqItem.diamondPrice;
+                playerData.SaveDiamond();
+
                 this.playTabClickSound = false;
                 BelviriaCraftItem lastItem = this.selectedCraftItem;
                 this.selectedCraftItem = null;
                 this.OnClickCraftItem(lastItem, 1);
-
-                playerData.diamonds -= reqItem.diamondPrice;
-                playerData.SaveDiamond();
 
                 BelviriaMainController.core.RefreshPlayerInfo();
 
