@@ -179,6 +179,7 @@ public class BelviriaFriendMenu : BelviriaMenu {
 		if (IsFBProcessing) {
 			return;
 		}
+		BelviriaServiceFB.OnInviteComplete  -= HandleResultInvite;
 		BelviriaServiceFB.OnInviteComplete  += HandleResultInvite;
 		BelviriaServiceFB.core.InviteFriends ();
 		if (BelviriaResource.core != null) {
