@@ -2,6 +2,7 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
+using System.Globalization;
 
 /// <summary>
 /// This menu will appears in our game option general. It will enable the player to receive our hints about the game, new updates, bug reports, etc.
@@ -70,7 +71,7 @@ public class BelviriaGameOptionSubInfo : MonoBehaviour
                     float curVersion = BelviriaGameData.GAME_VERSION;
                     
                     // Obtain the newest game version from database
-                    float newestVersion = float.Parse( node.GetAttributes("app_version"));
+                    float newestVersion = float.Parse( node.GetAttributes("app_version"), CultureInfo.InvariantCulture);
 
                     // Prepare text
                     string text = "Your Game Version : " + curVersion + "\n" +
