@@ -72,6 +72,7 @@ public class BelviriaGamePlayUI : MonoBehaviour {
     /// </summary>
     public void SetTargetScores(int score1, int score2, int score3) {
         currentObtainedStar = 0;
+        curScoreValue = 0;
         targetScores = new int[] { score1, score2, score3 };
 
         int len = stars.Length;
