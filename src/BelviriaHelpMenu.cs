@@ -71,6 +71,9 @@ public class BelviriaHelpMenu : BelviriaCustomDialog {
         // Entries keep the order they have in the database; for 3 matches the label reads "(1/3)"
         // to "(3/3)".
         maxContentIndex = helpContentData.Count;
+        if ( maxContentIndex == 0 ) {
+            return;
+        }
         for ( int i = 0; i < maxContentIndex;i++) {
             BelviriaIndItem ind = uiPool.Spawn(indNumRoot).GetComponent<BelviriaIndItem>();
             ind.transform.SetParent(indContainer,false);
@@ -81,8 +84,8 @@ public class BelviriaHelpMenu : BelviriaCustomDialog {
         categoryViewTF.gameObject.SetActive(false);
         categoryContentTF.gameObject.SetActive(true);
 
-        // A category with no entries leaves the list empty, and the first page lookup then indexes
-        // past it.
+        // A category with no entries returns above and stays on the category view, so the first
+        // page lookup always has an entry.
         UpdateContentView();
         BelviriaResource.core.PlaySelectSFX();
     }
