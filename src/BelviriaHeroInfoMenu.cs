@@ -21,6 +21,8 @@ public class BelviriaHeroInfoMenu : BelviriaMenu
 
 	public List<SOUnitData> displayedUnitData = new List<SOUnitData>();
 
+	bool displayedListIsRebirth = false;
+
 	int curCharacterDataIndex = 0;
 
 	public BelviriaHeroItemList[] equipmentSlots;
@@ -103,10 +105,11 @@ public class BelviriaHeroInfoMenu : BelviriaMenu
 
 		// Rebirth mode rebuilds the list on every call, so it reflects which base characters are
 		// owned right now.
-		if(rebirthMode)
+		if(rebirthMode || displayedListIsRebirth)
 		{
 			displayedUnitData.Clear();
 		}
+		displayedListIsRebirth = rebirthMode;
 		BelviriaSavePlayer savePlayer = BelviriaUserData.GetSelectedPlayerData();
 		BelviriaSaveCharacter chara = savePlayer.GetCharacterData(data.id);
 
