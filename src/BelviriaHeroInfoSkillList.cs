@@ -98,11 +98,13 @@ public class BelviriaHeroInfoSkillList : MonoBehaviour {
 			enhanceBtn.gameObject.SetActive(false);
 		}
 
-		// Indexed by the current skill level, so levelToUnlock needs at least maxLevel entries.
+		// Indexed by the current skill level, capped at maxLevel-1, so levelToUnlock needs at least
+		// maxLevel entries.
 		// Example: level 2 reads levelToUnlock[2], the level required for the next step.
-		unlockedLevelText.text = "Unlocked at\nLevel "+skillData.levelToUnlock[charaSkill.level];
+		int unlockIndex = Mathf.Min(charaSkill.level, skillData.maxLevel - 1);
+		unlockedLevelText.text = "Unlocked at\nLevel "+skillData.levelToUnlock[unlockIndex];
 
-		if(chara.level < skillData.levelToUnlock[charaSkill.level])
+		if(chara.level < skillData.levelToUnlock[unlockIndex])
 		{
 			enhanceBtn.interactable = false;
 
