@@ -333,12 +333,12 @@ public class BelviriaHeroSubMenuInfo : BelviriaSubMenu
         BelviriaSavePlayer playerData = BelviriaUserData.GetSelectedPlayerData();
         BelviriaSaveCharacter charData = playerData.GetCharacterData(curUnitData.id);
         
-        // Unlike the display loop, this loop expects every entry to have an item.
+        // Like the display loop, this loop skips entries without an item.
         int l = curUnitData.levelUpRequirementData.Length;
         for (int i = 0; i < l; i++)
         {
             BelviriaMaterialData mData = curUnitData.levelUpRequirementData[i];
-            playerData.UseItemData(mData.item.id, mData.quantity);
+            if (mData.item != null) playerData.UseItemData(mData.item.id, mData.quantity);
         }
         playerData.SaveAllItems();
 
@@ -366,7 +366,8 @@ public class BelviriaHeroSubMenuInfo : BelviriaSubMenu
         } 
 
         // Levels rise one at a time, so each milestone from 10 to 60 is reached exactly once per
-        // hero.
+        // hero. Platform achievements are reported only when the service is present.
+        if (BelviriaServiceCenter.core == null) return;
         if (charData.level == 10)
         {
             BelviriaServiceCenter.core.ReportAchievement("ACHIEVEMENT_ID_LEVEL_HERO_10");
