@@ -133,8 +133,8 @@ public class BelviriaInventoryScrollView : BelviriaEnhancedScrollView, IEnhanced
         do {
             allGood = true;
             for (int i = 0; i < itemCount - 1; i++) {
-                int itemLevelGrade1 = (int)tempItemSaveData[i].item.grade;
-                int itemLevelGrade2 = (int)tempItemSaveData[i + 1].item.grade;
+                int itemLevelGrade1 = tempItemSaveData[i].item != null ? (int)tempItemSaveData[i].item.grade : int.MinValue;
+                int itemLevelGrade2 = tempItemSaveData[i + 1].item != null ? (int)tempItemSaveData[i + 1].item.grade : int.MinValue;
                 if (itemLevelGrade1 < itemLevelGrade2) {
                     BelviriaSavePlayer.InventorySaveData item1 = tempItemSaveData[i];
                     tempItemSaveData[i] = tempItemSaveData[i + 1];
@@ -175,8 +175,8 @@ public class BelviriaInventoryScrollView : BelviriaEnhancedScrollView, IEnhanced
         do {
             allGood = true;
             for (int i = 0; i < itemCount - 1; i++) {
-                int itemInventorySubCategoryIndex1 = SOGameDatabase.core.GetInventorySubCategoryIndex(tempItemSaveData[i].item.inventorySubCategory);
-                int itemInventorySubCategoryIndex2 = SOGameDatabase.core.GetInventorySubCategoryIndex(tempItemSaveData[i + 1].item.inventorySubCategory);
+                int itemInventorySubCategoryIndex1 = tempItemSaveData[i].item != null ? SOGameDatabase.core.GetInventorySubCategoryIndex(tempItemSaveData[i].item.inventorySubCategory) : int.MinValue;
+                int itemInventorySubCategoryIndex2 = tempItemSaveData[i + 1].item != null ? SOGameDatabase.core.GetInventorySubCategoryIndex(tempItemSaveData[i + 1].item.inventorySubCategory) : int.MinValue;
                 if (itemInventorySubCategoryIndex1 < itemInventorySubCategoryIndex2) {
                     BelviriaSavePlayer.InventorySaveData item1 = tempItemSaveData[i];
                     tempItemSaveData[i] = tempItemSaveData[i + 1];
@@ -196,8 +196,8 @@ public class BelviriaInventoryScrollView : BelviriaEnhancedScrollView, IEnhanced
         do {
             allGood = true;
             for (int i = 0; i < itemCount - 1; i++) {
-                string s1 = tempItemSaveData[i].item.itemName;
-                string s2 = tempItemSaveData[i + 1].item.itemName;
+                string s1 = tempItemSaveData[i].item != null ? tempItemSaveData[i].item.itemName : null;
+                string s2 = tempItemSaveData[i + 1].item != null ? tempItemSaveData[i + 1].item.itemName : null;
 
 
 
