@@ -191,7 +191,7 @@ public class BelviriaInventoryItemInfoMenu : MonoBehaviour {
 			smeltBtn.gameObject.SetActive(true);
 			// Outside a hero context, smelting is offered only for unequipped items that yield at
 			// least one material.
-			smeltBtn.interactable = string.IsNullOrEmpty(itemSavData.usedByUnitID) && itemData.smeltedMaterialData.Length > 0;
+			smeltBtn.interactable = string.IsNullOrEmpty(itemSavData.usedByUnitID) && itemData.smeltedMaterialData != null && itemData.smeltedMaterialData.Length > 0;
 			searchBtn.gameObject.SetActive(true);
 		}
 

@@ -190,8 +190,8 @@ public class BelviriaInventorySmeltDialog : BelviriaCustomDialog {
         playerData.UseItemDataByInventorySaveData(curDisplayedInventorySavData, smeltQuantity);
 
         SOItemData itemData = curDisplayedInventorySavData.item;
-        // Unlike the preview, this reads the material list without a null check.
-        int count = itemData.smeltedMaterialData.Length;
+        // Like the preview, a missing material list counts as no materials.
+        int count = itemData.smeltedMaterialData != null ? itemData.smeltedMaterialData.Length : 0;
         // With materials the rewards menu saves the items; without them the player's items are
         // saved here so the removal is kept.
         if ( count > 0) {
