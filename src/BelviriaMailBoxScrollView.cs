@@ -41,6 +41,7 @@ public class BelviriaMailBoxScrollView : BelviriaEnhancedScrollView, IEnhancedSc
 			scroller.ReloadData (1f - scrollRect.verticalNormalizedPosition);
 			emptyMailboxPanel.gameObject.SetActive(false);
 		} else {
+			scroller.ReloadData ();
 			emptyMailboxPanel.gameObject.SetActive(true);
 		}
 	}
