@@ -1255,7 +1255,7 @@ public class BelviriaMainController : MonoBehaviour
 				doIntersect = false;
 			}
 
-			if (doIntersect || bottom > 0)
+			if (bottom > 0)
 			{
 				if (betaNumerator < 0 || betaNumerator > bottom)
 				{
@@ -1328,7 +1328,7 @@ public class BelviriaMainController : MonoBehaviour
 		C1 = p1.x - p3.x;
 		C2 = p1.y - p3.y;
 		CA2 = B2 * C1 - A2 * C2;
-		CB2 = A1 * B2 - B1 * A2;
+		CB2 = B1 * A2 - A1 * B2;
 		if (CB2 > 0)
 		{
 			if (CA2 < 0 || CA2 > CB2)
