@@ -80,6 +80,7 @@ public class BelviriaMapChapterSelectionController : BelviriaMonoBehaviour {
 
 		BelviriaSavePlayer player = BelviriaUserData.GetSelectedPlayerData();
 		player.currentSelectedDifficulty = worldLevelDifficulty;
+		selectedLevelDifficulty = worldLevelDifficulty;
 	}
 
   private IEnumerator IELoadExternalLevelXML(string url)
