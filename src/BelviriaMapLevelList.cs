@@ -27,11 +27,11 @@ public class BelviriaMapLevelList : MonoBehaviour
         BelviriaSavePlayer.LevelSaveData levelSaveData = selectedPlayerData.GetLevelSaveData(mapList.levelDifficulty, mapList.chapterData.chapterID, levelData.levelID);
 
         levelText.text = BelviriaGameData.GetOptimizedChapterIDDisplay(mapList.chapterData.chapterID) + "-" + levelData.levelID;
-        // Order matters: SetLocked runs last and overwrites the button sprite, so a locked level
-        // shows grey even if finished, and an unlocked one shows its difficulty sprite rather than
-        // the finished yellow.
-        SetFinished(levelSaveData.finished);
+        // Order matters: SetLocked runs first and SetFinished only for unlocked levels, so a locked
+        // level shows grey even if finished, and an unlocked one shows the finished yellow or its
+        // difficulty sprite.
         SetLocked(levelSaveData.locked);
+        if (!levelSaveData.locked) SetFinished(levelSaveData.finished);
 
         for (int i = 0, len = stars.Length; i < len; i++)
         {
