@@ -486,8 +486,8 @@ public class BelviriaMapLevelSelectionController : MonoBehaviour {
         DOVirtual.Float((int)savPlayer.exp, target, dif * 0.5f, delegate(float value) {
 			float curVal = value - overExpVal;
 			// When the animated value passes the current threshold, the player gains a level. The
-			// experience already counted is then moved into overExpVal, so the bar restarts from
-			// zero for the next level.
+			// threshold amount is then moved into overExpVal, so the bar carries any excess into
+			// the next level.
 			if (curVal >= xpToLevel) {
 				savPlayer.level++;
 				// The level is capped at the number of village upgrade entries. At the cap,
@@ -496,9 +496,9 @@ public class BelviriaMapLevelSelectionController : MonoBehaviour {
 				if (savPlayer.level > SOGameDatabase.core.villageData.upgradeData.Count) {
 					savPlayer.level = SOGameDatabase.core.villageData.upgradeData.Count;
 				} else {
-					// xpToLevel + (curVal - xpToLevel) equals curVal, so overExpVal grows by the
-					// whole crossed amount and curVal is about 0 right after the level-up.
-					overExpVal += xpToLevel + (curVal - xpToLevel);
+					// overExpVal grows by the threshold only, so curVal keeps the excess right
+					// after the level-up.
+					overExpVal += xpToLevel;
 					xpToLevel = BelviriaGameData.GetEXPToLevelPlayer(savPlayer.level + 1);
 					curVal = value - overExpVal;
 					levelText.text = HinolanguageMgr.core.GetTranslateFromID("lvl", "GLOBAL", false) + " " + savPlayer.level;
