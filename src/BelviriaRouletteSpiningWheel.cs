@@ -117,9 +117,9 @@ public class BelviriaRouletteSpiningWheel : MonoBehaviour
         yield return new WaitForSeconds(.5f); // Initial Rotation delay for the machine
         while(rotator.angularVelocity != 0)
         {            
-            // Once the wheel turns slower than 15 degrees per second clockwise, it is stopped
-            // outright. A counter-clockwise spin would also stop here at once.
-            if (rotator.angularVelocity >= -15) rotator.angularVelocity = 0;
+            // Once the wheel turns slower than 15 degrees per second in either direction, it is
+            // stopped outright.
+            if (Mathf.Abs(rotator.angularVelocity) <= 15) rotator.angularVelocity = 0;
             yield return null;
         }
         
