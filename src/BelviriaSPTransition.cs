@@ -19,9 +19,14 @@ public class BelviriaSPTransition : BelviriaMonoBehaviour
     public UnityEngine.UI.Image loadingBar;
     public CanvasGroup loadingGO;
 
+    float backgroundAlpha = 1f;
+    float loadingAlpha = 1f;
+
     void Awake()
     {
         core = this;
+        backgroundAlpha = background.color.a;
+        loadingAlpha = loadingGO.alpha;
     }
     /// <summary>
     /// Only one callback is stored, so a later FadeIn or FadeOut replaces it. With showLoading it
@@ -40,9 +45,13 @@ public class BelviriaSPTransition : BelviriaMonoBehaviour
         if (showLoading == true)
         {
             background.gameObject.SetActive(true);
+            Color bgColor = background.color;
+            bgColor.a = backgroundAlpha;
+            background.color = bgColor;
 
             // The bar starts at zero width so it grows horizontally.
             loadingGO.transform.localScale = new Vector3(0, 1, 1);
+            loadingGO.alpha = loadingAlpha;
             loadingGO.gameObject.SetActive(true);
             loadingGO.transform.DOScaleX(1, duration).SetDelay(0.3f).SetEase(Ease.OutBack).OnComplete(FadeInComplete);
         }
