@@ -127,7 +127,7 @@ public class BelviriaSaveCharacter
     }
     public int GetAttributeValue(int idIdx)
     {
-        return unitData.baseAttributes[idIdx].baseLevelValue + Mathf.CeilToInt((level / 100f) * Random.Range(10, 1000));
+        return unitData.baseAttributes[idIdx].baseLevelValue + Mathf.CeilToInt((level / 100f) * unitData.baseAttributes[idIdx].maxLevelValue);
     }
 
     public int GetEquipmentsAttributeValue(HGC.UnitAttributes idIdx)
