@@ -249,7 +249,9 @@ public class BelviriaSkill2048Manager : MonoBehaviour {
         // The charge per step comes from the entry for this level, so level 1 reads the first
         // entry. With no entries the previous chargeAmount stays.
         if(skill.skillChargeValue.Length > 0) {
-            chargeAmount = skill.skillChargeValue[skillLevel - 1];
+            int _iCL = skillLevel - 1;
+            if (_iCL >= skill.skillChargeValue.Length) _iCL = skill.skillChargeValue.Length - 1;
+            chargeAmount = skill.skillChargeValue[_iCL];
         }
 
         ResetSkillCharge();
@@ -509,7 +511,10 @@ public class BelviriaSkill2048Manager : MonoBehaviour {
     /// full bar. An unmatched type returns null and leaves IsActive set.
     /// </summary>
     public Coroutine ExecuteSkill(SOSkill2048Data skillData, int _skillLevel) {
-        if(!CanExecuteSkill()) return null;
+        if(!CanExecuteSkill()) {
+            IsSkillAnimationPlaying = false;
+            return null;
+        }
 
         BelviriaResource.core.PlaySE(skillSfx);
         IsActive = true;
@@ -783,6 +788,8 @@ public class BelviriaSkill2048Manager : MonoBehaviour {
                 return;
             }
         }
+
+        if(curRegistrationIndex >= totalRegistrationIndex) return;
 
         registeredTiles.Add(tile);
         Transform particleTF = battlePool.Spawn(doubleWayPointParticleTF);
