@@ -17,8 +17,8 @@ public class BelviriaTextConverter
     public StringBuilder finalStringWithElemen;
     public List<ElemenContent> elemens = new List<ElemenContent>();
     /// <summary>
-    /// Rebuilds both output builders from scratch on every call. A '[' within the last three
-    /// characters throws, because the lookahead reads past the end of the text.
+    /// Rebuilds both output builders from scratch on every call. While no tag is open, a '['
+    /// within the last three characters is kept as ordinary text.
     /// </summary>
     public void SetOriginalText(string text)
     {
@@ -29,6 +29,7 @@ public class BelviriaTextConverter
 
         strippedString = new StringBuilder();
         finalStringWithElemen = new StringBuilder();
+        elemens.Clear();
         while (index < len)
         {
             char c = originalString[index];
@@ -39,7 +40,8 @@ public class BelviriaTextConverter
                 {
                     // Only "[col..." opens a tag, and only while no tag is open. Any other '['
                     // falls through and is kept as ordinary text.
-                    if (originalString[index + 1] == 'c'
+                    if (index + 3 < len
+                        && originalString[index + 1] == 'c'
                         && originalString[index + 2] == 'o'
                         && originalString[index + 3] == 'l')
                     {
