@@ -387,8 +387,9 @@ public class BelviriaUpgradeBuildingMenu : BelviriaMenu {
 
 
     private void ProcessUpgrade() {
-        // Nothing is spent unless requirement rows were built for the current level.
-        if (currentBuildingData != null && buildingReqItems.Count > 0) {
+        // Nothing is spent unless requirement rows were built for the current level, or the
+        // displayed level needs no rows and its upgrade button is enabled.
+        if (currentBuildingData != null && (buildingReqItems.Count > 0 || (currentDisplayedBuilding != null && upgradeBtn.interactable))) {
             BelviriaSavePlayer saveData = BelviriaUserData.GetSelectedPlayerData();
             BelviriaBuildingUpgradeData tempSelectedBuildingNextLevelUpgradeData = currentBuildingData.upgradeData[nextUpgradeLevel - 1];
             int maxUpgradeMatReq = tempSelectedBuildingNextLevelUpgradeData.upgradeMaterials.Length;
