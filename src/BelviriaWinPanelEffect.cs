@@ -57,6 +57,7 @@ public class BelviriaWinPanelEffect : MonoBehaviour
 		
 		// Set the midPanel scale to be small
 		midPanel.localScale = new Vector3(0.2f, 0.2f, 1f);
+		cg.alpha = 1f;
 		
 		// Activate this game object
 		gameObject.SetActive(true);
