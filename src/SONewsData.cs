@@ -14,7 +14,7 @@ public class SONewsData : ScriptableObject
     public Sprite icon;
 
     /// <summary>
-    /// This field hides the name of the Unity object, so this.name below writes to this field, not
+    /// This field hides the name of the Unity object, so this.name writes to this field, not
     /// to the asset name.
     /// </summary>
     public string name;
@@ -27,7 +27,7 @@ public class SONewsData : ScriptableObject
     public string positionImage = "Assets/GameAssets/Icons/Belviria_Framework_Logo.png";
 
     /// <summary>
-    /// With the name field hidden, this sets the display string, not the object name.
+    /// With the name field hidden, this sets the object name through base.name.
     /// </summary>
     [Inspector]
     public void ChangeFileNameBasedOnNewsID()
@@ -43,7 +43,7 @@ public class SONewsData : ScriptableObject
             newFileName = id;
         }
 
-        this.name = newFileName;
+        base.name = newFileName;
     }
 
 }
