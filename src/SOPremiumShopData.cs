@@ -52,7 +52,7 @@ public class SOPremiumShopData : ScriptableObject
             newName = id;
         }
 
-        name = newName;
+        base.name = newName;
     }
 
     #endregion
