@@ -81,7 +81,9 @@ namespace UnityEngine.UI.Extensions
 			Vector2 uv3 = new Vector2(1, 0);
 
 			// Runs Points.Length + 1 times so the last quad joins the final point back to
-			// Points[0]; Points must be non-null and non-empty.
+			// Points[0]; Points must be non-null, and an empty array builds no quads.
+			if (Points.Length == 0)
+				return;
 			for (int i = 0; i < Points.Length + 1; i++)
 			{
 				uv0 = new Vector2(0, 1);
