@@ -69,7 +69,7 @@ public class SOAchievementData : ScriptableObject
         else
             fileName = id;
         
-        // This assigns the inherited Object.name, since the public name field above hides it.
-        name = fileName;
+        // base.name is the inherited Object.name, since the public name field above hides it.
+        base.name = fileName;
     }
 }
