@@ -146,15 +146,18 @@ namespace Belviria.Tests
                 // back on the map, the tutorial shown there is closed before the hero has walked on
                 s.Run("call BelviriaMenuGameOver OnNextTriggered\nwait 3\ncall BelviriaMenuEvents HideTutorialButtonTriggered\nwait 9");
                 Assert.Equal("MapSelection", SceneManager.GetActiveScene().name);
-                // level 2 needs 200: what is left past it, less what the bar's step that crossed it went over
+                // level 2 needs 200: what is left past it is kept, whatever the bar's step that crossed it went over
                 Assert.Equal(2, (int)player.level);
-                Assert.InRange((int)player.exp, 40, 50);
+                Assert.Equal(50, (int)player.exp);
                 exp = player.exp;
                 Assert.True(BelviriaMenuResourcesRef.core.IsMenuActive(BelviriaMenuResourcesRef.MenuName.Canvas_LevelUpDialog));
                 // level 2's reward: 100 gold, 1 diamond
                 Assert.Equal(new[] { 150, 3 }, new[] { (int)(float)player.golds, (int)(float)player.diamonds });
                 Assert.Equal("2", player.lastProgressLevel);
                 Assert.True(GameObject.Find("Level1-2").GetComponent<BelviriaMapLevelList>().coreBtn.interactable);
+                var map = s.Find<BelviriaMapLevelSelectionController>();   // 1-1 shows finished, 1-2 its difficulty
+                Assert.Equal(new[] { map.platformYellow, map.easyMapLevelListSprite },
+                    new[] { "Level1-1", "Level1-2" }.Select(l => GameObject.Find(l).GetComponent<BelviriaMapLevelList>().coreBtn.image.sprite));
                 // the hero stands at the next level, whose menu opens once the level-up dialog is closed
                 var levelMenu = s.Find<BelviriaMapLevelSelectionController>().mapSelectMenu;
                 Assert.False(levelMenu.gameObject.activeSelf);
@@ -345,6 +348,22 @@ namespace Belviria.Tests
                 Assert.Equal(7, Tiles(m).Length);    // six left and the one spawned after the move
                 Assert.Equal(moves - 1, m.CurrentMoveRemaining);
                 Assert.Equal(score + (4 + 4 + 4 + 8) * 10, m.currentScore);
+            }
+        }
+
+        // Rule: a level in sequence mode (1-3: 2 to 8) spawns its minimum first, then a rolled 2 or 4 doubled.
+        [Fact]
+        public void ASequenceLevelSpawnsItsMinimumFirstThenDoubledValues()
+        {
+            using (var s = new Session())
+            {
+                var m = Enter(s, "1", "3");
+                foreach (string move in new[] { "Left", "Right", "Up", "Down" })
+                {
+                    Clear(m);
+                    s.Run("call Belviria2048Manager Move " + move + "\nwait 1");
+                    Assert.Contains(Tiles(m).Single().TileValue, new[] { 4, 8 });   // the one spawned after the move
+                }
             }
         }
 

@@ -185,6 +185,8 @@ namespace Belviria.Tests
                 Assert.Equal(20, alice.level);
                 Assert.Equal(0, P.GetSavedItemQuantity("potion_exp"));
                 Assert.True(info.promoteBtn.gameObject.activeSelf);
+                s.Run("call BelviriaHeroInfoMenu OnTabSelected tab_Status\nwait 1");   // HP 120, and a fifth of 99999 at level 20
+                Assert.Equal("20120", s.Find<BelviriaHeroSubMenuStatus>().attDisplayes[0].attValue.text);
                 P.GetNewItemData("potion_exp", 1);               // a promotion asks what a level-up asks
                 s.Run(OpenAlice + "\ncall BelviriaHeroSubMenuInfo OnPromoteBtnTriggered\n" + Ok);
                 Assert.Equal(2, alice.star);

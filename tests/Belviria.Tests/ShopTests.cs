@@ -316,7 +316,9 @@ namespace Belviria.Tests
 
                 Press<BelviriaMailBoxCellView>(s, 0, "OnDeleteButtonClicked");
                 Assert.Equal("Delete this mail?", Session.DialogText());
-                s.Run("call BelviriaDialog CallLeftCallback\ncall BelviriaMailBoxMenu Deactivate\nwait 1");
+                s.Run("call BelviriaDialog CallLeftCallback\nwait 0.1");
+                Assert.DoesNotContain(Object.FindObjectsOfType<BelviriaMailBoxCellView>(), c => c.active);   // the last one's row goes too
+                s.Run("call BelviriaMailBoxMenu Deactivate\nwait 1");
                 Assert.Empty(Player.mailboxSaveData);
             }
             using (var s = Start(dataPath))
