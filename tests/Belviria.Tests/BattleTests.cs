@@ -1,4 +1,4 @@
-// The 2048 battle (issue 11): playing a level, a hero's skill, giving up, what follows a battle, the back key; then the
+// The 2048 battle: playing a level, a hero's skill, giving up, what follows a battle, the back key; then the
 // board's rules (merges, spent moves, walls and obstacles, special tiles).
 using System;
 using System.Linq;
@@ -67,7 +67,7 @@ namespace Belviria.Tests
         static BelviriaSavePlayer.LevelSaveData Saved(string chapter, string level) =>
             BelviriaUserData.GetSelectedPlayerData().GetLevelSaveData(LevelDifficulty.EASY, chapter, level);
 
-        // J43: the board from the level's data; a typed move and a swipe slide and merge, spend a move, add the score.
+        // The board from the level's data; a typed move and a swipe slide and merge, spend a move, add the score.
         [Fact]
         public void ALevelFromTheMapIsLaidOutFromItsDataAndMovesAndSwipesPlayIt()
         {
@@ -96,10 +96,10 @@ namespace Belviria.Tests
             }
         }
 
-        // The whole loop once (J43, with J31's scores, J46's next, J41's return, J39 and J42): title, village, map, level
-        // 1-1 won, the map again, the village. Reaching the goal wins: the stars, the level finished and the next unlocked,
-        // the loot, the stars and score on Google Play, the experience; back on the map it is added, past the need it
-        // raises the level, which gives its reward, and the hero walks on; the save keeps each step.
+        // The whole loop once: title, village, map, level 1-1 won, the map again, the village. Reaching the goal wins: the
+        // stars, the level finished and the next unlocked, the loot, the stars and score on Google Play, the experience;
+        // back on the map it is added, past the need it raises the level, which gives its reward, and the hero walks on;
+        // the save keeps each step.
         [Fact]
         public void TheWholeLoop_AWonLevelGivesStarsProgressLootScoresAndExperienceThatLevelsUpWithItsRewardOnTheMap()
         {
@@ -178,7 +178,7 @@ namespace Belviria.Tests
             }
         }
 
-        // J43: out of moves with the goal unmet loses, and nothing is unlocked or given.
+        // Out of moves with the goal unmet loses, and nothing is unlocked or given.
         [Fact]
         public void RunningOutOfMovesLosesWithNothingUnlocked()
         {
@@ -198,7 +198,7 @@ namespace Belviria.Tests
             }
         }
 
-        // J44: a hero's active skill charges with merges; pressed when full, its effect (alice's Shuffle) moves every tile.
+        // A hero's active skill charges with merges; pressed when full, its effect (alice's Shuffle) moves every tile.
         [Fact]
         public void AChargedHeroSkillShufflesTheBoard()
         {
@@ -227,7 +227,7 @@ namespace Belviria.Tests
             }
         }
 
-        // J45: give up asks first; cancel plays on, OK ends the game as lost.
+        // Give up asks first; cancel plays on, OK ends the game as lost.
         [Fact]
         public void GivingUpAfterTheConfirmDialogLoses()
         {
@@ -249,7 +249,7 @@ namespace Belviria.Tests
             }
         }
 
-        // J46: after a lost battle: retry spends one energy and loads the battle again; with none the ad offer gives 2;
+        // After a lost battle: retry spends one energy and loads the battle again; with none the ad offer gives 2;
         // level selection loads the map.
         [Fact]
         public void AfterABattleRetrySpendsEnergyTheAdGivesTwoAndLevelSelectionLoadsTheMap()
@@ -285,7 +285,7 @@ namespace Belviria.Tests
             }
         }
 
-        // J37: the back key closes what is on top; the village's exit dialog, the map's way back, the battle's give-up.
+        // The back key closes what is on top; the village's exit dialog, the map's way back, the battle's give-up.
         [Fact]
         public void TheBackKeyClosesTheTopOrGoesBack()
         {

@@ -1,4 +1,4 @@
-// Heroes, items and crafting (issue 8): the jobs J6-J17 and the item search, from the start; the player's goods are
+// Heroes, items and crafting, and the item search, from the start; the player's goods are
 // given through the save's own GetNewItemData, as a payout or a shop would.
 using System.Linq;
 using BelviriaHost;

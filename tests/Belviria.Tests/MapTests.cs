@@ -1,4 +1,4 @@
-// The world map (issue 10): choosing levels, starting them with energy, back to the village, and the custom level from
+// The world map: choosing levels, starting them with energy, back to the village, and the custom level from
 // the server. Coming back from a won battle is in BattleTests' whole loop.
 using System;
 using System.Linq;
@@ -18,7 +18,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J40_TheMapShowsTheSavedLocksAndAnUnlockedLevelOpensItsGoal()
+        public void TheMapShowsTheSavedLocksAndAnUnlockedLevelOpensItsGoal()
         {
             using (var s = new Session())
             {
@@ -48,7 +48,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J41_StartingALevelSpendsOneSavedEnergyAndLoadsTheBattle()
+        public void StartingALevelSpendsOneSavedEnergyAndLoadsTheBattle()
         {
             string path;
             using (var s = new Session())
@@ -71,7 +71,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J41_WithNoEnergyTheMenuOffersAnAdThatGivesTwo()
+        public void WithNoEnergyTheMenuOffersAnAdThatGivesTwo()
         {
             using (var s = new Session())
             {
@@ -91,7 +91,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J42_BackToVillageLoadsTheVillageAsSaved()
+        public void BackToVillageLoadsTheVillageAsSaved()
         {
             using (var s = new Session())
             {

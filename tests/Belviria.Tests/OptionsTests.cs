@@ -1,4 +1,4 @@
-// The village's options and social menus (issue 7): options, help, news, coupon, friends, Google Play, cloud save,
+// The village's options and social menus: options, help, news, coupon, friends, Google Play, cloud save,
 // info and links, rate. Each job from the start: log in, the village's button, then the menu's own buttons.
 using System;
 using System.IO;
@@ -222,7 +222,7 @@ namespace Belviria.Tests
             }
         }
 
-        // J32: the save's byte form keeps what a player would see come back; loading it replaces a changed save, writes
+        // The save's byte form keeps what a player would see come back; loading it replaces a changed save, writes
         // it to the local save (with the spin wheel and the ads' counts, which the local save keeps apart) and rebuilds
         // the village.
         [Fact]

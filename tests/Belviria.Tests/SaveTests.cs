@@ -1,4 +1,4 @@
-// The save, the level data and the translations (issue 3), from the start.
+// The save, the level data and the translations, from the start.
 using System;
 using System.IO;
 using System.Linq;

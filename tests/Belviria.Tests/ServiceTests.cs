@@ -1,4 +1,4 @@
-// The game's server (issue 5), from the start; that issue's cloud save is tested through the options menu (OptionsTests).
+// The game's server, from the start; its cloud save is tested through the options menu (OptionsTests).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// The village's shop and reward menus (issue 9, jobs J19-J27), run from the start through the host's commands.
+// The village's shop and reward menus, run from the start through the host's commands.
 using System;
 using System.Linq;
 using BelviriaHost;

@@ -1,4 +1,4 @@
-// The start (issue 2): the title screen and logging in, from the host's console.
+// The start: the title screen and logging in, from the host's console.
 using BelviriaHost;
 using UnityEngine;
 using UnityEngine.SceneManagement;

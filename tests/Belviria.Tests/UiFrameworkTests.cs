@@ -1,4 +1,4 @@
-// The menu framework's rules (issue 4): dialogs, menus loaded through BelviriaMenuResourcesRef.
+// The menu framework's rules: dialogs, menus loaded through BelviriaMenuResourcesRef.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// The village (issue 6): buildings, farms, villagers, energy and player level, from the title's login on.
+// The village: buildings, farms, villagers, energy and player level, from the title's login on.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -25,7 +25,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J1_BuyAndPlaceABuilding_OnlyWithTheGoldForIt()
+        public void BuyAndPlaceABuilding_OnlyWithTheGoldForIt()
         {
             string path;
             using (var s = Login())
@@ -51,7 +51,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J2_MoveABuildingThenSellItForHalfItsPrice()
+        public void MoveABuildingThenSellItForHalfItsPrice()
         {
             string path;
             using (var s = Login())
@@ -85,7 +85,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J3_ATapCollectsThePayoutOnceItIsDue()
+        public void ATapCollectsThePayoutOnceItIsDue()
         {
             using (var s = Login())
             {
@@ -103,7 +103,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J4_UpgradeAndSpeedItUpWithDiamonds_OrBeOfferedThePremiumShop()
+        public void UpgradeAndSpeedItUpWithDiamonds_OrBeOfferedThePremiumShop()
         {
             using (var s = Login())
             {
@@ -136,7 +136,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J5_PlantASeedAndHarvestItWhenRipe()
+        public void PlantASeedAndHarvestItWhenRipe()
         {
             using (var s = Login())
             {
@@ -160,7 +160,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J18_TheProfileShowsLevelNameAndOwnedHeroes()
+        public void TheProfileShowsLevelNameAndOwnedHeroes()
         {
             using (var s = Login())
             {
@@ -174,7 +174,7 @@ namespace Belviria.Tests
         }
 
         [Fact]
-        public void J38_EnergyRechargesWithTimeAndAcrossARestart()
+        public void EnergyRechargesWithTimeAndAcrossARestart()
         {
             string path;
             using (var s = Login())
