@@ -117,8 +117,8 @@ public class BelviriaSubOptions : MonoBehaviour {
 		if ( BelviriaResource.core != null ) {
 			BelviriaResource.core.PlaySelectSFX ( );
 		}
-		// Both dialog callbacks are null, so confirming does not call ExitComplete.
-		BelviriaDialogController.core.AddDialog ( 2, "Exit Confirmation", "Are you sure want to exit?", 2, null, null );
+		// Confirming calls ExitComplete; cancelling only closes the dialog.
+		BelviriaDialogController.core.AddDialog ( 2, "Exit Confirmation", "Are you sure want to exit?", 2, ExitComplete, null );
 	}
 
 	private void ExitComplete ( ) {

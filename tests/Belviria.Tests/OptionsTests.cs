@@ -76,6 +76,20 @@ namespace Belviria.Tests
         }
 
         [Fact]
+        public void ExitFromTheVillagesOptionsAsksFirstAndQuitsOnOk()
+        {
+            using (var s = new Session())
+            {
+                Run(s, Login + "call BelviriaSubOptions OnExitTriggered");
+                Assert.Equal("Are you sure want to exit?", Session.DialogText());
+                Run(s, "call BelviriaDialog CallRightCallback\nwait 0.5");
+                Assert.False(BelviriaHost.Game.QuitRequested);
+                Run(s, "call BelviriaSubOptions OnExitTriggered\ncall BelviriaDialog CallLeftCallback");
+                Assert.True(BelviriaHost.Game.QuitRequested);
+            }
+        }
+
+        [Fact]
         public void HelpListsCategoriesAndPagesThroughTheChosenOnesEntries()
         {
             using (var s = new Session())
