@@ -50,15 +50,15 @@ public class BelviriaMailBoxCellView : EnhancedUI.EnhancedScroller.EnhancedScrol
 		descText.text = "Received " + _data.saveData.itemRewardCount + " " + _data.saveData.itemRewardData.itemName + " from " + _data.saveData.source.ToString().Replace("_", " ") + " Reward";
 
 		// The timer is restarted from the saved remaining time and date. DisableCallback runs when
-		// it stops and TickCallback runs on each tick.
-		timeSync.Initialize(_data.saveData.expireElapsed, _data.saveData.encryptedDate, false, null, DisableCallback, TickCallback);
+		// it stops or runs out and TickCallback runs on each tick.
+		timeSync.Initialize(_data.saveData.expireElapsed, _data.saveData.encryptedDate, false, null, DisableCallback, TickCallback, DisableCallback);
 		// The remaining time is worked out from the stored date. Zero or less means the entry has
 		// already run out.
 		float elapsed = timeSync.CalculateElapsedBasedOnLastTimeDate();
 		timeLeftText.text = BelviriaMath.GetSmartElapsedWithTimeFormat(elapsed, true);
 
 		// A claimed reward wins over expiry, so a claimed entry shows "Claimed" even after its
-		// time is up. Both end states stop the timer.
+		// time is up. Both end states stop the timer, and an expired one saves its zero time left.
 		if (_data.saveData.rewardClaimed) {
 			claimButton.interactable = false;
 			timeLeftText.text = "Claimed";
@@ -67,7 +67,7 @@ public class BelviriaMailBoxCellView : EnhancedUI.EnhancedScroller.EnhancedScrol
 			if (elapsed <= 0) {
 				claimButton.interactable = false;
 				timeLeftText.text = "Expired";
-				timeSync.DeInitialized();
+				DisableCallback();
 			} else {
 				claimButton.interactable = true;
 			}

@@ -1139,7 +1139,7 @@ public class BelviriaSavePlayer
 			{
 				mailData = this.mailboxSaveData[a];
 				string saveInfo = mailData.id +
-									  "," + ((mailData.read) ? 1 : 2) +
+									  "," + ((!mailData.read) ? 1 : 2) +
 									  "," + mailData.itemRewardData.id +
 									  "," + mailData.itemRewardCount +
 									  "," + mailData.source.ToString() +
@@ -4241,7 +4241,7 @@ public class BelviriaSavePlayer
 			{
 				mailData = this.mailboxSaveData[a];
 				string saveInfo = mailData.id +
-									  "," + ((mailData.read) ? 1 : 2) +
+									  "," + ((!mailData.read) ? 1 : 2) +
 									  "," + mailData.itemRewardData.id +
 									  "," + mailData.itemRewardCount +
 									  "," + mailData.source.ToString() +
@@ -4275,7 +4275,7 @@ public class BelviriaSavePlayer
 				mailData.rewardClaimed = rewardClaimed;
 				mailData.encryptedDate = encryptDate;
 				string saveInfo = mailData.id +
-									 "," + ((mailData.read) ? 1 : 2) +
+									 "," + ((!mailData.read) ? 1 : 2) +
 									 "," + mailData.itemRewardData.id +
 									 "," + mailData.itemRewardCount +
 									 "," + mailData.source.ToString() +

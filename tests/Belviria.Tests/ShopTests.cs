@@ -297,11 +297,14 @@ namespace Belviria.Tests
             }
             using (var s = Start(dataPath))
             {
+                Assert.True(Player.IsThereAnyUnreadMailBox());   // unread mail comes back unread
+                // a mail that runs out while the game runs: its row finds it expired
+                Player.AddNewMailbox("m5", SOGameDatabase.core.GetItemData("gold"), 500, HGC.RewardSource.Daily_Login, Session.EncodedDateAgo(8 * 24 * 3600));
                 s.Run("call BelviriaMainController OnMailBoxBtnTriggered\nwait 1");
                 Assert.Contains("[timeLeftText] Expired", s.Run("show"));
                 Press<BelviriaMailBoxCellView>(s, 0, "OnClaimButtonClicked");
                 Assert.Equal(100, Has("gold"));
-                Assert.Equal(new[] { "m2", "m3", "m4" }, Player.mailboxSaveData.Select(m => m.id));
+                Assert.Equal(new[] { "m2", "m3", "m4", "m5" }, Player.mailboxSaveData.Select(m => m.id));
                 Assert.True(Player.GetAchievementSaveData("acv_basic_mailbox").completed);
                 s.Run("call BelviriaRewardsMenu OKBtnTriggered");
 
@@ -312,10 +315,12 @@ namespace Belviria.Tests
                 Assert.Equal(3, Has("wood"));
                 Assert.Equal(2, Has("iron"));
                 Assert.Equal(100, Has("gold"));
-                Assert.Equal(new[] { "m3" }, Player.mailboxSaveData.Select(m => m.id));
+                Assert.Equal(new[] { "m3", "m5" }, Player.mailboxSaveData.Select(m => m.id));
 
                 Press<BelviriaMailBoxCellView>(s, 0, "OnDeleteButtonClicked");
                 Assert.Equal("Delete this mail?", Session.DialogText());
+                s.Run("call BelviriaDialog CallLeftCallback\nwait 0.1");
+                Press<BelviriaMailBoxCellView>(s, 0, "OnDeleteButtonClicked");
                 s.Run("call BelviriaDialog CallLeftCallback\nwait 0.1");
                 Assert.DoesNotContain(Object.FindObjectsOfType<BelviriaMailBoxCellView>(), c => c.active);   // the last one's row goes too
                 s.Run("call BelviriaMailBoxMenu Deactivate\nwait 1");
