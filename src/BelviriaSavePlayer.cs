@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class BelviriaSavePlayer
@@ -709,7 +710,7 @@ public class BelviriaSavePlayer
 					for (int b = 0; b < datCount; b++)
 					{
 						BelviriaAttributesBonusData bonusAttData = this.inventorySaveData[a].bonusData[b];
-						bonusDataString += bonusAttData.attributes.ToString() + "^" + bonusAttData.addType.ToString() + "^" + bonusAttData.fromAttribute.ToString() + "^" + bonusAttData.value;
+						bonusDataString += bonusAttData.attributes.ToString() + "^" + bonusAttData.addType.ToString() + "^" + bonusAttData.fromAttribute.ToString() + "^" + bonusAttData.value.ToString(CultureInfo.InvariantCulture);
 
 						//Add Delimiter
 						if (b != datCount - 1)
@@ -1143,7 +1144,7 @@ public class BelviriaSavePlayer
 									  "," + mailData.itemRewardData.id +
 									  "," + mailData.itemRewardCount +
 									  "," + mailData.source.ToString() +
-									  "," + mailData.expireElapsed +
+									  "," + mailData.expireElapsed.ToString(CultureInfo.InvariantCulture) +
 									  "," + mailData.sourceId +
 									  "," + ((!mailData.rewardClaimed) ? 1 : 2) +
 									  "," + mailData.encryptedDate;
@@ -1191,7 +1192,7 @@ public class BelviriaSavePlayer
 				//Save Data Format: itemID + quantity
 				stringArray[a] = craftData.itemID + "," +
 									  craftData.quantity + "," +
-									  craftData.craftElapsed + "," +
+									  craftData.craftElapsed.ToString(CultureInfo.InvariantCulture) + "," +
 									  craftData.dateInfo;
 			}
 
@@ -1272,7 +1273,7 @@ public class BelviriaSavePlayer
 			for (int a = 0; a < itemCount; a++)
 			{
 				aravData = this.advancedRewardedVideoAdsData[a];
-				stringArray[a] = aravData.id + "," + aravData.progressCount + "," + aravData.watchDelayElapsed + "," + aravData.watchDelayEncryptedDate + "," + ((!aravData.IsCompleted) ? 1 : 2) + "," + ((!aravData.IsReadyToWatch) ? 1 : 2) + "," + aravData.dailyEncryptedDate;
+				stringArray[a] = aravData.id + "," + aravData.progressCount + "," + aravData.watchDelayElapsed.ToString(CultureInfo.InvariantCulture) + "," + aravData.watchDelayEncryptedDate + "," + ((!aravData.IsCompleted) ? 1 : 2) + "," + ((!aravData.IsReadyToWatch) ? 1 : 2) + "," + aravData.dailyEncryptedDate;
 			}
 
 			int arrayCount = stringArray.Length;
@@ -1457,9 +1458,9 @@ public class BelviriaSavePlayer
 								attBonusData.attributes = (HGC.UnitAttributes)Enum.Parse(typeof(HGC.UnitAttributes), subBonusData[0]);
 								attBonusData.addType = (HGC.AdditionalType)Enum.Parse(typeof(HGC.AdditionalType), subBonusData[1]);
 								attBonusData.fromAttribute = (HGC.UnitAttributes)Enum.Parse(typeof(HGC.UnitAttributes), subBonusData[2]);
-								// float.Parse uses the current culture, as does the
-								// float-to-string conversion that wrote this value.
-								attBonusData.value = float.Parse(subBonusData[3]);
+								// Written and read with the invariant culture, so a decimal comma
+								// never splits the record.
+								attBonusData.value = float.Parse(subBonusData[3], CultureInfo.InvariantCulture);
 
 								invData.bonusData.Add(attBonusData);
 							}
@@ -1732,7 +1733,7 @@ public class BelviriaSavePlayer
 						mailboxData.itemRewardData = SOGameDatabase.core.GetItemData(saveDataSplits[2]);
 						mailboxData.itemRewardCount = int.Parse(saveDataSplits[3]);
 						mailboxData.source = (HGC.RewardSource)Enum.Parse(typeof(HGC.RewardSource), saveDataSplits[4]);
-						mailboxData.expireElapsed = float.Parse(saveDataSplits[5]);
+						mailboxData.expireElapsed = float.Parse(saveDataSplits[5], CultureInfo.InvariantCulture);
 						mailboxData.sourceId = saveDataSplits[6];
 						mailboxData.rewardClaimed = (int.Parse(saveDataSplits[7]) == 2) ? true : false;
 						mailboxData.encryptedDate = saveDataSplits[8];
@@ -1856,7 +1857,7 @@ public class BelviriaSavePlayer
 						BelviriaSavePlayer.CraftSaveData craftData;
 						craftData.itemID = saveDataSplits[0];
 						craftData.quantity = int.Parse(saveDataSplits[1]);
-						craftData.craftElapsed = float.Parse(saveDataSplits[2]);
+						craftData.craftElapsed = float.Parse(saveDataSplits[2], CultureInfo.InvariantCulture);
 						craftData.dateInfo = saveDataSplits[3];
 						this.craftSaveData.Add(craftData);
 					}
@@ -1943,7 +1944,7 @@ public class BelviriaSavePlayer
 					AdvancedRewardedVideoAdsData advVidAds = new AdvancedRewardedVideoAdsData();
 					advVidAds.id = saveInfo[0];
 					advVidAds.progressCount = int.Parse(saveInfo[1]);
-					advVidAds.watchDelayElapsed = float.Parse(saveInfo[2]);
+					advVidAds.watchDelayElapsed = float.Parse(saveInfo[2], CultureInfo.InvariantCulture);
 					advVidAds.watchDelayEncryptedDate = saveInfo[3];
 					advVidAds.IsCompleted = (int.Parse(saveInfo[4]) == 2) ? true : false;
 					advVidAds.IsReadyToWatch = (int.Parse(saveInfo[5]) == 2) ? true : false;
@@ -2147,7 +2148,7 @@ public class BelviriaSavePlayer
 									attBonusData.attributes = (HGC.UnitAttributes)Enum.Parse(typeof(HGC.UnitAttributes), subBonusData[0]);
 									attBonusData.addType = (HGC.AdditionalType)Enum.Parse(typeof(HGC.AdditionalType), subBonusData[1]);
 									attBonusData.fromAttribute = (HGC.UnitAttributes)Enum.Parse(typeof(HGC.UnitAttributes), subBonusData[2]);
-									attBonusData.value = float.Parse(subBonusData[3]);
+									attBonusData.value = float.Parse(subBonusData[3], CultureInfo.InvariantCulture);
 
 									invData.bonusData.Add(attBonusData);
 								}
@@ -2530,7 +2531,7 @@ public class BelviriaSavePlayer
 							mailboxData.itemRewardData = SOGameDatabase.core.GetItemData(saveDataSplits[2]);
 							mailboxData.itemRewardCount = int.Parse(saveDataSplits[3]);
 							mailboxData.source = (HGC.RewardSource)Enum.Parse(typeof(HGC.RewardSource), saveDataSplits[4]);
-							mailboxData.expireElapsed = float.Parse(saveDataSplits[5]);
+							mailboxData.expireElapsed = float.Parse(saveDataSplits[5], CultureInfo.InvariantCulture);
 							mailboxData.sourceId = saveDataSplits[6];
 							mailboxData.rewardClaimed = (int.Parse(saveDataSplits[7]) == 2) ? true : false;
 							mailboxData.encryptedDate = saveDataSplits[8];
@@ -2685,7 +2686,7 @@ public class BelviriaSavePlayer
 							BelviriaSavePlayer.CraftSaveData craftData;
 							craftData.itemID = saveDataSplits[0];
 							craftData.quantity = int.Parse(saveDataSplits[1]);
-							craftData.craftElapsed = float.Parse(saveDataSplits[2]);
+							craftData.craftElapsed = float.Parse(saveDataSplits[2], CultureInfo.InvariantCulture);
 							craftData.dateInfo = saveDataSplits[3];
 							this.craftSaveData.Add(craftData);
 						}
@@ -3935,7 +3936,7 @@ public class BelviriaSavePlayer
 					for (int b = 0; b < datCount; b++)
 					{
 						BelviriaAttributesBonusData bonusAttData = this.inventorySaveData[a].bonusData[b];
-						bonusDataString += bonusAttData.attributes.ToString() + "^" + bonusAttData.addType.ToString() + "^" + bonusAttData.fromAttribute.ToString() + "^" + bonusAttData.value;
+						bonusDataString += bonusAttData.attributes.ToString() + "^" + bonusAttData.addType.ToString() + "^" + bonusAttData.fromAttribute.ToString() + "^" + bonusAttData.value.ToString(CultureInfo.InvariantCulture);
 
 						//Add Delimiter
 						if (b != datCount - 1)
@@ -4245,7 +4246,7 @@ public class BelviriaSavePlayer
 									  "," + mailData.itemRewardData.id +
 									  "," + mailData.itemRewardCount +
 									  "," + mailData.source.ToString() +
-									  "," + mailData.expireElapsed +
+									  "," + mailData.expireElapsed.ToString(CultureInfo.InvariantCulture) +
 									  "," + mailData.sourceId +
 									  "," + ((!mailData.rewardClaimed) ? 1 : 2) +
 									  "," + mailData.encryptedDate;
@@ -4279,7 +4280,7 @@ public class BelviriaSavePlayer
 									 "," + mailData.itemRewardData.id +
 									 "," + mailData.itemRewardCount +
 									 "," + mailData.source.ToString() +
-									 "," + mailData.expireElapsed +
+									 "," + mailData.expireElapsed.ToString(CultureInfo.InvariantCulture) +
 									 "," + mailData.sourceId +
 									 "," + ((!mailData.rewardClaimed) ? 1 : 2) +
 									 "," + mailData.encryptedDate;
@@ -4308,7 +4309,7 @@ public class BelviriaSavePlayer
 				//Save Data Format: itemID + quantity
 				stringArray[a] = craftData.itemID + "," +
 									  craftData.quantity + "," +
-									  craftData.craftElapsed + "," +
+									  craftData.craftElapsed.ToString(CultureInfo.InvariantCulture) + "," +
 									  craftData.dateInfo;
 			}
 
@@ -5469,7 +5470,7 @@ public class BelviriaSavePlayer
 			for (int a = 0; a < count; a++)
 			{
 				aravData = this.advancedRewardedVideoAdsData[a];
-				stringArray[a] = aravData.id + "," + aravData.progressCount + "," + aravData.watchDelayElapsed + "," + aravData.watchDelayEncryptedDate + "," + ((!aravData.IsCompleted) ? 1 : 2) + "," + ((!aravData.IsReadyToWatch) ? 1 : 2) + "," + aravData.dailyEncryptedDate;
+				stringArray[a] = aravData.id + "," + aravData.progressCount + "," + aravData.watchDelayElapsed.ToString(CultureInfo.InvariantCulture) + "," + aravData.watchDelayEncryptedDate + "," + ((!aravData.IsCompleted) ? 1 : 2) + "," + ((!aravData.IsReadyToWatch) ? 1 : 2) + "," + aravData.dailyEncryptedDate;
 			}
 
 			BelviriaObscurePlayerPrefsX.SetStringArray("AdvancedVideoAdsX", stringArray);
@@ -5540,7 +5541,7 @@ public class BelviriaSavePlayer
 					AdvancedRewardedVideoAdsData advVidAds = new AdvancedRewardedVideoAdsData();
 					advVidAds.id = saveInfo[0];
 					advVidAds.progressCount = int.Parse(saveInfo[1]);
-					advVidAds.watchDelayElapsed = float.Parse(saveInfo[2]);
+					advVidAds.watchDelayElapsed = float.Parse(saveInfo[2], CultureInfo.InvariantCulture);
 					advVidAds.watchDelayEncryptedDate = ((saveInfo[3]));
 					advVidAds.IsCompleted = (int.Parse(saveInfo[4]) == 2) ? true : false;
 					advVidAds.IsReadyToWatch = (int.Parse(saveInfo[5]) == 2) ? true : false;

@@ -1,5 +1,6 @@
 // The save, the level data and the translations, from the start.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -70,6 +71,43 @@ namespace Belviria.Tests
             {
                 Assert.Equal(played, Summary(BelviriaUserData.GetSelectedPlayerData()));
             }
+        }
+
+        // Where the decimal mark is a comma, a fractional value must not split the save's comma-separated records.
+        [Fact]
+        public void ASaveMadeWhereTheDecimalMarkIsACommaReadsBack()
+        {
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo before = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                string path;
+                using (var s = new Session())
+                {
+                    path = s.DataPath;
+                    BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
+                    p.GetNewItemData("sword_longSword_B");
+                    BelviriaSavePlayer.InventorySaveData sword = p.inventorySaveData.Single(i => i.item.id == "sword_longSword_B");
+                    sword.bonusData[0].value = 2.8f;
+                    sword.usedByUnitID = "bernard";
+                    p.SaveAllItems();
+                    p.AddNewMailbox("m1", SOGameDatabase.core.GetItemData("gold"), 100, HGC.RewardSource.Daily_Login, BelviriaMath.GetEncodedCurrentTime());
+                    p.SaveMailBox("m1", false, 3600.5f, false, BelviriaMath.GetEncodedCurrentTime());
+                    p.Save();
+                }
+                using (var s = new Session(path))
+                {
+                    BelviriaSavePlayer p = BelviriaUserData.GetSelectedPlayerData();
+                    BelviriaSavePlayer.InventorySaveData sword = p.inventorySaveData.Single(i => i.item.id == "sword_longSword_B");
+                    Assert.Equal("bernard", sword.usedByUnitID);
+                    Assert.Equal(2.8f, sword.bonusData[0].value);
+                    Assert.InRange(p.mailboxSaveData.Single().expireElapsed, 3590f, 3600.5f);
+                }
+            }
+            finally { CultureInfo.CurrentCulture = before; }
         }
 
         [Fact]
